@@ -1,0 +1,13 @@
+namespace renrevan
+{
+    public class FServicios
+    {
+        /// <summary>
+        /// Constructor order is eid, uid, user, matching these parameters.
+        /// </summary>
+        public static IServicios getServicios(string p_str_eid, string p_str_uid, int p_int_usuario)
+        {
+            return new Servicios(p_str_eid, p_str_uid, p_int_usuario);
+        }
+    }
+}

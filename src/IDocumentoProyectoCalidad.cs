@@ -1,0 +1,18 @@
+using System.Data;
+
+namespace renrevan
+{
+    /// <summary>
+    /// Links between projects and quality records.
+    /// </summary>
+    public interface IDocumentoProyectoCalidad
+    {
+        string f_str_CrearDocumentoProyectoCalidad(string p_str_documentoCalidad, int p_int_id_calidad, int p_int_id_documentoProyecto);
+        DataTable f_dtt_consultarProyectoCalidad(string p_str_consulta);
+        /// <summary>
+        /// Returns a string despite the f_dtt prefix.
+        /// </summary>
+        string f_dtt_editarProyectoCalidad(int p_int_proyectoCalidad, string p_str_documentoProyectoCalidad, int p_int_id_calidad, int p_int_idDocumentoProyecto);
+        string f_str_activar_desactivar_proy_calidad(int p_int_id, bool active);
+    }
+}

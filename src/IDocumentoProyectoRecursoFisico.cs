@@ -1,0 +1,20 @@
+using System.Data;
+
+namespace renrevan
+{
+    /// <summary>
+    /// Physical resource quantities assigned to a project.
+    /// </summary>
+    public interface IDocumentoProyectoRecursoFisico
+    {
+        /// <summary>
+        /// Identifies equipment by serial and the project by prefix and number. The sibling method
+        /// below takes ids instead.
+        /// </summary>
+        string f_str_Crearcantidad(int p_int_cantidad, string p_str_prefijo, string p_str_serialEquipo, string p_str_documentoNumero);
+        DataTable f_dtt_Consultarcantidad(string filtro, string campos, string orden);
+        string f_str_activar_desactivar(int p_int_recursoFisico, int p_int_documento_proyecto, bool activar);
+        string f_str_Editarcantidad(int p_int_id, int id_recursoFisico, int p_int_idDocumentoProyecto, int p_int_cantidad);
+        string f_str_crear_proyecto_recurso_fisicoXids(int id_recursoFisico, int p_int_idDocumentoProyecto, int p_int_cantidad);
+    }
+}
