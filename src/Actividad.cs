@@ -2,7 +2,6 @@ using capadatos.samm_datos;
 using System;
 using System.Data;
 using Newtonsoft.Json.Linq;
-using renrevan.Clases;
 using Newtonsoft.Json;
 
 namespace renrevan

@@ -2,7 +2,6 @@ using System;
 using capadatos.samm_datos;
 using System.Data;
 using Newtonsoft.Json.Linq;
-using renrevan.Clases;
 using Newtonsoft.Json;
 
 namespace renrevan

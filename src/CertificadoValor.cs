@@ -1,7 +1,6 @@
 using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
 using renrevan.Modelos.Utilitario;
-using renrevan.Utiles.FabricaTemplates;
 using samm_logica;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using renrevan.LoggerAudit;
 using System;
 using System.Data;
 using System.Linq;
@@ -9,8 +8,6 @@ using System.Security.Policy;
 using System.Web;
 using System.Web.UI.WebControls;
 using samm_logica;
-using SAMWeb.App_Code;
-using samm_logica._22_IntegrationAppFactory.strategy.svc;
 
 namespace renrevan
 {

@@ -8,7 +8,6 @@ using capadatos;
 using capadatos.samm_datos;
 using samm_logica;
 using samm_logica.samm_notificacion;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Newtonsoft.Json.Linq;
 
 

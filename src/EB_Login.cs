@@ -1,5 +1,4 @@
 using capadatos.samm_datos;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.Common;
 using System.Web;
 

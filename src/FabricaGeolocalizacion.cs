@@ -1,6 +1,4 @@
 using capadatos.samm_datos;
-using samm_logica.Aplicaciones;
-using samm_logica.Aplicaciones.Filtros;
 using System;
 using System.Web.Script.Serialization;
 

@@ -1,7 +1,6 @@
 using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
 using samm_logica;
-using samm_logica.Aplicaciones;
 using renrevan.Modelos.Utilitario;
 using System;
 using System.Data;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Newtonsoft.Json.Linq;
 using capadatos;
-using capadatos.Helpers.Mail;
 
 namespace renrevan
 {

@@ -5,7 +5,7 @@ using capadatos;
 using capadatos.samm_datos;
 using System.Threading.Tasks;
 using renrevan.Modelos.Contratos;
-using renrevan.Modelos.Documento;
+using renrevan.Modelos.Documentos;
 
 namespace renrevan
 {

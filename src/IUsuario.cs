@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 
 namespace renrevan
 {

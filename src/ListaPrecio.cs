@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Data;
-using capaNegocio;
 using capadatos;
 
 using System.Data.SqlClient;
 using System.Data.Odbc;
-using renrevan.ControlErrores;
 using Newtonsoft.Json.Linq;
 namespace renrevan
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing.Imaging;
-using HTML;
 using System.Web;
 using System.Data.SqlClient;
 using capadatos.samm_datos;

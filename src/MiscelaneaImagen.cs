@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using HTML;
 using System.Data;
 
 namespace renrevan

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using capaNegocio;
 using capadatos;
 using System.Data.SqlClient;
 using System.Data.Odbc;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.Common;
-using samm;
 using capadatos.samm_datos;
 using System.Web.Security;
 

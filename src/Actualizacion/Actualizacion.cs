@@ -1,4 +1,3 @@
-using AlleZa.Utils.Http;
 using capadatos;
 using System.Configuration;
 using System;

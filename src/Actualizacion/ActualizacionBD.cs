@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using sam.core.Actualizacion;
 using renrevan.Actualizacion;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.IO;
 using capadatos;
-using AlleZa.Utils.Http;
 using System.Collections;
 
 namespace renrevan.Actualizacion

@@ -1,7 +1,6 @@
 using capadatos;
 using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
-using renrevan.Asistentes;
 using renrevan.Modelos;
 using samm_logica;
 using System;

@@ -1,5 +1,4 @@
 using capadatos.samm_datos;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Newtonsoft.Json.Linq;
 using System.Data;
 

@@ -1,4 +1,3 @@
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using capadatos.samm_datos;
 using System.Data.Common;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,5 @@
 using System.Data;
 using capadatos.samm_datos;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Newtonsoft.Json.Linq;
 
 namespace renrevan.Utilitario.Documento
