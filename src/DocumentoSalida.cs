@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System.Data.Common;
 using System.Web.ModelBinding;
-using static capadatos.samm_datos;
+using capadatos.samm_datos;
 
 namespace renrevan
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using capadatos;
+using samm_datos = capadatos.samm_datos;
 
 using System.Data.SqlClient;
 using System.Data.Odbc;

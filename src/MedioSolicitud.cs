@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using static capadatos.samm_datos;
+using capadatos.samm_datos;
 using static renrevan.ConsultaBD;
 
 namespace renrevan

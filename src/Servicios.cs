@@ -6,7 +6,7 @@ using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
-using static capadatos.samm_datos;
+using capadatos.samm_datos;
 using samm_logica;
 
 namespace renrevan

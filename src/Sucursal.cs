@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using capadatos;
+using samm_datos = capadatos.samm_datos;
 using samm_logica;
 using System;
 using System.Linq;

@@ -1,4 +1,5 @@
 using capadatos;
+using samm_datos = capadatos.samm_datos;
 using System.Configuration;
 using System;
 using System.Data;
