@@ -12,3 +12,5 @@ create table gen_error (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid 
 GO
 create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), modulo nvarchar(50) not null, config nvarchar(100) not null, valor nvarchar(max), descripcion nvarchar(200), idObjeto int, id_usuarioModifico int, fechaModificacion datetime)
 GO
+create table seg_registroPeticion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int, urlServicio nvarchar(500), modulo nvarchar(100), aplicacion nvarchar(100), peticion nvarchar(max), fechaPeticion_fh datetime, esExitosa bit, mensajeRespuesta nvarchar(max), resEnArchivo bit, codigo nvarchar(100), fechaRespuesta_fh datetime)
+GO
