@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using capadatos;
+using samm_datos = capadatos.samm_datos;
 
 using System.Data.SqlClient;
 using System.Data.Odbc;
@@ -57,7 +58,7 @@ namespace renrevan
                     DataTable dttMoneda = samm_datos.gen_moneda.f_dttgen_monedas("id = " + dttConfig.Rows[0]["valor"]?.ToString() + " and active = 1  and CONVERT(VARCHAR(10),fechaModificacion,120) = '" + DateTime.Now.ToString("yyyy-MM-dd").ToString() + "'", "", "", this.eid);
                     if (dttMoneda.Rows.Count == 0)
                     {
-                        samm_datos.gen_moneda obj_moneda = new samm_datos.gen_moneda(Convert.ToInt32(dttConfig.Rows[0]["valor"]), Convert.ToInt32(this.eid));
+                        samm_datos.gen_moneda obj_moneda = new samm_datos.gen_moneda(Convert.ToInt32(dttConfig.Rows[0]["valor"]), this.id_usuarioActual);
                         obj_moneda.a_dbl_cambio = Convert.ToDouble(trm);
                         respuesta = obj_moneda.f_strActualizar(null);
                     }

@@ -12,3 +12,38 @@ create table gen_error (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid 
 GO
 create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), modulo nvarchar(50) not null, config nvarchar(100) not null, valor nvarchar(max), descripcion nvarchar(200), idObjeto int, id_usuarioModifico int, fechaModificacion datetime)
 GO
+alter table gen_config add active bit default 1
+GO
+create table gen_moneda (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), abreviatura nvarchar(10) not null, cambio float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table cat_sistema (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistema nvarchar(100) not null, sistema_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table equ_equipo_sistema (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_equipo int not null, id_sistema int not null, active bit default 1)
+GO
+create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), listaPrecio nvarchar(100) not null, listaPrecio_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
+GO
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int)
+GO
+create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, active bit default 1)
+GO
+create table doc_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTipoDocumento nvarchar(100) not null, estadoTipoDocumento_codigo nvarchar(10) not null, id_tipoDocumento int not null, orden int, afectainventario bit default 0, active bit default 1)
+GO
+create table doc_estadoTipoDocumento_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int not null, [id_estadoTipoDocumento.destino] int not null, active bit default 1)
+GO
+create view view_doc_estadoTipoDocumento_subtipoDocumento as select r.id, r.eid, r.active, r.id_subtipoDocumento, r.id_estadoTipoDocumento, r.[id_estadoTipoDocumento.destino] as id_estadoTipoDocumento_destino,
+  d.estadoTipoDocumento as doc_estadoTipoDocumento_destino_estadoTipoDocumento, d.estadoTipoDocumento_codigo as doc_estadoTipoDocumento_destino_estadoTipoDocumento_codigo,
+  d.orden as doc_estadoTipoDocumento_destino_orden, d.afectainventario as doc_estadoTipoDocumento_destino_afectainventario
+  from doc_estadoTipoDocumento_subtipoDocumento r inner join doc_estadoTipoDocumento d on d.id = r.[id_estadoTipoDocumento.destino]
+GO
+create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1)
+GO
+create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table doc_tipoPendiente (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoPendiente nvarchar(100) not null, active bit default 1)
+GO

@@ -33,7 +33,7 @@ namespace renrevan.Utilitario.Documento
 
         public int f_int_obtenerID(string identificador)
         {
-            return new ConsultaBD().f_int_buscarValor("id", "[TipoPendiente]", "[doc_TipoPendiente]");
+            return new ConsultaBD().f_int_buscarValor("[TipoPendiente]", identificador, "[doc_TipoPendiente]");
         }
 
         public System.Collections.ArrayList f_lis_obtenerID(System.Collections.ArrayList p_lis_identificador)
