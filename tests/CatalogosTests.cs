@@ -105,7 +105,7 @@ insert into doc_documento_estadoTipoDocumento (eid, id_documento, id_estadoTipoD
         Assert.Equal("Repuestos", tipos.f_dtt_consularTipoPendiente("id = " + id, "tipoPendiente").Rows[0][0]);
         Assert.Equal("fallo", (string)tipos.f_obj_eliminarTipoPendiente(99)["respuesta"]);
 
-        r = tipos.f_obj_crearTipoPendiente("{\"id\": 0, \"tipoPendiente\": \"\"}");
+        r = tipos.f_obj_crearTipoPendiente("{\"id\": 0}");
         Assert.Equal("fallo", (string)r["respuesta"]);
         Assert.Contains("tipoPendiente", (string)r["mensaje"]);
     }
