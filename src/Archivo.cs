@@ -20,8 +20,9 @@ namespace renrevan
     /// its physical path (ruta). Temporary files go to uploads\temporales\. Also the plain text,
     /// folder and ZIP helpers of the application.
     /// Results: the store's writes (cargar, actualizar, upser, eliminar, moverArchivoTextoEnriquecido)
-    /// give "" or "fallo|mensaje"; guardar, editar, mover and the renames give "ok|id or path" or
-    /// "fallo|mensaje"; the text helpers give "" or the error text.
+    /// give "" or "fallo|mensaje"; guardar, editar, mover, generarArchivo of bytes and the renames
+    /// give "ok|id or path" or "fallo|mensaje"; the text helpers and generarArchivo of Base64 give
+    /// "" or the error text; generarYExtraerZIP gives its folder and throws on failure.
     /// </summary>
     class Archivo : IArchivo
     {
