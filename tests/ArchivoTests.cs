@@ -6,15 +6,20 @@ using System.Text;
 using renrevan;
 using Xunit;
 
-/// <summary>The file store on the stand-in database, under the site folder of App.config (absolute: Mono maps backslashes well only in absolute paths).</summary>
+/// <summary>
+/// The file store on the stand-in database. The site folder is read from App.config, then set to an
+/// absolute temporary folder (Mono maps backslashes well only in absolute paths).
+/// </summary>
 public class ArchivoTests
 {
-    const string Sitio = "/tmp/renrevan_sitio_pruebas";
+    static readonly string Sitio = Path.Combine(Path.GetTempPath(), "renrevan_sitio_pruebas");
     readonly IArchivo a = FabricaArchivo.f_obj_obtenerArchivo(1, "01", "lic");
 
     public ArchivoTests()
     {
         BaseDatos.Nueva();
+        Assert.Equal("sitio_pruebas", a.PathSammweb);
+        a.PathSammweb = Sitio;
         if (Directory.Exists(Sitio)) Directory.Delete(Sitio, true);
     }
 
