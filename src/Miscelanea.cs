@@ -145,5 +145,16 @@ namespace renrevan
             }
             return "";
         }
+
+        /// <summary>
+        /// The address of the web site that serves the current request (scheme, host and the
+        /// application's path, without a final "/"), so that mails can point at its images. Empty
+        /// outside a request.
+        /// </summary>
+        public static string f_str_sitioWeb()
+        {
+            System.Web.HttpRequest t_req = System.Web.HttpContext.Current?.Request;
+            return t_req == null ? "" : (t_req.Url.GetLeftPart(UriPartial.Authority) + t_req.ApplicationPath).TrimEnd('/');
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace renrevan.Utilitario {
                 // it does not pass f_bln_esMailValido, it is skipped without error.
                 s_agregarDestinatario(p_msg_mensaje.Bcc, Aplicacion.f_str_correoSoporte());
 
-                if (p_msg_mensaje.From != null) {
+                if (p_msg_mensaje.From == null) {
                     p_msg_mensaje.From = new System.Net.Mail.MailAddress(Aplicacion.f_str_parametroGeneral(enu_config.smtp_usuario.ToString(), "otros", p_str_eid));
                 }
 
