@@ -11,6 +11,8 @@ namespace capadatos.samm_datos
     {
         public int a_int_id_estadoTipoDocumento;
         public int a_int_id_subtipoDocumento;
+        public int a_int_id_tercero_cliente;
+        public int a_int_id_tercero_proveedor;
 
         public doc_documento(int p_int_idUsuario) : base("doc_documento", p_int_idUsuario) { }
         public doc_documento(int p_int_id, int p_int_idUsuario) : base("doc_documento", p_int_id, p_int_idUsuario) { }
