@@ -89,3 +89,5 @@ create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuar
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
 GO
+create table syn_sistemaIntegrar (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistemaIntegrar_codigo nvarchar(50), id_tipoAutenticacion int, urlAutenticar nvarchar(500), metodoAutenticar nvarchar(10), usuario nvarchar(200), clave nvarchar(500), token nvarchar(max), estructuraResponseAutenticar nvarchar(300))
+GO
