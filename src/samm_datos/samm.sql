@@ -91,3 +91,11 @@ create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), 
 GO
 create table syn_sistemaIntegrar (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistemaIntegrar_codigo nvarchar(50), id_tipoAutenticacion int, urlAutenticar nvarchar(500), metodoAutenticar nvarchar(10), usuario nvarchar(200), clave nvarchar(500), token nvarchar(max), estructuraResponseAutenticar nvarchar(300))
 GO
+create table idae_solicitudAcerca (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), version nvarchar(50), versionSamm nvarchar(10), cambio nvarchar(max))
+GO
+create view v_idae_solicitudesAcerca as select version, versionSamm, cambio from idae_solicitudAcerca
+GO
+create table idae_versionCliente (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), serial nvarchar(200), version nvarchar(50))
+GO
+create view v_idae_detalleVersionCliente as select serial, version from idae_versionCliente
+GO
