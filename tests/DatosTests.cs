@@ -50,6 +50,20 @@ public class DatosTests
     }
 
     [Fact]
+    public void DesactivarYActivar()
+    {
+        doc_tipoPendiente t = new doc_tipoPendiente(1) { a_str_tipoPendiente = "firma" };
+        Assert.Equal("", t.f_strInsertar("u", "01"));
+        doc_tipoPendiente cargado = new doc_tipoPendiente(t.a_int_id, 1) { a_bol_active = false, a_str_tipoPendiente = "no se guarda" };
+        Assert.Equal("", cargado.f_strActivar());
+        Assert.Empty(doc_tipoPendiente.f_dttdoc_tipoPendientes("active = 1", "", "", "01").Rows);
+        Assert.Equal("firma", new doc_tipoPendiente(t.a_int_id, 1).a_str_tipoPendiente);
+        cargado.a_bol_active = true;
+        Assert.Equal("", cargado.f_strActivar(null));
+        Assert.True(new doc_tipoPendiente(t.a_int_id, 1).a_bol_active);
+    }
+
+    [Fact]
     public void ConsultasConLosTextosDeLosLlamadores()
     {
         Config("01", "m", "a", "x");
