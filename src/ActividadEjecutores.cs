@@ -23,7 +23,7 @@ namespace renrevan
             int ej = i_id_ejectuores.f_int_obtenerID(p_str_ejecutores);
             int ac = i_id_actividad.f_int_obtenerID(p_str_actividad);
 
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             String a = "";
             
                 if (ej > 0)
@@ -68,7 +68,7 @@ namespace renrevan
             String r = "";
             if(fp_dtt_ConsultarActividadEjecutor("id="+id_actividadEjecutor,"","").Rows.Count>0)
             {
-                samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+                ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
 
                 this.t_obj = new capadatos.samm_datos.pro_actividad_ejecutor(id_actividadEjecutor, id_usuarioActual);
                 
@@ -96,7 +96,7 @@ namespace renrevan
         private string fp_str_crearActividadEjecutorXnbActividad(int p_int_idejecutor,String p_str_actividad)
         {
             String r = "";
-                samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+                ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
 
             capadatos.samm_datos.pro_actividad_ejecutor o_pac = new capadatos.samm_datos.pro_actividad_ejecutor(this.id_usuarioActual); 
 
@@ -123,7 +123,7 @@ namespace renrevan
             String r = "";
             if (dt.Rows.Count == 0)
             {
-                samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+                ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
 
                 capadatos.samm_datos.pro_actividad_ejecutor o_pac = new capadatos.samm_datos.pro_actividad_ejecutor(this.id_usuarioActual);
                 o_pac.a_int_id_actividad = p_int_idactividad;

@@ -22,7 +22,7 @@ namespace renrevan
             int etp = i_id_etapa.f_int_obtenerID(p_str_etapa);
             int ac = i_id_actividad.f_int_obtenerID(p_str_actividad);
 
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             String a = "";
             
                 if (etp > 0)
@@ -67,7 +67,7 @@ namespace renrevan
             String r = "";
             if(fp_dtt_ConsultarActividadEtapa("id="+id_actividadEtapa,"","").Rows.Count>0)
             {
-                samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+                ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
 
                 this.t_obj = new capadatos.samm_datos.pro_actividad_etapa(id_actividadEtapa,id_usuarioActual);
 
@@ -95,7 +95,7 @@ namespace renrevan
         private String fp_str_CrearActividadEtapaXids(int p_int_idEtapa, int p_int_idActividad)
         {
             String r = "";
-                samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+                ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
 
             capadatos.samm_datos.pro_actividad_etapa o_pac = new capadatos.samm_datos.pro_actividad_etapa(this.id_usuarioActual);
                         o_pac.a_int_id_actividad = p_int_idActividad;

@@ -17,7 +17,7 @@ namespace renrevan
         private String fp_str_crear_actividad_factorexito(String p_str_actividad_factor_exito, int p_int_id_actividad, int p_int_idfactorexito) 
         {
             String r = "";
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             capadatos.samm_datos.pro_actividad_factorexito o_pactoco = new capadatos.samm_datos.pro_actividad_factorexito(id_usuarioActual);
          
             System.Data.DataTable dtt = capadatos.samm_datos.pro_actividad_factorexito.f_dttpro_actividad_factorexitos("id_actividad = "+p_int_id_actividad.ToString()+" and id_factorexito = " + p_int_idfactorexito.ToString()+" and active = 1","","",this.eid);
@@ -47,7 +47,7 @@ namespace renrevan
         private String fp_str_editar_actividad_factor_exito(int p_int_id, String p_str_actividad_factor_exito, int p_int_id_actividad, int p_int_idfactorexito)
         {
             String r = "";
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             capadatos.samm_datos.pro_actividad_factorexito pac = new capadatos.samm_datos.pro_actividad_factorexito(p_int_id, id_usuarioActual);
             pac.a_str_actividad_factorexito = p_str_actividad_factor_exito;
             pac.a_int_id_actividad = p_int_id_actividad;
@@ -69,7 +69,7 @@ namespace renrevan
         private String fp_str_activar_desactivar_actividad_factorexito(int p_int_id, bool active)
         {
             String r = "";
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             capadatos.samm_datos.pro_actividad_factorexito pac = new capadatos.samm_datos.pro_actividad_factorexito(p_int_id, id_usuarioActual);
             pac.a_bol_active = active;
             r = pac.f_strActivar();

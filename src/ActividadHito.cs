@@ -17,7 +17,7 @@ namespace renrevan
 
         private string fp_str_CrearActividadHito(String p_str_actividad_hito, int p_int_idhito, int p_int_idactividad)
         {
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             string a = "";
 
             this.t_obj = new capadatos.samm_datos.pro_actividad_hito(this.id_usuarioActual);
@@ -51,7 +51,7 @@ namespace renrevan
             String r = "";
             if(fp_dtt_ConsultarActividadHito("id=" + id_actividadHito,"","").Rows.Count>0)
             {
-                samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+                ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
                
                 this.t_obj = new capadatos.samm_datos.pro_actividad_hito(id_actividadHito,id_usuarioActual);
 
@@ -79,7 +79,7 @@ namespace renrevan
         private string fp_str_activar_desactivarActividadHito(int p_int_idActividadHito, bool p_bool_active)
         {
             string r = "";
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             this.t_obj = new capadatos.samm_datos.pro_actividad_hito(p_int_idActividadHito, id_usuarioActual);
             this.t_obj.a_bol_active = p_bool_active;
                r = this.t_obj.f_strActivar();

@@ -22,7 +22,7 @@ namespace renrevan
             {
                 return b;
             }
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             capadatos.samm_datos.pro_actividadPredecesora o_ap = new capadatos.samm_datos.pro_actividadPredecesora(id_usuarioActual);
 
             o_ap.a_str_actividadPredecesora = p_str_actividad_predecesora;
@@ -105,7 +105,7 @@ namespace renrevan
         private string fp_str_editar_actividadPredecesora(int p_int_idactividadPredecesora,String p_str_actividad_predecesora, string p_str_actividad_predecesoraCodigo, int p_int_idActividadOrigen, int p_int_id_actividadDestino)
         {
             String r = "";
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             capadatos.samm_datos.pro_actividadPredecesora o_ap = new capadatos.samm_datos.pro_actividadPredecesora(p_int_idactividadPredecesora,id_usuarioActual);
 
             o_ap.a_str_actividadPredecesora = p_str_actividad_predecesora;
@@ -129,7 +129,7 @@ namespace renrevan
         private string fp_str_activarDesactivar_actividadPredecedora(int p_int_idactividadPredecesora, bool active)
         {
             String r = "";
-            samm_logica.ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
+            ILicencia o_l = renrevan.FabricaLicencia.f_obj_obtenerLicencia();
             capadatos.samm_datos.pro_actividadPredecesora o_ap = new capadatos.samm_datos.pro_actividadPredecesora(p_int_idactividadPredecesora,id_usuarioActual);
             o_ap.a_bol_active = active;
             r = o_ap.f_strActivar();

@@ -32,5 +32,11 @@ namespace capadatos.samm_datos
             t_obj.a_str_valor = p_str_valor;
             return t_obj.a_int_id > 0 ? t_obj.f_strActualizar() : t_obj.f_strInsertar("", p_str_eid);
         }
+
+        /// <summary>Sets uid on the rows of the module that carry none. Returns the rows changed.</summary>
+        public static int f_int_asignarUid(string p_str_modulo, string p_str_uid)
+        {
+            return Conexion.f_int_ejecutar("update gen_config set uid = @p0 where modulo = @p1 and (uid is null or uid = '')", null, p_str_uid, p_str_modulo);
+        }
     }
 }

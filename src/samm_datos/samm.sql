@@ -14,3 +14,9 @@ create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid
 GO
 create table seg_registroPeticion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int, urlServicio nvarchar(500), modulo nvarchar(100), aplicacion nvarchar(100), peticion nvarchar(max), fechaPeticion_fh datetime, esExitosa bit, mensajeRespuesta nvarchar(max), resEnArchivo bit, codigo nvarchar(100), fechaRespuesta_fh datetime)
 GO
+create table gen_empresa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), empresa nvarchar(200) not null, aplicacion nvarchar(50), active bit not null default 1)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('gen_empresa', 0)
+GO
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), active bit not null default 1)
+GO
