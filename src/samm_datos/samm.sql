@@ -71,7 +71,7 @@ create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as d
 GO
 create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200))
 GO
-create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int, contacto nvarchar(200), email nvarchar(200), accesoActivo bit)
+create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
 create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200))
 GO
@@ -88,4 +88,6 @@ GO
 create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario from ort_programacion
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
+GO
+create table ter_cargoContacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), cargoContacto nvarchar(100) not null, active bit default 1)
 GO
