@@ -10,7 +10,7 @@ namespace renrevan
     /// <summary>
     /// Contract for authentication, roles, sessions and user administration.
     /// </summary>
-    public interface IUsuario
+    public interface IUsuario : InterpreteId
     {
         /// <summary>
         /// Compares the company id from configuration with the one from the session to decide

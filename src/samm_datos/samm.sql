@@ -24,7 +24,7 @@ create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20)
 GO
 create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
 GO
-create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200))
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), usuario nvarchar(100) not null default '', clave nvarchar(200), accesoActivo bit default 1, fechaCambioClave_fh datetime, [id_tercero.cliente] int, [id_tercero.proveedor] int, idDispositivo nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
 create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, active bit default 1)
 GO
@@ -73,7 +73,7 @@ create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), ui
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int, contacto nvarchar(200), email nvarchar(200), accesoActivo bit)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200))
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int)
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO
@@ -88,4 +88,22 @@ GO
 create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario from ort_programacion
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('seg_perfil', 0)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('seg_permiso', 0)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('seg_perfil_permiso', 0)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('seg_menu', 0)
+GO
+create table seg_perfil (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), perfil nvarchar(100) not null, esTecnico bit default 0, esCoordinador bit default 0, esComercial bit default 0, active bit default 1)
+GO
+create table seg_permiso (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), permiso nvarchar(200) not null, permiso_codigo nvarchar(100) not null, aplicacion nvarchar(20) not null, active bit default 1)
+GO
+create table seg_perfil_permiso (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int not null, id_permiso int not null, active bit default 1)
+GO
+create table seg_menu (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), menu nvarchar(200) not null, url nvarchar(500), orden int, id_permiso int not null, active bit default 1)
+GO
+create table seg_sesionUsuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int not null, sesion nvarchar(200), fechaInicio_fh datetime, fechaFin_fh datetime, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO

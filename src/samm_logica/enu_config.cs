@@ -22,6 +22,8 @@ namespace samm_logica
         smtp_puerto,
         smtp_sll,
         smtp_usuario,
-        tiempo_sesion
+        tiempo_sesion,
+        /// <summary>Days a password lasts (module seguridad); none or 0: it never expires.</summary>
+        caducidadClave
     }
 }
