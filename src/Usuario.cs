@@ -87,13 +87,27 @@ namespace renrevan
             }
             t_est.int_id_usuario = t_obj_usuario.a_int_id;
             t_est.int_id_perfil = t_obj_usuario.a_int_id_perfil;
-            t_est.bln_accesoActivo = t_obj_usuario.a_bol_accesoActivo;
+            t_est.bln_accesoActivo = t_obj_usuario.a_bol_active;
             if (!t_est.bln_accesoActivo)
             {
                 t_est.str_mensaje = "El acceso del usuario no está activo";
                 return t_est;
             }
             t_est.bln_cambiarClave = f_bol_cambiarClave(t_obj_usuario.a_dat_fechaCambioClave_fh, p_str_empresa);
+            ILicencia t_obj_licencia = FabricaLicencia.f_obj_obtenerLicencia();
+            string t_str_errorWS = "";
+            t_est.bln_licenciaActiva = t_obj_licencia.f_bol_esvalidaLicencia(t_obj_usuario.a_int_id, ref t_str_errorWS);
+            if (!t_est.bln_licenciaActiva)
+            {
+                t_est.str_mensaje = "La licencia no está activa" + (string.IsNullOrEmpty(t_str_errorWS) ? "" : ": " + t_str_errorWS);
+                return t_est;
+            }
+            t_est.bln_maxUsuarios = !t_obj_licencia.f_bol_usuarioEstaActivoPorLicencia(t_obj_usuario.a_int_id, enu_usuarioLicencia.cantidad, p_str_empresa);
+            if (t_est.bln_maxUsuarios)
+            {
+                t_est.str_mensaje = "Se alcanzó el máximo de usuarios de la licencia";
+                return t_est;
+            }
 
             seg_sesionUsuario t_obj_sesion = new seg_sesionUsuario(t_obj_usuario.a_int_id);
             t_obj_sesion.a_int_id_usuario = t_obj_usuario.a_int_id;
@@ -179,10 +193,11 @@ namespace renrevan
             return new seg_usuario(p_int_idUsuario, p_int_idUsuario).a_int_id_perfil == Aplicacion.f_int_idPerfilSuperAdministrador();
         }
 
-        /// <summary>The users of the company with active access and profile super administrator.</summary>
+        /// <summary>The users of the company that the licence's super-administrator key holds.</summary>
         public int f_int_numerodeSuperAdministradores(string p_str_eid)
         {
-            return seg_usuario.f_dttseg_usuarios("accesoActivo = 1 and id_perfil = " + Aplicacion.f_int_idPerfilSuperAdministrador(), "", "id", p_str_eid).Rows.Count;
+            ILicencia t_obj_licencia = FabricaLicencia.f_obj_obtenerLicencia();
+            return seg_usuario.f_dttseg_usuarios("", "", "id", p_str_eid).Rows.Cast<DataRow>().Count(r => t_obj_licencia.f_bol_usuarioEsSuperAdministrador(Convert.ToInt32(r["id"]), p_str_eid));
         }
 
         public bool f_bol_esTecnico(int p_int_idUsuario) { return fp_obj_perfil(p_int_idUsuario).a_bol_esTecnico; }
@@ -218,16 +233,28 @@ namespace renrevan
             p_obj_usuario = new seg_usuario(m_int_idUsuario);
             string t_str_error = fp_str_validarUsuario(p_job_usuario, p_obj_usuario);
             if (t_str_error == "") t_str_error = p_obj_usuario.f_strInsertar(m_str_uid, m_str_eid);
-            return t_str_error == "" ? respuesta.ok + "|" + p_obj_usuario.a_int_id : respuesta.fallo + "|" + t_str_error;
+            return fp_str_respuesta(p_obj_usuario, 0, t_str_error);
         }
 
         /// <summary>Updates user "id" from the columns the JSON holds; returns "ok|id" or "fallo|error".</summary>
         public string f_str_actualizarUsuario(JObject p_job_usuario, out seg_usuario p_obj_usuario)
         {
             p_obj_usuario = new seg_usuario((int?)p_job_usuario["id"] ?? 0, m_int_idUsuario);
+            int t_int_perfilAnterior = p_obj_usuario.a_int_id_perfil;
             string t_str_error = p_obj_usuario.a_int_id == 0 ? "El usuario no existe" : fp_str_validarUsuario(p_job_usuario, p_obj_usuario);
             if (t_str_error == "") t_str_error = p_obj_usuario.f_strActualizar();
-            return t_str_error == "" ? respuesta.ok + "|" + p_obj_usuario.a_int_id : respuesta.fallo + "|" + t_str_error;
+            return fp_str_respuesta(p_obj_usuario, t_int_perfilAnterior, t_str_error);
+        }
+
+        /// <summary>
+        /// "fallo|error" when the user was not saved; else the licence's super-administrator key is
+        /// kept in step with the user's profile, and "ok|id" (or the key's failure).
+        /// </summary>
+        private string fp_str_respuesta(seg_usuario p_obj_usuario, int p_int_perfilAnterior, string p_str_error)
+        {
+            if (p_str_error != "") return respuesta.fallo + "|" + p_str_error;
+            string t_str_clave = FabricaLicencia.f_obj_obtenerLicencia().f_str_actualizarKeySuperAdministrador(p_obj_usuario.a_int_id, p_obj_usuario.a_int_id_perfil, p_int_perfilAnterior, false, m_int_idUsuario);
+            return t_str_clave.StartsWith(respuesta.ok + "|") ? respuesta.ok + "|" + p_obj_usuario.a_int_id : t_str_clave;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ public class UsuarioTests
         string h = cripto.f_str_crearHASH("s3cr3t");
         BaseDatos.Sql($@"insert into seg_perfil (perfil, esTecnico, esCoordinador, esComercial) values ('Super', 0, 0, 0), ('Admin', 0, 0, 0), ('Tecnico', 1, 0, 0), ('Coordinador', 0, 1, 0), ('Comercial', 0, 0, 1)
 GO
-insert into seg_usuario (eid, usuario, nombre, email, clave, id_perfil, accesoActivo, fechaCambioClave_fh, [id_tercero.cliente], [id_tercero.proveedor]) values
+insert into seg_usuario (eid, usuario, nombre, email, clave, id_perfil, active, fechaCambioClave_fh, [id_tercero.cliente], [id_tercero.proveedor]) values
 ('01', 'ana', 'Ana', 'ana@p.co', '{h}', 3, 1, '2020-01-01', null, null), ('01', 'luis', 'Luis', null, '{h}', 1, 0, null, null, null), ('02', 'eva', 'Eva', null, '{h}', 4, 1, null, null, null),
 ('01', 'rosa', 'Rosa', 'rosa@cliente.co', '{h}', 5, 1, null, 7, null), ('01', 'pepe', 'Pepe', null, '{h}', 1, 1, null, null, 8)
 GO
@@ -68,7 +68,6 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
         // super administrator, technician, coordinator, commercial, for users 1 to 5 and one that does not exist
         Assert.Equal(new[] { "0100", "1000", "0010", "0001", "1000", "0000" },
             new[] { 1, 2, 3, 4, 5, 99 }.Select(i => b(u.f_bol_esSuperadministrador(i)) + b(u.f_bol_esTecnico(i)) + b(u.f_bol_esCoordinador(i)) + b(u.f_bol_esComercial(i))));
-        Assert.Equal(1, u.f_int_numerodeSuperAdministradores("01"));   // luis has no access
         Assert.Equal((7, 0, 0), (u.f_int_terceroClienteAutenticado(4, "01"), u.f_int_terceroClienteAutenticado(4, "02"), u.f_int_terceroClienteAutenticado(1, "01")));
         Assert.Equal((8, 0), (u.f_int_terceroProveedorAutenticado(5, "01"), u.f_int_terceroProveedorAutenticado(4, "01")));
     }
@@ -105,17 +104,19 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
     public void UsuariosDesdeJSON()
     {
         IUsuario u = FabricaUsuario.f_obtenerUsuario(1, "01", "lic-01");
-        string r = u.f_str_agregarUsuario(JObject.Parse("{\"usuario\": \"marta\", \"nombre\": \"Marta\", \"clave\": \"m1\", \"id_perfil\": 3, \"accesoActivo\": true}"), out seg_usuario nuevo);
+        string r = u.f_str_agregarUsuario(JObject.Parse("{\"usuario\": \"marta\", \"nombre\": \"Marta\", \"clave\": \"m1\", \"id_perfil\": 1, \"active\": true}"), out seg_usuario nuevo);
         Assert.Equal("ok|" + nuevo.a_int_id, r);
         Assert.True(cripto.f_bol_esIgualTextoHASH("m1", nuevo.a_str_clave));   // kept as its hash
+        Assert.Equal((1, 0), (u.f_int_numerodeSuperAdministradores("01"), u.f_int_numerodeSuperAdministradores("02")));   // in the licence's key
         Assert.Equal("fallo|El usuario MARTA ya existe", u.f_str_agregarUsuario(JObject.Parse("{\"usuario\": \"MARTA\"}"), out _));
         Assert.StartsWith("ok|", FabricaUsuario.f_obtenerUsuario(1, "02", "lic-02").f_str_agregarUsuario(JObject.Parse("{\"usuario\": \"marta\"}"), out _));
         r = u.f_str_agregarUsuario(JObject.Parse("{\"usuario\": \" \", \"nombre\": \"Sin login\"}"), out _);
         Assert.StartsWith("fallo|", r);
         Assert.Contains("usuario", r);
 
-        // an update without password keeps it
-        Assert.Equal("ok|" + nuevo.a_int_id, u.f_str_actualizarUsuario(JObject.Parse("{\"id\": " + nuevo.a_int_id + ", \"nombre\": \"Marta P\", \"email\": \"m@p.co\"}"), out seg_usuario act));
+        // an update without password keeps it; leaving the super administrator's profile takes the user out of the key
+        Assert.Equal("ok|" + nuevo.a_int_id, u.f_str_actualizarUsuario(JObject.Parse("{\"id\": " + nuevo.a_int_id + ", \"nombre\": \"Marta P\", \"email\": \"m@p.co\", \"id_perfil\": 3}"), out seg_usuario act));
+        Assert.Equal(0, u.f_int_numerodeSuperAdministradores("01"));
         DataRow fila = u.f_str_obtener_usuarios("usuario = 'marta'", "id, nombre, email, clave, uid").Rows.Cast<DataRow>().Single();
         Assert.Equal(("Marta P", "m@p.co", "lic-01"), (fila["nombre"], fila["email"], fila["uid"]));
         Assert.True(cripto.f_bol_esIgualTextoHASH("m1", fila["clave"].ToString()));

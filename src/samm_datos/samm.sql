@@ -24,7 +24,7 @@ create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20)
 GO
 create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
 GO
-create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), usuario nvarchar(100) not null default '', clave nvarchar(200), accesoActivo bit default 1, fechaCambioClave_fh datetime, [id_tercero.cliente] int, [id_tercero.proveedor] int, idDispositivo nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1, usuario nvarchar(100) not null default '', clave nvarchar(200), fechaCambioClave_fh datetime, [id_tercero.cliente] int, [id_tercero.proveedor] int, idDispositivo nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
 create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, active bit default 1)
 GO
@@ -88,6 +88,10 @@ GO
 create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario from ort_programacion
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
+GO
+create table gen_empresa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), empresa nvarchar(200) not null, aplicacion nvarchar(50), active bit default 1)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('gen_empresa', 0)
 GO
 insert into gen_tabla (tabla, esmultiempresa) values ('seg_perfil', 0)
 GO

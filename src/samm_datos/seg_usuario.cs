@@ -4,7 +4,7 @@ namespace capadatos.samm_datos
 {
     /// <summary>
     /// Users of the application: login (usuario) and password hash (clave) for a company, profile,
-    /// access, last password change, and the client or supplier behind a portal login.
+    /// access (active), last password change, and the client or supplier behind a portal login.
     /// </summary>
     public class seg_usuario : tablaBase
     {
@@ -13,7 +13,7 @@ namespace capadatos.samm_datos
         public string a_str_usuario;
         public string a_str_clave;
         public int a_int_id_perfil;
-        public bool a_bol_accesoActivo;
+        public bool a_bol_active;
         public System.DateTime a_dat_fechaCambioClave_fh;
         public int a_int_id_tercero_cliente;
         public int a_int_id_tercero_proveedor;
