@@ -42,7 +42,8 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
         Assert.True(e.bln_loginExiste && !e.bln_empresaErronea && e.bln_accesoActivo && e.bln_cambiarClave);
         Assert.Equal((1, 3, "tok"), (e.int_id_usuario, e.int_id_perfil, e.str_token));
         Assert.False(e.bln_licenciaActiva || e.bln_autenticado || e.bln_sesionActiva);
-        Assert.Equal(0, e.int_id_sesion);
+        Assert.Equal((0, false), (e.int_id_sesion, e.bln_maxUsuarios));
+        Assert.StartsWith("La licencia no está activa", e.str_mensaje);
         Assert.Equal(0, seg_sesionUsuario.f_dttseg_sesionUsuarios("", "", "id", "").Rows.Count);
 
         e = u.f_est_validarUsuario("ANA", "S3cr3t", "01", "web1");
@@ -122,6 +123,12 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
         Assert.True(cripto.f_bol_esIgualTextoHASH("m1", fila["clave"].ToString()));
         Assert.Equal("fallo|El usuario no existe", u.f_str_actualizarUsuario(JObject.Parse("{\"id\": 99, \"nombre\": \"X\"}"), out _));
         Assert.StartsWith("fallo|", u.f_str_actualizarUsuario(JObject.Parse("{\"id\": " + nuevo.a_int_id + ", \"usuario\": \"\"}"), out _));
+
+        Assert.Equal("fallo|El correo marta@ no es válido", u.f_str_enviarCorreoUsuario("marta", "marta@"));
+        string bd = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllBytes(bd, new byte[3 * 1048576 / 2]);
+        Assert.Equal(("1.50 MB", "0.00 MB"), (u.f_str_tamanioDB(bd).Result, u.f_str_tamanioDB(bd + ".no").Result));
+        System.IO.File.Delete(bd);
     }
 
     [Fact]
