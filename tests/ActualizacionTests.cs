@@ -7,12 +7,17 @@ using Xunit;
 /// <summary>Release information and the database update; the update API is the licence server, which refuses.</summary>
 public class ActualizacionTests
 {
-    public ActualizacionTests() { BaseDatos.Nueva(); }
+    public ActualizacionTests()
+    {
+        BaseDatos.Nueva();
+        BaseDatos.Sql("insert into seg_usuario (eid, id_perfil, usuario) values ('01', 1, 'super'), ('01', 2, 'tecnico')");
+    }
 
-    private static IActualizacionBD ActualizacionBD(string versionbd = null)
+    /// <summary>The update for user 1 (super-administrator) or 2 (profile 2); versionbd is stored first when given.</summary>
+    private static IActualizacionBD ActualizacionBD(string versionbd = null, int usuario = 1)
     {
         if (versionbd != null) BaseDatos.Sql("insert into gen_config (eid, modulo, config, valor) values ('01', 'general', 'versionbd', '" + versionbd + "')");
-        return FabricaActualizacion.f_obtenerActualizacionBD(1, "01", "LIC-1", Escucha.Url, System.IO.Path.GetTempPath());
+        return FabricaActualizacion.f_obtenerActualizacionBD(usuario, "01", "LIC-1", Escucha.Url, System.IO.Path.GetTempPath());
     }
 
     [Fact]
@@ -40,9 +45,12 @@ public class ActualizacionTests
     [Fact]
     public async System.Threading.Tasks.Task ActualizarBD()
     {
-        IActualizacionBD yaActualizada = ActualizacionBD("C" + capadatos.samm_datos.Aplication.f_str_version());
-        Assert.Equal("C" + capadatos.samm_datos.Aplication.f_str_version(), yaActualizada.m_str_versionBDActual);
-        Assert.Equal((ResultadoActualizacionBD.YaActualizada, "BD ya actualizada"), await yaActualizada.f_dpl_actualizarBD());
+        // A database already at the data layer's version has no script group due; only a super-administrator may update.
+        string version = "C" + capadatos.samm_datos.Aplication.f_str_version();
+        IActualizacionBD bd = ActualizacionBD(version);
+        Assert.Equal(version, bd.m_str_versionBDActual);
+        Assert.Equal((ResultadoActualizacionBD.YaActualizada, "BD ya actualizada"), await bd.f_dpl_actualizarBD());
+        Assert.Equal((ResultadoActualizacionBD.UsuarioNoPermitido, "Usuario no permitido"), await ActualizacionBD(usuario: 2).f_dpl_actualizarBD());
     }
 
     [Fact]
@@ -56,6 +64,8 @@ public class ActualizacionTests
             Assert.Equal((ResultadoActualizacionBD.FalloDescargaScrips, "usuario, token o licencia no permitidos | usuario, token o licencia no permitidos"), await bd.f_dpl_actualizarBD());
             Assert.Equal(new[] { "/api/lic/obtenerScriptsBD/grupo1", "/api/lic/obtenerScriptsBD/grupo2" }, srv.Recibidas.Select(r => r.ruta).OrderBy(r => r));
             Assert.All(srv.Recibidas, r => Assert.Equal("LIC-1", r.headers["licencia"]));
+            Assert.Equal(ResultadoActualizacionBD.UsuarioNoPermitido, (await ActualizacionBD(usuario: 2).f_dpl_actualizarBD()).Item1);
+            Assert.Equal(2, srv.Recibidas.Count);
         }
         // No server at all: the connection error is the reason, and the version stays.
         var (resultado, mensaje) = await ActualizacionBD().f_dpl_actualizarBD();
