@@ -48,7 +48,7 @@ namespace renrevan
 
                 if (resultado == "")
                 {
-                    Correo correo = new Correo(Aplicacion.f_str_sitioWeb, eid);
+                    Correo correo = new Correo(Miscelanea.f_str_sitioWeb(), eid);
 
                     // When e-mail sending is disabled this step is skipped and does not count as a
                     // failure.
@@ -158,7 +158,7 @@ namespace renrevan
             var atributo = FabricaAtributo.f_obj_obtenerAtributo(idUsuarioActual, eid, uid);
             string codigoTipoDocumento = string.Empty;
 
-            var dtt_subtipodocumento = consultaBD.f_dtt_datosXtabla("doc_subtipoDocumento", "id = " + p_int_idSubtipoDocumento.ToString(), "id_tipoDocumento, doc_tipoDocumento_tipoDocumento_codigo tipoDocumento_codigo", eid);
+            var dtt_subtipodocumento = consultaBD.f_dtt_datosXtabla("view_doc_subtipoDocumento", "id = " + p_int_idSubtipoDocumento.ToString(), "id_tipoDocumento, doc_tipoDocumento_tipoDocumento_codigo tipoDocumento_codigo", eid);
             if (dtt_subtipodocumento.Rows.Count > 0)
             {
                 // Turns the type code's "documento_" prefix into "documento." to build the key
@@ -178,7 +178,7 @@ namespace renrevan
 
         }
 
-        private string f_str_agregarHistorico(doc_documento p_obj_documento, int p_int_idEstado, string p_eid, string p_uid, int p_int_idUsuario, string p_str_notas, bool p_bol_comentario)
+        protected string f_str_agregarHistorico(doc_documento p_obj_documento, int p_int_idEstado, string p_eid, string p_uid, int p_int_idUsuario, string p_str_notas, bool p_bol_comentario)
         {
             string msj = "";
             string nota = "";
@@ -218,12 +218,12 @@ namespace renrevan
 
                     if (p_obj_documento.a_int_id_motivoestado > 0)
                     {
-                        motivoEstado = "(" + new doc_motivoestado(p_obj_documento.a_int_id_motivoestado).a_str_motivoestado + ")";
+                        motivoEstado = "(" + new doc_motivoestado(p_obj_documento.a_int_id_motivoestado, p_int_idUsuario).a_str_motivoestado + ")";
                     }
 
                     // The comment title is the state name, followed by the state reason in
                     // parentheses when one is set.
-                    par_ent_comentario.a_str_documentoComentario = new doc_estadoTipoDocumento(p_int_idEstado).a_str_estadoTipoDocumento + motivoEstado;
+                    par_ent_comentario.a_str_documentoComentario = new doc_estadoTipoDocumento(p_int_idEstado, p_int_idUsuario).a_str_estadoTipoDocumento + motivoEstado;
                     par_ent_comentario.a_str_comentario = p_str_notas;
                     msj = par_ent_comentario.f_strInsertar(p_uid, p_eid);
                 }
@@ -319,7 +319,7 @@ namespace renrevan
             return result;
         }
 
-        protected int f_int_estadoInicial(enu_subTipoDocumento p_enu_subtipo)
+        protected int f_int_estadoInicial(enu_subtipoDocumento p_enu_subtipo)
         {
             int subTipoDocumento = (int)p_enu_subtipo;
 
@@ -438,7 +438,7 @@ namespace renrevan
             // reached.
             if (p_int_idTipoDocumento == (int)enu_tipoDocumento.cotizacion)
             {
-                obj_detalle = new doc_documento_cotizacion(p_obj_itemdocumento.a_int_id_documento);
+                obj_detalle = new doc_documento_cotizacion(p_obj_itemdocumento.a_int_id_documento, idUsuarioActual);
                 salidaNegocioConjunto = obj_detalle.a_bol_esAIU;
             }
 
@@ -646,13 +646,13 @@ namespace renrevan
 
             if (dtt_tempario.Rows.Count > 0)
             {
-                l_catalogo = new cat_catalogo(int.Parse(dtt_tempario.Rows[0]["id_catalogo.tempario"].ToString()));
+                l_catalogo = new cat_catalogo(int.Parse(dtt_tempario.Rows[0]["id_catalogo.tempario"].ToString()), idUsuarioActual);
             }
             else {
-                l_catalogo = new cat_catalogo(p_item.a_int_id_catalogo);
+                l_catalogo = new cat_catalogo(p_item.a_int_id_catalogo, idUsuarioActual);
             }
 
-            cat_tipoCatalogo _tipoCatalogo = new cat_tipoCatalogo(l_catalogo.a_int_id_tipoCatalogo());
+            cat_tipoCatalogo _tipoCatalogo = new cat_tipoCatalogo(l_catalogo.a_int_id_tipoCatalogo(), idUsuarioActual);
 
             // Empty planned quantities are filled from the executed quantity only for catalog
             // types that do not affect inventory, and only when quantities may be modified.

@@ -156,5 +156,27 @@ namespace renrevan
             System.Web.HttpRequest t_req = System.Web.HttpContext.Current?.Request;
             return t_req == null ? "" : (t_req.Url.GetLeftPart(UriPartial.Authority) + t_req.ApplicationPath).TrimEnd('/');
         }
+
+        /// <summary>
+        /// The fields of table p_str_tabla (its dotted name) as {"campos": [{columna, requerido}]},
+        /// requerido = 1 for those a record must hold. Each dynamic filter whose key is columna or
+        /// requerido keeps only the fields whose value is the filter's; other keys are left out. No
+        /// table (empty name) gives no fields.
+        /// </summary>
+        public JObject f_job_consultarCampos(string p_str_tabla, List<KeyValuePair<string, string>> p_lst_filtrosDinamicos)
+        {
+            JArray t_jar_campos = new JArray();
+            if (!string.IsNullOrEmpty(p_str_tabla))
+            {
+                DataTable t_dtt = columnas.f_dtt_columnas(p_str_tabla);
+                IEnumerable<DataRow> t_ien_filas = t_dtt.Rows.Cast<DataRow>();
+                foreach (KeyValuePair<string, string> t_kvp in p_lst_filtrosDinamicos ?? new List<KeyValuePair<string, string>>())
+                    if (t_dtt.Columns.Contains(t_kvp.Key))
+                        t_ien_filas = t_ien_filas.Where(r => r[t_kvp.Key].ToString() == t_kvp.Value).ToList();
+                foreach (DataRow t_drw in t_ien_filas)
+                    t_jar_campos.Add(new JObject { ["columna"] = t_drw["columna"].ToString(), ["requerido"] = Convert.ToInt32(t_drw["requerido"]) });
+            }
+            return new JObject { ["campos"] = t_jar_campos };
+        }
     }
 }

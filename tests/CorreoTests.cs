@@ -1,12 +1,8 @@
 using System;
 using System.Data;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net.Mail;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using capadatos.samm_datos;
 using renrevan.Utilitario;
 using Xunit;
@@ -20,21 +16,6 @@ public class CorreoTests
         Assert.Equal("", new gen_config(1) { a_str_modulo = "otros", a_str_config = clave, a_str_valor = valor }.f_strInsertar("licencia", "01"));
     }
 
-    /// <summary>Runs an SMTP receiver (aiosmtpd, port 25) while p_act sends; returns the one message that arrived.</summary>
-    private static string Recibir(Action p_act)
-    {
-        string buzon = Path.Combine(Path.GetTempPath(), "buzon" + Guid.NewGuid().ToString("N"));
-        Process smtp = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox " + buzon) { UseShellExecute = false });
-        try
-        {
-            for (int i = 0; ; i++)
-                try { new TcpClient("127.0.0.1", 25).Close(); break; } catch (SocketException) when (i < 100) { Thread.Sleep(100); }
-            p_act();
-            return File.ReadAllText(Directory.GetFiles(Path.Combine(buzon, "new")).Single());
-        }
-        finally { smtp.Kill(); smtp.WaitForExit(); Directory.Delete(buzon, true); }
-    }
-
     [Fact]
     public void EnviarConPlantilla()
     {
@@ -43,7 +24,7 @@ public class CorreoTests
         MailMessage m = new MailMessage { Subject = "Orden" };
         m.To.Add("cliente@pruebas.co");
         string error = null;
-        string correo = Recibir(() => error = Correo.f_str_enviarEMail(m, "Hola [0], orden [1] <img src='../../images/correo/logo.png'>", new[] { "Ana", "77" }, "01"));
+        string correo = Buzon.Recibir(() => error = Correo.f_str_enviarEMail(m, "Hola [0], orden [1] <img src='../../images/correo/logo.png'>", new[] { "Ana", "77" }, "01"));
         Assert.Equal("", error);
         Assert.Contains("X-RcptTo: cliente@pruebas.co, soporte@pruebas.co", correo);
         Assert.Contains("From: avisos@pruebas.co", correo);

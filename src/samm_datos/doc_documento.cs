@@ -4,8 +4,9 @@ using System.Data;
 namespace capadatos.samm_datos
 {
     /// <summary>
-    /// Service documents: their subtype and current state. The history of their states is
-    /// doc_documento_estadoTipoDocumento.
+    /// Service documents: their subtype and current state, prefix-number (and version), code, the
+    /// document they were made from (id_documento) and the motive of their state. The history of
+    /// their states is doc_documento_estadoTipoDocumento.
     /// </summary>
     public class doc_documento : tablaBase
     {
@@ -13,6 +14,13 @@ namespace capadatos.samm_datos
         public int a_int_id_subtipoDocumento;
         public int a_int_id_tercero_cliente;
         public int a_int_id_tercero_proveedor;
+        public int a_int_id_documento;
+        public int a_int_id_motivoestado;
+        public string a_str_prefijo;
+        public int a_int_documento_numero;
+        public int a_int_version;
+        public string a_str_documento_codigo;
+        public DateTime a_dat_fechaCierre_ff;
 
         public doc_documento(int p_int_idUsuario) : base("doc_documento", p_int_idUsuario) { }
         public doc_documento(int p_int_id, int p_int_idUsuario) : base("doc_documento", p_int_id, p_int_idUsuario) { }
@@ -39,6 +47,37 @@ namespace capadatos.samm_datos
             return Conexion.f_dtt_consultar("select h.id, h.id_estadoTipoDocumento, e.estadoTipoDocumento, e.estadoTipoDocumento_codigo, h.id_motivoestado, m.motivoestado, h.notas, h.fechaModificacion"
                 + " from doc_documento_estadoTipoDocumento h inner join doc_estadoTipoDocumento e on e.id = h.id_estadoTipoDocumento left join doc_motivoestado m on m.id = h.id_motivoestado"
                 + " where h.id_documento = @p0 order by h.id", null, p_int_documento);
+        }
+   
+        /// <summary>
+        /// The documents to send: the active ones of the company of subtype p_str_idSubtipoDocumento in
+        /// state p_str_idEstadoTipoDocumento (both ids), then their active items. Any id that is not a
+        /// number gives no documents.
+        /// </summary>
+        public static DataSet f_dts_documentosEnviar(string p_str_idSubtipoDocumento, string p_str_idEstadoTipoDocumento, string eid, int idUsuarioActual)
+        {
+            int t_int_subtipo, t_int_estado;
+            if (!int.TryParse(p_str_idSubtipoDocumento, out t_int_subtipo) || !int.TryParse(p_str_idEstadoTipoDocumento, out t_int_estado)) t_int_subtipo = t_int_estado = -1;
+            string t_str_documentos = "select id from doc_documento where eid = @p0 and active = 1 and id_subtipoDocumento = @p1 and id_estadoTipoDocumento = @p2";
+            DataSet t_dts = new DataSet();
+            DataTable t_dtt_documentos = Conexion.f_dtt_consultar("select * from doc_documento where id in (" + t_str_documentos + ") order by id", null, eid, t_int_subtipo, t_int_estado);
+            DataTable t_dtt_items = Conexion.f_dtt_consultar("select * from doc_itemDocumento where active = 1 and id_documento in (" + t_str_documentos + ") order by id_documento, id", null, eid, t_int_subtipo, t_int_estado);
+            t_dtt_documentos.TableName = "doc_documento";
+            t_dtt_items.TableName = "doc_itemDocumento";
+            t_dts.Tables.Add(t_dtt_documentos);
+            t_dts.Tables.Add(t_dtt_items);
+            return t_dts;
+        }
+
+        /// <summary>
+        /// The documents of the company to synchronise: each active document whose current state an
+        /// active integration point listens to (syn_puntoIntegracion_estadoTipoDocumento), as
+        /// id_documento, id_puntoIntegracion.
+        /// </summary>
+        public static DataTable f_dtt_documentosASincronizar(string eid)
+        {
+            return Conexion.f_dtt_consultar("select d.id as id_documento, p.id_puntoIntegracion from doc_documento d inner join syn_puntoIntegracion_estadoTipoDocumento p on p.id_estadoTipoDocumento = d.id_estadoTipoDocumento"
+                + " where d.eid = @p0 and p.eid = @p0 and d.active = 1 and p.active = 1 order by d.id, p.id_puntoIntegracion", null, eid);
         }
     }
 }

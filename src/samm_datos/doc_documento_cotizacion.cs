@@ -11,6 +11,10 @@ namespace capadatos.samm_datos
         public int a_int_id_usuario_asesor;
         public string a_str_email;
         public string a_str_documento_codigo;
+        public bool a_bol_esAIU;
+        public double a_dbl_procentajeA;
+        public double a_dbl_procentajeI;
+        public double a_dbl_procentajeU;
 
         public doc_documento_cotizacion(int p_int_idUsuario) : base("doc_documento.cotizacion", p_int_idUsuario) { }
         public doc_documento_cotizacion(int p_int_id, int p_int_idUsuario) : base("doc_documento.cotizacion", p_int_id, p_int_idUsuario) { }

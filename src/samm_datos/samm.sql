@@ -24,9 +24,9 @@ create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20)
 GO
 create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
 GO
-create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200))
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), id_tercero int)
 GO
-create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, active bit default 1)
+create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), active bit default 1)
 GO
 create table doc_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTipoDocumento nvarchar(100) not null, estadoTipoDocumento_codigo nvarchar(10) not null, id_tipoDocumento int not null, orden int, afectainventario bit default 0, active bit default 1)
 GO
@@ -34,14 +34,16 @@ create table doc_estadoTipoDocumento_subtipoDocumento (id int IDENTITY(1,1) PRIM
 GO
 create view view_doc_estadoTipoDocumento_subtipoDocumento as select r.id, r.eid, r.active, r.id_subtipoDocumento, r.id_estadoTipoDocumento, r.[id_estadoTipoDocumento.destino] as id_estadoTipoDocumento_destino,
   d.estadoTipoDocumento as doc_estadoTipoDocumento_destino_estadoTipoDocumento, d.estadoTipoDocumento_codigo as doc_estadoTipoDocumento_destino_estadoTipoDocumento_codigo,
-  d.orden as doc_estadoTipoDocumento_destino_orden, d.afectainventario as doc_estadoTipoDocumento_destino_afectainventario
+  d.orden as doc_estadoTipoDocumento_destino_orden, d.afectainventario as doc_estadoTipoDocumento_destino_afectainventario,
+  o.orden as doc_estadoTipoDocumento_orden, s.id_tipoDocumento as doc_subtipoDocumento_id_tipoDocumento
   from doc_estadoTipoDocumento_subtipoDocumento r inner join doc_estadoTipoDocumento d on d.id = r.[id_estadoTipoDocumento.destino]
+  left join doc_estadoTipoDocumento o on o.id = r.id_estadoTipoDocumento left join doc_subtipoDocumento s on s.id = r.id_subtipoDocumento
 GO
 create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, id_estadoTipoDocumento int not null, active bit default 1)
+create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int)
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -57,7 +59,7 @@ create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(
 GO
 create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int)
 GO
-create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50))
+create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float)
 GO
 create table [doc_documento.entrada] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
 GO
@@ -73,7 +75,7 @@ create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), ui
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int, contacto nvarchar(200), email nvarchar(200), accesoActivo bit)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200))
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int)
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO
@@ -88,4 +90,49 @@ GO
 create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario from ort_programacion
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('doc_tipoDocumento', 0)
+GO
+create table doc_tipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoDocumento nvarchar(100) not null, tipoDocumento_codigo nvarchar(100) not null, esSalida bit default 0)
+GO
+create view view_doc_subtipoDocumento as select s.*, t.tipoDocumento_codigo as doc_tipoDocumento_tipoDocumento_codigo from doc_subtipoDocumento s left join doc_tipoDocumento t on t.id = s.id_tipoDocumento
+GO
+create table doc_prioridadDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), prioridadDocumento nvarchar(100), prioridadDocumento_codigo nvarchar(20) not null, id_tipoDocumento int not null, tiempoRespuesta int, active bit default 1)
+GO
+create table doc_flujoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_subtipoDocumento.origen] int not null, [id_estadoTipoDocumento.origen] int not null, [id_subtipoDocumento.destino] int not null, [id_estadoTipoDocumento.resultado] int, replicarItems bit default 0, active bit default 1)
+GO
+create view view_doc_flujoDocumento as select f.id, f.eid, f.active, f.[id_subtipoDocumento.origen] as id_subtipoDocumento_origen, f.[id_estadoTipoDocumento.origen] as id_estadoTipoDocumento_origen,
+  f.[id_subtipoDocumento.destino] as id_subtipoDocumento_destino, f.[id_estadoTipoDocumento.resultado] as id_estadoTipoDocumento_resultado, f.replicarItems,
+  o.id_tipoDocumento as doc_subtipoDocumento_origen_id_tipoDocumento, d.id_tipoDocumento as doc_subtipoDocumento_destino_id_tipoDocumento
+  from doc_flujoDocumento f left join doc_subtipoDocumento o on o.id = f.[id_subtipoDocumento.origen] left join doc_subtipoDocumento d on d.id = f.[id_subtipoDocumento.destino]
+GO
+create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1)
+GO
+create table cat_tipoCatalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoCatalogo nvarchar(100), afectaInventario bit default 0)
+GO
+create table gen_bodega (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), bodega nvarchar(100), bodega_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table doc_centroCosto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), centroCosto nvarchar(100), centroCosto_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table gen_incoterm (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), incoterm nvarchar(100), incoterm_codigo nvarchar(20) not null, active bit default 1)
+GO
+create table doc_itemDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_catalogo int, itemDocumento nvarchar(300), itemDocumento_codigo nvarchar(100),
+  id_bodega int, id_centroCosto int, id_incoterm int, detalle nvarchar(max), id_itemDocumento int, [id_itemDocumento.superior] int, costear bit default 0, esUrgente bit default 0,
+  cantAuxiliar float, cantidadPlaneado float, cantidadEjecutado float, costoPlaneado float, costoEjecutado float, valorUnitarioPlaneado float, valorUnitarioEjecutado float,
+  porcdto float, porciva float, dtoPlaneado float, dtoEjecutado float, ivaPlaneado float, ivaEjecutado float, subtotalPlaneado float, subtotalEjecutado float, totalPlaneado float, totalEjecutado float,
+  porcentajeCliente float, porcentajeDistribuidor float, porcentajeFabricante float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table doc_documento_catalogo_tempario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_itemDocumento int not null, [id_catalogo.tempario] int not null)
+GO
+create table cat_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), atributo nvarchar(200) not null, atributo_codigo nvarchar(50), id_subtipoDocumento int, requerido bit default 0, active bit default 1)
+GO
+create table doc_documentoAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_atributo int not null, id_opcionAtributo int, documentoAtributo nvarchar(max))
+GO
+create table doc_subtipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100) not null, id_perfil int not null, id_subtipoDocumento int not null, active bit default 1)
+GO
+create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO

@@ -34,5 +34,87 @@ namespace samm_logica
             DataTable t_dtt_estado = tablaBase.f_dtt_consultar("doc_estadoTipoDocumento", "id_tipoDocumento = @p0 and estadoTipoDocumento_codigo = @p1", "id", "id", eid, p_int_idTipoDocumento, p_str_codigo);
             return t_dtt_estado.Rows.Count > 0 ? Convert.ToInt32(t_dtt_estado.Rows[0]["id"]) : 0;
         }
+   
+        /// <summary>
+        /// Saves an item: updates it when it has an id, else inserts it for the company. With
+        /// p_bol_calcularTotales its planned and executed figures are worked out first from quantity,
+        /// unit value, discount and VAT percentages: subtotal = quantity x unit value less the
+        /// discount, VAT on that subtotal, total = subtotal + VAT. Returns "" or the error text.
+        /// </summary>
+        public static string f_str_guardarItemDocumento(ref doc_itemDocumento p_obj_item, bool p_bol_calcularTotales, string p_str_uid, string p_str_eid, int p_int_idUsuario)
+        {
+            if (p_bol_calcularTotales)
+            {
+                doc_itemDocumento t_obj_item = p_obj_item;
+                t_obj_item.a_dbl_dtoPlaneado = t_obj_item.a_dbl_cantidadPlaneado * t_obj_item.a_dbl_valorUnitarioPlaneado * t_obj_item.a_dbl_porcdto / 100;
+                t_obj_item.a_dbl_subtotalPlaneado = t_obj_item.a_dbl_cantidadPlaneado * t_obj_item.a_dbl_valorUnitarioPlaneado - t_obj_item.a_dbl_dtoPlaneado;
+                t_obj_item.a_dbl_ivaPlaneado = t_obj_item.a_dbl_subtotalPlaneado * t_obj_item.a_dbl_porciva / 100;
+                t_obj_item.a_dbl_totalPlaneado = t_obj_item.a_dbl_subtotalPlaneado + t_obj_item.a_dbl_ivaPlaneado;
+                t_obj_item.a_dbl_dtoEjecutado = t_obj_item.a_dbl_cantidadEjecutado * t_obj_item.a_dbl_valorUnitarioEjecutado * t_obj_item.a_dbl_porcdto / 100;
+                t_obj_item.a_dbl_subtotalEjecutado = t_obj_item.a_dbl_cantidadEjecutado * t_obj_item.a_dbl_valorUnitarioEjecutado - t_obj_item.a_dbl_dtoEjecutado;
+                t_obj_item.a_dbl_ivaEjecutado = t_obj_item.a_dbl_subtotalEjecutado * t_obj_item.a_dbl_porciva / 100;
+                t_obj_item.a_dbl_totalEjecutado = t_obj_item.a_dbl_subtotalEjecutado + t_obj_item.a_dbl_ivaEjecutado;
+            }
+            return p_obj_item.a_int_id > 0 ? p_obj_item.f_strActualizar() : p_obj_item.f_strInsertar(p_str_uid, p_str_eid);
+        }
+
+        /// <summary>
+        /// For a document made from another one (its id_documento), applies the flow from the origin's
+        /// subtype and state to the document's subtype: the origin moves to the flow's resulting state
+        /// (recorded in its history with p_str_notas, under p_str_eidOrigen) and, when the flow
+        /// replicates items, the origin's active items are copied into the document (under
+        /// p_str_eidItems), each copy pointing at its original through id_itemDocumento and at the
+        /// copy of its parent item. p_obj_documento is the table object of any kind of document (its
+        /// id is the document's); the flows are those of company p_str_eid. Returns "" (also for a
+        /// document made from none), "error_flujoDocumento" when no flow fits, or the error text.
+        /// </summary>
+        public static string f_str_cambiarEstadoDocumentoyReplicarItems(tablaBase p_obj_documento, string p_str_eid, string p_str_eidOrigen, string p_str_eidItems, string p_str_uid, int p_int_idUsuario, string p_str_notas = null)
+        {
+            doc_documento t_obj_documento = new doc_documento(p_obj_documento.a_int_id, p_int_idUsuario);
+            if (t_obj_documento.a_int_id == 0) return "No existe el documento " + p_obj_documento.a_int_id;
+            if (t_obj_documento.a_int_id_documento == 0) return "";
+            doc_documento t_obj_origen = new doc_documento(t_obj_documento.a_int_id_documento, p_int_idUsuario);
+            DataTable t_dtt_flujo = tablaBase.f_dtt_consultar("view_doc_flujoDocumento", "active = 1 and id_subtipoDocumento_origen = @p0 and id_estadoTipoDocumento_origen = @p1 and id_subtipoDocumento_destino = @p2",
+                "id", "id", p_str_eid, t_obj_origen.a_int_id_subtipoDocumento, t_obj_origen.a_int_id_estadoTipoDocumento, t_obj_documento.a_int_id_subtipoDocumento);
+            if (t_obj_origen.a_int_id == 0 || t_dtt_flujo.Rows.Count == 0) return "error_flujoDocumento";
+            doc_flujoDocumento t_obj_flujo = new doc_flujoDocumento(Convert.ToInt32(t_dtt_flujo.Rows[0]["id"]), p_int_idUsuario);
+
+            string t_str_error = "";
+            if (t_obj_flujo.a_int_id_estadoTipoDocumento_resultado > 0 && t_obj_flujo.a_int_id_estadoTipoDocumento_resultado != t_obj_origen.a_int_id_estadoTipoDocumento)
+            {
+                t_obj_origen.a_int_id_estadoTipoDocumento = t_obj_flujo.a_int_id_estadoTipoDocumento_resultado;
+                t_obj_origen.a_int_id_motivoestado = 0;
+                t_str_error = t_obj_origen.f_strActualizar();
+                if (t_str_error != "") return t_str_error;
+                string t_str_notas = p_str_notas ?? "";
+                doc_documento_estadoTipoDocumento t_obj_historico = new doc_documento_estadoTipoDocumento(p_int_idUsuario)
+                {
+                    a_int_id_documento = t_obj_origen.a_int_id,
+                    a_int_id_estadoTipoDocumento = t_obj_origen.a_int_id_estadoTipoDocumento,
+                    a_str_notas = t_str_notas.Length > 200 ? t_str_notas.Substring(0, 200) : t_str_notas
+                };
+                t_str_error = t_obj_historico.f_strInsertar(p_str_uid, p_str_eidOrigen);
+                if (t_str_error != "") return t_str_error;
+            }
+
+            if (t_obj_flujo.a_bol_replicarItems)
+            {
+                Dictionary<int, int> t_dic_copias = new Dictionary<int, int>();
+                foreach (DataRow t_drw in doc_itemDocumento.f_dttdoc_itemDocumentos("active = 1 and id_documento = " + t_obj_origen.a_int_id, "id", "id", "").Rows)
+                {
+                    doc_itemDocumento t_obj_item = new doc_itemDocumento(Convert.ToInt32(t_drw["id"]), p_int_idUsuario);
+                    int t_int_original = t_obj_item.a_int_id;
+                    t_obj_item.a_int_id = 0;
+                    t_obj_item.a_int_id_documento = t_obj_documento.a_int_id;
+                    t_obj_item.a_int_id_itemDocumento = t_int_original;
+                    int t_int_superior;
+                    if (t_dic_copias.TryGetValue(t_obj_item.a_int_id_itemDocumento_superior, out t_int_superior)) t_obj_item.a_int_id_itemDocumento_superior = t_int_superior;
+                    t_str_error = t_obj_item.f_strInsertar(p_str_uid, p_str_eidItems);
+                    if (t_str_error != "") return t_str_error;
+                    t_dic_copias[t_int_original] = t_obj_item.a_int_id;
+                }
+            }
+            return "";
+        }
     }
 }

@@ -1,0 +1,44 @@
+using System;
+using System.Collections;
+using System.Data;
+using capadatos.samm_datos;
+
+namespace renrevan
+{
+    /// <summary>
+    /// Cost centres by their code.
+    /// </summary>
+    class CentroCosto : InterpreteId
+    {
+        private string eid;
+        private int id_usuarioActual;
+
+        public CentroCosto(int idUsuarioActual, string eid)
+        {
+            this.eid = eid;
+            this.id_usuarioActual = idUsuarioActual;
+        }
+
+        /// <summary>The id of the company's cost centre with code centroCosto_codigo identificador; 0 when there is none.</summary>
+        public int f_int_obtenerID(string identificador)
+        {
+            DataTable t_dtt = tablaBase.f_dtt_consultar("doc_centroCosto", "centroCosto_codigo = @p0", "id", "top 1 id", eid, identificador ?? "");
+            return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
+        }
+
+        public ArrayList f_lis_obtenerID(ArrayList p_lis_identificador)
+        {
+            throw new NotImplementedException();
+        }
+
+        public ArrayList f_lis_obtenerIdentificador(ArrayList p_lis_id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string f_str_obtenerIdentificador(int ID)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

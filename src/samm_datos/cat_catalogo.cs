@@ -1,0 +1,22 @@
+namespace capadatos.samm_datos
+{
+    /// <summary>
+    /// The catalogue: equipment, spare parts, activities, tempario, products and others (its
+    /// type, enu_tipoCatalogo).
+    /// </summary>
+    public class cat_catalogo : tablaBase
+    {
+        public string a_str_catalogo;
+        public string a_str_catalogo_codigo;
+
+        public cat_catalogo(int p_int_idUsuario) : base("cat_catalogo", p_int_idUsuario) { }
+        public cat_catalogo(int p_int_id, int p_int_idUsuario) : base("cat_catalogo", p_int_id, p_int_idUsuario) { }
+
+        /// <summary>The catalogue type (enu_tipoCatalogo) of the entry; 0 when it has none.</summary>
+        public int a_int_id_tipoCatalogo()
+        {
+            object t_obj_tipo = Conexion.f_obj_escalar("select id_tipoCatalogo from cat_catalogo where id = @p0", null, a_int_id);
+            return t_obj_tipo == null || t_obj_tipo == System.DBNull.Value ? 0 : System.Convert.ToInt32(t_obj_tipo);
+        }
+    }
+}
