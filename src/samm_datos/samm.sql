@@ -24,7 +24,7 @@ create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20)
 GO
 create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
 GO
-create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), id_tercero int)
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1, id_tercero int)
 GO
 create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), active bit default 1)
 GO
@@ -73,7 +73,7 @@ create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as d
 GO
 create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200))
 GO
-create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int, contacto nvarchar(200), email nvarchar(200), accesoActivo bit)
+create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
 create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int)
 GO
@@ -90,6 +90,12 @@ GO
 create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario from ort_programacion
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
+GO
+create table gen_empresa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), empresa nvarchar(200) not null, aplicacion nvarchar(50), active bit default 1)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('gen_empresa', 0)
+GO
+create table ter_cargoContacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), cargoContacto nvarchar(100) not null, active bit default 1)
 GO
 insert into gen_tabla (tabla, esmultiempresa) values ('doc_tipoDocumento', 0)
 GO
