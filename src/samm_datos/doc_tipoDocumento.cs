@@ -1,8 +1,8 @@
 namespace capadatos.samm_datos
 {
     /// <summary>
-    /// Document types (enu_tipoDocumento): their code, the name of their table class, and
-    /// whether they take goods out of stock.
+    /// Document types (enu_tipoDocumento): their code (the name of their table class, e.g.
+    /// doc_documento_ot) and whether they take goods out of stock.
     /// </summary>
     public class doc_tipoDocumento : tablaBase
     {
