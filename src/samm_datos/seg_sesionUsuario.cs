@@ -27,5 +27,18 @@ namespace capadatos.samm_datos
         {
             return f_dtt_consultar("seg_sesionUsuario", "active = 1 and fechaInicio_fh < @p0", "id", "id", "", p_dat_limite);
         }
+
+        /// <summary>The open sessions of a user in the company, newest first (columns id, sesion).</summary>
+        public static DataTable f_dtt_sesionesAbiertasXusuario(int p_int_idUsuario, string p_str_eid)
+        {
+            return f_dtt_consultar("seg_sesionUsuario", "active = 1 and id_usuario = @p0", "id desc", "id, sesion", p_str_eid, p_int_idUsuario);
+        }
+
+        /// <summary>Deletes the closed sessions of the company (of every company when eid is empty); returns how many.</summary>
+        public static int f_int_eliminarCerradas(string p_str_eid)
+        {
+            if (string.IsNullOrEmpty(p_str_eid)) return Conexion.f_int_ejecutar("delete from seg_sesionUsuario where active = 0", null);
+            return Conexion.f_int_ejecutar("delete from seg_sesionUsuario where active = 0 and eid = @p0", null, p_str_eid);
+        }
     }
 }
