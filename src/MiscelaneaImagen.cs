@@ -41,9 +41,9 @@ namespace renrevan
             // pixel.
             if (p_bol_amplired)
             {
-                for (int i = 0; i < l_bmp_nuevo.Width - 1; i++)
+                for (int i = 0; i < l_bmp_nuevo.Width; i++)
                 {
-                    for (int j = 0; j < l_bmp_nuevo.Height - 1; j++)
+                    for (int j = 0; j < l_bmp_nuevo.Height; j++)
                     {
                         l_int_x1 = (int)Math.Floor(i * l_dbl_escalaX);
                         l_int_y1 = (int)Math.Floor(j * l_dbl_escalaY);
@@ -95,9 +95,9 @@ namespace renrevan
             }
             else
             {
-                for (int i = 0; i < l_bmp_nuevo.Width - 1; i++)
+                for (int i = 0; i < l_bmp_nuevo.Width; i++)
                 {
-                    for (int j = 0; j < l_bmp_nuevo.Height - 1; j++)
+                    for (int j = 0; j < l_bmp_nuevo.Height; j++)
                     {
                         l_bmp_nuevo.SetPixel(i, j, p_bmp_viejo.GetPixel((int)Math.Floor(i * l_dbl_escalaX), (int)Math.Floor(j * l_dbl_escalaY)));
 

@@ -12,3 +12,5 @@ create table gen_error (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid 
 GO
 create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), modulo nvarchar(50) not null, config nvarchar(100) not null, valor nvarchar(max), descripcion nvarchar(200), idObjeto int, id_usuarioModifico int, fechaModificacion datetime)
 GO
+alter table gen_config add active bit not null default 1
+GO

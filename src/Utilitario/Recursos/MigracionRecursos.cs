@@ -7,7 +7,7 @@ using System.IO;
 using System.Reflection;
 using System.Resources;
 using System.Web;
-using capadatos.fenvovel_datos;
+using capadatos.samm_datos;
 using renrevan.Modelos.Utilitario;
 
 namespace renrevan.Utilitario.Recursos

@@ -1,4 +1,4 @@
-using capadatos.fenvovel_datos;
+using capadatos.samm_datos;
 using renrevan.Modelos.Utilitario;
 using System;
 using System.Collections;
