@@ -414,9 +414,10 @@ namespace renrevan
 
                 DateTime t_dat_fechaCorte = p_obj_configContrato.a_dat_fecha_ff;
 
-                // DayOfWeek numbers Sunday as 0, while f_int_obtenerDia gives Domingo 7, so a
-                // Sunday plan never matches here. After seven unmatched checks the date has moved
-                // exactly one week and keeps its weekday.
+                // Domingo arrives as 7, but DayOfWeek uses 0 for Sunday, so 7 is mapped to 0, as in
+                // f_obtenerFechasMensuales. A day outside 0-6 never matches: after seven unmatched
+                // checks the date has moved exactly one week and keeps its weekday.
+                if (p_obj_configContrato.a_int_dia == 7) p_obj_configContrato.a_int_dia = 0;
                 for (int i = 1; i <= 7; i++) { if (t_dat_fechaCorte.DayOfWeek == (DayOfWeek)p_obj_configContrato.a_int_dia) { i = 8; } else { t_dat_fechaCorte = t_dat_fechaCorte.AddDays(1); } }
 
                 DateTime t_dat_fechaFinContrato = DateTime.Parse(p_dtr_contrato["fechaFin_ff"].ToString());
@@ -433,7 +434,7 @@ namespace renrevan
                     {
                         // The shift to a usable day is applied per visit. The unshifted date
                         // drives the next step, so shifts do not accumulate.
-                        t_dtaV_listadoFechas.Add(samm_logica.Contrato.f_dat_fechaHabil(t_dat_fechaCorte, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
+                        t_dtaV_listadoFechas.Add(f_dat_fechaHabil(t_dat_fechaCorte, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
                     }
                     // Example: cadaN 2 gives 14 days between visits.
                     t_dat_fechaCorte = t_dat_fechaCorte.AddDays(7 * p_obj_configContrato.a_dbl_cadaN);
@@ -502,7 +503,7 @@ namespace renrevan
                     {
                         if (!f_bol_fechaOtasignada(t_dat_fechaCorte, t_dtt_corrimientoVisitaFija, t_dtt_visitaFija))
                         {
-                            t_dtaV_listadoFechas.Add(samm_logica.Contrato.f_dat_fechaHabil(t_dat_fechaCorte, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
+                            t_dtaV_listadoFechas.Add(f_dat_fechaHabil(t_dat_fechaCorte, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
                         }
 
                         // A whole cadaN moves by calendar months. A fractional one moves by days
@@ -561,7 +562,7 @@ namespace renrevan
                                 // date is at or before it.
                                 if (t_dat_fecha < t_dat_fechaFinal && !this.f_bol_fechaOtasignada(t_dat_fecha, t_dtt_corrimientoVisitaFija, t_dtt_visitaFija))
                                 {
-                                    t_dtaV_listadoFechas.Add(samm_logica.Contrato.f_dat_fechaHabil(t_dat_fecha, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
+                                    t_dtaV_listadoFechas.Add(f_dat_fechaHabil(t_dat_fecha, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
                                 }
 
 
@@ -607,7 +608,7 @@ namespace renrevan
 
                                 if (t_dat_fecha < t_dat_fechaFinal && !this.f_bol_fechaOtasignada(t_dat_fecha, t_dtt_corrimientoVisitaFija, t_dtt_visitaFija))
                                 {
-                                    t_dtaV_listadoFechas.Add(samm_logica.Contrato.f_dat_fechaHabil(t_dat_fecha, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
+                                    t_dtaV_listadoFechas.Add(f_dat_fechaHabil(t_dat_fecha, p_obj_configContrato.a_int_diaHabil, this.a_str_diasDisponibles));
                                 }
 
                                 if ((int)p_obj_configContrato.a_dbl_cadaN == p_obj_configContrato.a_dbl_cadaN) t_dat_fecha = t_dat_fecha.AddMonths(int.Parse(p_obj_configContrato.a_dbl_cadaN.ToString()));
@@ -2530,8 +2531,36 @@ namespace renrevan
 
 
 
+        /// <summary>
+        /// A projected date is taken when a visit that holds a work order is on that day, or was
+        /// on it before a shift (its fechaOriginal_ff in the shifts). With no visits nothing is
+        /// taken.
+        /// </summary>
         private bool f_bol_fechaOtasignada(DateTime p_dat_fecha, DataTable p_dtt_corrimientos, DataTable p_dtt_visitas)
         {
+            if (p_dtt_visitas == null)
+            {
+                return false;
+            }
+
+            foreach (DataRow t_dtr_visita in p_dtt_visitas.Rows)
+            {
+                if (t_dtr_visita["id_documento.ot"] == DBNull.Value || Conversions.ToInteger(t_dtr_visita["id_documento.ot"]) <= 0)
+                {
+                    continue;
+                }
+
+                if (Conversions.ToDate(t_dtr_visita["fecha_ff"]).Date == p_dat_fecha.Date)
+                {
+                    return true;
+                }
+
+                if (p_dtt_corrimientos != null && p_dtt_corrimientos.Select("id_visitaFija = " + Conversions.ToString(t_dtr_visita["id"])).Any(t_dtr_corrimiento => Conversions.ToDate(t_dtr_corrimiento["fechaOriginal_ff"]).Date == p_dat_fecha.Date))
+                {
+                    return true;
+                }
+            }
+
             return false;
         }
 

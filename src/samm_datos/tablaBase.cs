@@ -19,6 +19,8 @@ namespace capadatos.samm_datos
     {
         private static readonly ConcurrentDictionary<string, HashSet<string>> m_dic_columnas = new ConcurrentDictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
 
+        private static readonly ConcurrentDictionary<string, string> m_dic_origen = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
         private readonly string m_str_tabla;
         protected int m_int_idUsuario;
         private string m_str_eid = "";
@@ -158,7 +160,20 @@ namespace capadatos.samm_datos
         }
 
         /// <summary>
-        /// The query of every table class: select campos (all when empty) from the table where the
+        /// What a query of the table reads: the view view_tabla when the schema has one (the table's
+        /// columns plus the denormalised ones, such as equ_equipo_horometroActual), else the table.
+        /// </summary>
+        private static string fp_str_origen(string p_str_tabla)
+        {
+            return m_dic_origen.GetOrAdd(p_str_tabla, t =>
+            {
+                try { Conexion.f_dtt_consultar("select * from [view_" + t + "] where 1 = 0", null); return "view_" + t; }
+                catch (DbException) { return t; }
+            });
+        }
+
+        /// <summary>
+        /// The query of every table class: select campos (all when empty) from the table (or its view) where the
         /// company condition, when eid is given and the table is per company, goes before (filtro),
         /// then order by orden. filtro, orden and campos are SQL texts of the caller; a filter of the
         /// data layer's own refers to its values as @p0, @p1, ...
@@ -173,7 +188,7 @@ namespace capadatos.samm_datos
                 t_lst_valores.Add(p_str_eid);
             }
             if (!string.IsNullOrWhiteSpace(p_str_filtro)) t_lst_condiciones.Add("(" + p_str_filtro + ")");
-            string t_str_sql = "select " + (string.IsNullOrWhiteSpace(p_str_campos) ? "*" : p_str_campos) + " from [" + p_str_tabla + "]"
+            string t_str_sql = "select " + (string.IsNullOrWhiteSpace(p_str_campos) ? "*" : p_str_campos) + " from [" + fp_str_origen(p_str_tabla) + "]"
                 + (t_lst_condiciones.Count > 0 ? " where " + string.Join(" and ", t_lst_condiciones) : "")
                 + (string.IsNullOrWhiteSpace(p_str_orden) ? "" : " order by " + p_str_orden);
             return Conexion.f_dtt_consultar(t_str_sql, null, t_lst_valores.ToArray());
