@@ -23,7 +23,7 @@ namespace stubs
 
         /// <summary>
         /// Turns the T-SQL forms the project uses into SQLite's: select top n, getdate(), len(,
-        /// isnull(, SCOPE_IDENTITY(), CONVERT(VARCHAR(n),col,120), [dbo]., and in table
+        /// isnull(, YEAR(col), SCOPE_IDENTITY(), CONVERT(VARCHAR(n),col,120), [dbo]., and in table
         /// definitions int IDENTITY(1,1) PRIMARY KEY, nvarchar(max) and SQL Server's case-insensitive
         /// text comparison.
         /// </summary>
@@ -35,6 +35,7 @@ namespace stubs
             sql = Regex.Replace(sql, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\blen\s*\(", "length(", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bYEAR\s*\(\s*([^()]+?)\s*\)", "cast(strftime('%Y', $1) as integer)", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bCONVERT\s*\(\s*n?varchar\s*\(\s*(\d+)\s*\)\s*,\s*([^,()]+?)\s*,\s*120\s*\)", "substr($2,1,$1)", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bn?varchar\s*\(\s*max\s*\)", "text COLLATE NOCASE", RegexOptions.IgnoreCase);
