@@ -102,6 +102,8 @@ insert into gen_diaFestivo (eid, fecha_ff) values ('01', '2025-02-17')");
     [Fact]
     public async Task ProyectarVisitasPeriodicas_SemanalEnDomingoYMensualSinFestivos()
     {
+        string carpetaLog = System.IO.Path.Combine("plantillas", "logs", "f_insertarVisitasPeriodicasMasivamente");
+        if (System.IO.Directory.Exists(carpetaLog)) System.IO.Directory.Delete(carpetaLog, true);
         Contrato c = new Contrato(Eid, "licencia", 1);
         List<LogProyeccionVisitasPeriodicas> log = await c.f_proyectarVisitasPeriodicas(new List<ProyectarVisitaPeriodicaModelo>
         {
@@ -113,6 +115,9 @@ insert into gen_diaFestivo (eid, fecha_ff) values ('01', '2025-02-17')");
         Assert.Equal((4, "No existe el equipo con equipo_serial [S9]"), (e.posicion, e.mensaje));
 
         for (int i = 0; i < 100 && tablas.f_dtt_ejecutarcomando("select id from cnt_visitaFija").Rows.Count < 9; i++) await Task.Delay(100);
+        for (int i = 0; i < 50 && !(System.IO.Directory.Exists(carpetaLog) && System.IO.Directory.GetFiles(carpetaLog).Length > 0); i++) await Task.Delay(100);
+        await Task.Delay(200);
+        Assert.Contains("id_visita = ", System.IO.File.ReadAllText(Assert.Single(System.IO.Directory.GetFiles(carpetaLog))));
         // Sundays (Domingo is 7) on the calendar; third Mondays, the holiday moved to Tuesday.
         Assert.Equal(new[] { "03-02/11/0", "03-09/11/0", "03-16/11/0", "03-23/11/0", "03-30/11/0" }, Visitas("esPorTrabajo = 0 and id_contratoEquipo = (select id from cnt_contratoEquipo where id_equipo = 2)"));
         Assert.Equal(new[] { "01-20/11/0", "02-18/11/0", "03-17/11/0", "04-21/11/0" }, Visitas("esPorTrabajo = 0 and id_contratoEquipo = (select id from cnt_contratoEquipo where id_equipo = 3)"));

@@ -19,9 +19,10 @@ namespace capadatos.samm_datos
         public cnt_contratoEquipo(int p_int_idUsuario) : base("cnt_contratoEquipo", p_int_idUsuario) { }
         public cnt_contratoEquipo(int p_int_id, int p_int_idUsuario) : base("cnt_contratoEquipo", p_int_id, p_int_idUsuario) { }
 
+        /// <summary>Reads view_cnt_contratoEquipo: the row's columns plus the denormalised ones.</summary>
         public static DataTable f_dttcnt_contratoEquipos(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
         {
-            return f_dtt_consultar("cnt_contratoEquipo", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
+            return f_dtt_consultar("view_cnt_contratoEquipo", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
         }
     }
 }

@@ -23,9 +23,10 @@ namespace capadatos.samm_datos
         public cnt_visitaFija(int p_int_idUsuario) : base("cnt_visitaFija", p_int_idUsuario) { }
         public cnt_visitaFija(int p_int_id, int p_int_idUsuario) : base("cnt_visitaFija", p_int_id, p_int_idUsuario) { }
 
+        /// <summary>Reads view_cnt_visitafija: the row's columns plus the denormalised ones.</summary>
         public static DataTable f_dttcnt_visitaFijas(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
         {
-            return f_dtt_consultar("cnt_visitaFija", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
+            return f_dtt_consultar("view_cnt_visitafija", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
         }
 
         /// <summary>

@@ -10,7 +10,88 @@ insert into gen_tabla (tabla, esmultiempresa) values ('gen_error', 0)
 GO
 create table gen_error (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), error nvarchar(max), codigo nvarchar(50), seguimiento nvarchar(max), version nvarchar(50), cliente nvarchar(100), id_usuario int, fecha_fh datetime)
 GO
-create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), modulo nvarchar(50) not null, config nvarchar(100) not null, valor nvarchar(max), descripcion nvarchar(200), idObjeto int, id_usuarioModifico int, fechaModificacion datetime)
+create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), modulo nvarchar(50) not null, config nvarchar(100) not null, valor nvarchar(max), descripcion nvarchar(200), idObjeto int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table seg_registroPeticion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int, urlServicio nvarchar(500), modulo nvarchar(100), aplicacion nvarchar(100), peticion nvarchar(max), fechaPeticion_fh datetime, esExitosa bit, mensajeRespuesta nvarchar(max), resEnArchivo bit, codigo nvarchar(100), fechaRespuesta_fh datetime)
+GO
+create table gen_moneda (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), abreviatura nvarchar(10) not null, cambio float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table cat_sistema (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistema nvarchar(100) not null, sistema_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table equ_equipo_sistema (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_equipo int not null, id_sistema int not null, active bit default 1)
+GO
+create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), listaPrecio nvarchar(100) not null, listaPrecio_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
+GO
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1)
+GO
+create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, active bit default 1)
+GO
+create table doc_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTipoDocumento nvarchar(100) not null, estadoTipoDocumento_codigo nvarchar(10) not null, id_tipoDocumento int not null, orden int, afectainventario bit default 0, active bit default 1)
+GO
+create table doc_estadoTipoDocumento_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int not null, [id_estadoTipoDocumento.destino] int not null, active bit default 1)
+GO
+create view view_doc_estadoTipoDocumento_subtipoDocumento as select r.id, r.eid, r.active, r.id_subtipoDocumento, r.id_estadoTipoDocumento, r.[id_estadoTipoDocumento.destino] as id_estadoTipoDocumento_destino,
+  d.estadoTipoDocumento as doc_estadoTipoDocumento_destino_estadoTipoDocumento, d.estadoTipoDocumento_codigo as doc_estadoTipoDocumento_destino_estadoTipoDocumento_codigo,
+  d.orden as doc_estadoTipoDocumento_destino_orden, d.afectainventario as doc_estadoTipoDocumento_destino_afectainventario
+  from doc_estadoTipoDocumento_subtipoDocumento r inner join doc_estadoTipoDocumento d on d.id = r.[id_estadoTipoDocumento.destino]
+GO
+create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int)
+GO
+create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table doc_tipoPendiente (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoPendiente nvarchar(100) not null, active bit default 1)
+GO
+create table gen_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100) not null, idObjeto int not null, archivo nvarchar(300) not null, archivo_codigo nvarchar(100), descripcion nvarchar(max), esPrincipal bit not null, ruta nvarchar(max), tamano int)
+GO
+create table gen_envioCorreo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_estadoTipodocumento int, estrategia int, active bit)
+GO
+create table [doc_documento.solicitud] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), documento_codigo nvarchar(50))
+GO
+create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50))
+GO
+create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int)
+GO
+create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50))
+GO
+create table [doc_documento.entrada] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
+GO
+create table [doc_documento.salida] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
+GO
+create view view_doc_documento_solicitud as select t.*, t.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t
+GO
+create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
+GO
+create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
+GO
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_nit nvarchar(30))
+GO
+create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int, contacto nvarchar(200), email nvarchar(200), accesoActivo bit)
+GO
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200))
+GO
+create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
+GO
+create view view_doc_documento_contacto as select id, eid, id_documento, id_contacto from doc_documento_contacto
+GO
+create table ter_contacto_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_contacto int, id_sucursal int)
+GO
+create view view_ter_contacto_sucursal as select id, eid, id_contacto, id_sucursal from ter_contacto_sucursal
+GO
+create table ort_programacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.ot] int, id_usuario int, id_tipoProgramacion int, id_reporteTecnico int, desde_fh datetime)
+GO
+create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario, id_tipoProgramacion, id_reporteTecnico, desde_fh from ort_programacion
+GO
+create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
+GO
+create table gen_empresa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), empresa nvarchar(200) not null, aplicacion nvarchar(50), active bit default 1)
+GO
+insert into gen_tabla (tabla, esmultiempresa) values ('gen_empresa', 0)
 GO
 -- Contracts and their periodic maintenance visits (Contrato)
 create table cnt_contrato (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), numero nvarchar(50) not null, fechaInicio_ff date not null, fechaFin_ff date not null, active bit default 1)
@@ -41,11 +122,7 @@ create table equ_equipo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid
 GO
 create table equ_trazabilidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_equipo int not null, id_tipoTrazabilidad int, fecha_ff date, horometro float, active bit default 1)
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero_nit nvarchar(30))
-GO
 create table gen_diaFestivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_ff date not null, active bit default 1)
-GO
-create table ort_programacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.ot] int, id_tipoProgramacion int, id_reporteTecnico int, desde_fh datetime)
 GO
 create view view_equ_equipo as select e.*, s.activo as equ_estadoEquipo_activo from equ_equipo e left join equ_estadoEquipo s on s.id = e.id_estadoEquipo
 GO
@@ -54,6 +131,4 @@ GO
 create view view_cnt_visitafija as select v.*, ce.id_equipo as equ_equipo_id, ce.id_contrato as cnt_contratoEquipo_id_contrato, d.porTrabajo as cnt_contratoDetalleVisita_porTrabajo, t.periodoDias as [cat_catalogo.tempario_periododias], t.duracionEstimada as [cat_catalogo.tempario_duracionEstimada] from cnt_visitaFija v inner join cnt_contratoEquipo ce on ce.id = v.id_contratoEquipo left join cnt_contratoDetalleVisita d on d.id = v.id_contratoDetalleVisita left join [cat_catalogo.tempario] t on t.id = v.[id_catalogo.tempario]
 GO
 create view view_cat_catalogo_equipo_catalogo_tempario as select x.*, t.periodoDias as [cat_catalogo.tempario_periododias], t.duracionEstimada as [cat_catalogo.tempario_duracionEstimada] from cat_catalogo_equipo_catalogo_tempario x inner join [cat_catalogo.tempario] t on t.id = x.[id_catalogo.tempario]
-GO
-create view view_ort_programacion as select p.* from ort_programacion p
 GO
