@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Concurrent;
 using System.Data;
-using System.Data.Common;
 using capadatos.samm_datos;
 
 namespace renrevan
@@ -12,30 +10,12 @@ namespace renrevan
     public class ConsultaBD
     {
         /// <summary>
-        /// Rows of a table (through its view when it has one) or view: filter, field list and order
-        /// are SQL texts of the caller; the company condition goes first when eid is given and the
-        /// table is per company.
+        /// Rows of a table or view: filter, field list and order are SQL texts of the caller; the
+        /// company condition goes first when eid is given and the table is per company.
         /// </summary>
         public DataTable f_dtt_datosXtabla(string nombre_tabla, string p_str_filtro, string p_str_campos, string eid = null, string p_str_orden = null)
         {
-            string t_str_tabla = nombre_tabla.Trim('[', ']');
-            return tablaBase.f_dtt_consultar(fp_str_origen(t_str_tabla), p_str_filtro, p_str_orden, p_str_campos, Aplicacion.f_bol_tablaMultiempresa(t_str_tabla) ? eid : null);
-        }
-
-        private static readonly ConcurrentDictionary<string, string> m_dic_origen = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-
-        /// <summary>
-        /// What a read of a table by name reads: its view view_tabla when the schema has one, since
-        /// callers ask for the view's denormalised columns by the table's name (e.g.
-        /// equ_equipo_horometroActual of cnt_contratoEquipo); else the table.
-        /// </summary>
-        private static string fp_str_origen(string p_str_tabla)
-        {
-            return m_dic_origen.GetOrAdd(p_str_tabla, t =>
-            {
-                try { tablas.f_dtt_ejecutarcomando("select * from [view_" + t + "] where 1 = 0"); return "view_" + t; }
-                catch (DbException) { return t; }
-            });
+            return tablaBase.f_dtt_consultar(nombre_tabla.Trim('[', ']'), p_str_filtro, p_str_orden, p_str_campos, eid);
         }
 
         /// <summary>

@@ -149,7 +149,7 @@ namespace renrevan
             a_consultaBD.f_dtt_datosXtabla("cnt_contrato", $"numero in ('{string.Join("','", p_strV_numeroContratos.Select(f_str_escaparValorSql))}')", "id, numero, fechaInicio_ff, fechaFin_ff", this.m_str_eid);
 
         private async Task<DataTable> f_dtt_consultarEquipos(List<string> p_strV_serialEquipos) =>
-            a_consultaBD.f_dtt_datosXtabla("equ_equipo", $"equipo_serial in ('{string.Join("','", p_strV_serialEquipos.Select(f_str_escaparValorSql))}') and equ_estadoEquipo_activo=1", "id, equipo_serial", this.m_str_eid);
+            a_consultaBD.f_dtt_datosXtabla("view_equ_equipo", $"equipo_serial in ('{string.Join("','", p_strV_serialEquipos.Select(f_str_escaparValorSql))}') and equ_estadoEquipo_activo=1", "id, equipo_serial", this.m_str_eid);
 
         private async Task<DataTable> f_dtt_consultarCatalogos(List<string> p_strV_codigoInventarioCatalogo) =>
             a_consultaBD.f_dtt_datosXtabla("cat_catalogo", $"codigoInventario in ('{string.Join("','", p_strV_codigoInventarioCatalogo.Select(f_str_escaparValorSql))}')", "id, codigoInventario", this.m_str_eid);
@@ -2143,7 +2143,7 @@ namespace renrevan
         /// </summary>
         private async Task f_generarVisitasPeriodicas(capadatos.samm_datos.cnt_configContrato p_obj_configContrato, capadatos.samm_datos.cnt_contratoEquipo p_obj_contratoEquipo, List<DateTime> p_dtaV_listadoFechas)
         {
-            DataRow t_dtr_datosEquipo = a_consultaBD.f_dtt_datosXtabla("cnt_contratoEquipo", $"id = {p_obj_contratoEquipo.a_int_id}", "id,equ_equipo_horometroActual horometro,manejahorometro", this.m_str_eid)?.Rows[0];
+            DataRow t_dtr_datosEquipo = a_consultaBD.f_dtt_datosXtabla("view_cnt_contratoEquipo", $"id = {p_obj_contratoEquipo.a_int_id}", "id,equ_equipo_horometroActual horometro,manejahorometro", this.m_str_eid)?.Rows[0];
             DateTime t_dat_fechaUltimaLectura = p_dtaV_listadoFechas.Any() ? DateTime.Parse(p_dtaV_listadoFechas.FirstOrDefault().ToString()) : new DateTime(1900, 1, 1);
             foreach (DateTime t_dat_fecha in p_dtaV_listadoFechas)
             {

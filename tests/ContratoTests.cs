@@ -34,7 +34,7 @@ insert into ter_tercero (eid, tercero_nit) values ('01', '900')
 GO
 insert into cnt_contrato (eid, numero, fechaInicio_ff, fechaFin_ff) values ('01', 'C-1', '2025-01-01', '2025-06-30')
 GO
-insert into cat_catalogo (id, eid, codigoInventario) values (10, '01', 'MP250'), (11, '01', 'MP30'), (20, '01', 'MOD-H'), (21, '01', 'MOD')
+insert into cat_catalogo (id, eid, catalogo, codigoInventario) values (10, '01', 'Cada 250 h', 'MP250'), (11, '01', 'Mensual', 'MP30'), (20, '01', 'Modelo con horometro', 'MOD-H'), (21, '01', 'Modelo', 'MOD')
 GO
 insert into [cat_catalogo.tempario] (id, eid, periodoDias, periodoHoras, esCiclico, incluirMenores, duracionEstimada, modoAjuste) values (10, '01', 0, 250, 1, 0, 4, 0), (11, '01', 30, 0, 1, 0, 2, 0)
 GO
