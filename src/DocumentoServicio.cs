@@ -264,5 +264,79 @@ namespace renrevan
             DataTable t_dtt = ter_sucursal.f_dttter_sucursales("id_tercero = " + p_int_id_tercero_cliente, "id", "top 1 id", eid);
             return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
         }
+
+        /// <summary>
+        /// The id of the company's row of p_str_tabla whose column p_str_campo holds p_str_valor (of
+        /// document type p_int_idTipoDocumento when one is given: subtypes, priorities); 0 for an empty
+        /// value. A value that names no row gives 0 and, when p_str_error is still empty, puts there
+        /// "No existe p_str_campo p_str_valor".
+        /// </summary>
+        protected int f_int_idXcodigo(string p_str_tabla, string p_str_campo, string p_str_valor, ref string p_str_error, int p_int_idTipoDocumento = -1)
+        {
+            if (string.IsNullOrEmpty(p_str_valor)) return 0;
+            DataTable t_dtt = tablaBase.f_dtt_consultar(p_str_tabla, "[" + p_str_campo + "] = @p0" + (p_int_idTipoDocumento < 0 ? "" : " and id_tipoDocumento = @p1"), "id", "top 1 id", eid,
+                p_int_idTipoDocumento < 0 ? new object[] { p_str_valor } : new object[] { p_str_valor, p_int_idTipoDocumento });
+            if (t_dtt.Rows.Count > 0) return Convert.ToInt32(t_dtt.Rows[0]["id"]);
+            if (p_str_error == "") p_str_error = "No existe " + p_str_campo + " " + p_str_valor;
+            return 0;
+        }
+
+        /// <summary>The id of the company's document "prefix-number" (f_int_obtenerID); 0 for an empty one, and one that names none puts "No existe el documento ..." in p_str_error when still empty.</summary>
+        protected int f_int_documentoXidentificador(string p_str_documento, ref string p_str_error)
+        {
+            if (string.IsNullOrEmpty(p_str_documento)) return 0;
+            int t_int_id = f_int_obtenerID(p_str_documento);
+            if (t_int_id == 0 && p_str_error == "") p_str_error = "No existe el documento " + p_str_documento;
+            return t_int_id;
+        }
+
+        /// <summary>
+        /// Creates document p_obj_documento of type p_enu_tipo, whose table is p_str_tabla: without a
+        /// subtype it takes the one set for the user's profile (f_obj_ObtenerSubtipoConfigurado), which
+        /// must be of that type and gives the prefix; without a state it starts in NUE; the fields the
+        /// table requires must hold values; an active flow must lead from the document it is made from
+        /// (id_documento, in its subtype and state) or from none (0, 0) to its subtype. Then it is
+        /// inserted with the next number of its prefix, and the creation actions run (history, mail,
+        /// the origin's state and items: f_str_accionesAlCrearDocumento); the contacts with the ids of
+        /// p_str_contactos (separated by commas) join it; the items and attributes of p_job_detalles
+        /// (when given) are added. Returns "ok|id", "fallo|mensaje" ("fallo|error_flujoDocumento" when
+        /// no flow fits; the document stays when a step after the insert failed), or the "schema|"
+        /// text of a missing field.
+        /// </summary>
+        protected string f_str_crearDocumento(doc_documento p_obj_documento, enu_tipoDocumento p_enu_tipo, string p_str_tabla, string p_str_contactos, JObject p_job_detalles)
+        {
+            if (p_obj_documento.a_int_id_subtipoDocumento == 0) p_obj_documento.a_int_id_subtipoDocumento = f_obj_ObtenerSubtipoConfigurado(p_str_tabla).a_int_id;
+            doc_subtipoDocumento t_obj_subtipo = new doc_subtipoDocumento(p_obj_documento.a_int_id_subtipoDocumento, idUsuarioActual);
+            if (t_obj_subtipo.a_int_id == 0 || t_obj_subtipo.a_int_id_tipoDocumento != (int)p_enu_tipo)
+                return respuesta.fallo + "|No hay un subtipo de documento de " + p_enu_tipo + ": " + p_obj_documento.a_int_id_subtipoDocumento;
+            p_obj_documento.a_str_prefijo = t_obj_subtipo.a_str_prefijo;
+            if (p_obj_documento.a_int_id_estadoTipoDocumento == 0) p_obj_documento.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento("NUE", (int)p_enu_tipo, eid);
+            if (p_obj_documento.a_int_id_estadoTipoDocumento == 0) return respuesta.fallo + "|No existe el estado NUE de " + p_enu_tipo;
+            object t_obj_validado = p_obj_documento;
+            string t_str_error = new Miscelanea().f_str_validarJSONObjeto(new JObject(), p_str_tabla, ref t_obj_validado);
+            if (t_str_error != "") return t_str_error;
+
+            List<int> t_lst_contactos = new List<int>();
+            foreach (string t_str_contacto in (p_str_contactos ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()))
+            {
+                int t_int_contacto;
+                if (!int.TryParse(t_str_contacto, out t_int_contacto) || new ter_contacto(t_int_contacto, idUsuarioActual).a_int_id == 0)
+                    return respuesta.fallo + "|No existe el contacto " + t_str_contacto;
+                t_lst_contactos.Add(t_int_contacto);
+            }
+
+            doc_documento t_obj_origen = new doc_documento(p_obj_documento.a_int_id_documento, idUsuarioActual);
+            if (p_obj_documento.a_int_id_documento != 0 && t_obj_origen.a_int_id == 0) return respuesta.fallo + "|No existe el documento origen " + p_obj_documento.a_int_id_documento;
+            if (tablaBase.f_dtt_consultar("view_doc_flujoDocumento", "active = 1 and id_subtipoDocumento_origen = @p0 and id_estadoTipoDocumento_origen = @p1 and id_subtipoDocumento_destino = @p2", "id", "top 1 id", eid,
+                t_obj_origen.a_int_id_subtipoDocumento, t_obj_origen.a_int_id_estadoTipoDocumento, p_obj_documento.a_int_id_subtipoDocumento).Rows.Count == 0)
+                return respuesta.fallo + "|error_flujoDocumento";
+
+            t_str_error = p_obj_documento.f_strInsertar(uid, eid);
+            if (t_str_error == "") t_str_error = f_str_accionesAlCrearDocumento(p_obj_documento.a_int_id, p_obj_documento.a_int_documento_numero);
+            foreach (int t_int_contacto in t_lst_contactos)
+                if (t_str_error == "") t_str_error = new doc_documento_contacto(idUsuarioActual) { a_int_id_documento = p_obj_documento.a_int_id, a_int_id_contacto = t_int_contacto }.f_strInsertar(uid, eid);
+            if (t_str_error == "" && p_job_detalles != null) t_str_error = f_str_agregarDetallesDocumento(p_obj_documento.a_int_id, p_job_detalles);
+            return t_str_error == "" ? respuesta.ok + "|" + p_obj_documento.a_int_id : respuesta.fallo + "|" + t_str_error;
+        }
     }
 }

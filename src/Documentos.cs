@@ -262,7 +262,7 @@ namespace renrevan
             cat_catalogo catalogoEntidad = new cat_catalogo(catalogo, idUsuarioActual);
 
             // --------- PROPIEDADES ------------//
-            if (itemDocumento != "")
+            if (!string.IsNullOrEmpty(itemDocumento))
             {
                 item.a_str_itemDocumento = itemDocumento;
             }

@@ -1,12 +1,14 @@
 using System;
 using System.Data;
+using System.Data.Common;
 
 namespace capadatos.samm_datos
 {
     /// <summary>
     /// Service documents: their subtype and current state, prefix-number (and version), code, the
     /// document they were made from (id_documento) and the motive of their state. The history of
-    /// their states is doc_documento_estadoTipoDocumento.
+    /// their states is doc_documento_estadoTipoDocumento. The table of each kind of document
+    /// (doc_documento.solicitud...) is a subtype of this one: its class derives from this class.
     /// </summary>
     public class doc_documento : tablaBase
     {
@@ -24,6 +26,17 @@ namespace capadatos.samm_datos
 
         public doc_documento(int p_int_idUsuario) : base("doc_documento", p_int_idUsuario) { }
         public doc_documento(int p_int_id, int p_int_idUsuario) : base("doc_documento", p_int_id, p_int_idUsuario) { }
+        /// <summary>A new document of the kind whose table is p_str_tabla (doc_documento.solicitud...).</summary>
+        protected doc_documento(string p_str_tabla, int p_int_idUsuario) : base(p_str_tabla, "doc_documento", p_int_idUsuario) { }
+        /// <summary>Loads document p_int_id of the kind whose table is p_str_tabla; none (id 0) when it is not of that kind.</summary>
+        protected doc_documento(string p_str_tabla, int p_int_id, int p_int_idUsuario) : base(p_str_tabla, "doc_documento", p_int_id, p_int_idUsuario) { }
+
+        /// <summary>A document inserted without number takes the next one of its prefix in the company.</summary>
+        protected override void s_antesDeInsertar(string p_str_eid, DbTransaction p_trans)
+        {
+            if (a_int_documento_numero == 0)
+                a_int_documento_numero = Convert.ToInt32(Conexion.f_obj_escalar("select isnull(max(documento_numero), 0) + 1 from doc_documento where eid = @p0 and prefijo = @p1", p_trans, p_str_eid ?? "", a_str_prefijo ?? ""));
+        }
 
         public static DataTable f_dttdoc_documentos(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
         {

@@ -26,7 +26,7 @@ create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nva
 GO
 create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1, usuario nvarchar(100) not null default '', clave nvarchar(200), fechaCambioClave_fh datetime, [id_tercero.cliente] int, [id_tercero.proveedor] int, idDispositivo nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
-create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), active bit default 1)
+create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), prefijo nvarchar(20), active bit default 1)
 GO
 create table doc_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTipoDocumento nvarchar(100) not null, estadoTipoDocumento_codigo nvarchar(10) not null, id_tipoDocumento int not null, orden int, afectainventario bit default 0, active bit default 1)
 GO
@@ -53,7 +53,8 @@ create table gen_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), ui
 GO
 create table gen_envioCorreo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_estadoTipodocumento int, estrategia int, active bit)
 GO
-create table [doc_documento.solicitud] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), documento_codigo nvarchar(50))
+create table [doc_documento.solicitud] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_prioridadDocumento int,
+  id_equipo int, id_zona int, solicitante nvarchar(200), cargo nvarchar(100), direccion nvarchar(200), telefono nvarchar(50), id_departamentoSolicitud int, id_medioSolicitud int, motivoServicio nvarchar(max) not null, solucion bit default 0)
 GO
 create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50))
 GO
@@ -61,21 +62,23 @@ create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid 
 GO
 create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float)
 GO
-create table [doc_documento.entrada] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
+create table [doc_documento.entrada] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int, fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
+  id_prioridadDocumento int, telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
 GO
 create table [doc_documento.salida] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
 GO
-create view view_doc_documento_solicitud as select t.*, t.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t
+create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.fecha_fh, t.fechaSugerida_fh, t.fechaLimite_fh, t.id_prioridadDocumento, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
+  t.id_departamentoSolicitud, t.id_medioSolicitud, t.motivoServicio, t.solucion, d.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t inner join doc_documento d on d.id = t.id
 GO
 create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
 GO
 create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200))
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_codigo nvarchar(50))
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int)
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int, sucursal_codigo nvarchar(50))
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO
@@ -159,4 +162,14 @@ GO
 create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table [doc_documento.gasto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_fh datetime not null, id_moneda int, observaciones nvarchar(max))
+GO
+create table doc_medioSolicitud (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), medioSolicitud nvarchar(100) not null, active bit default 1)
+GO
+create table ort_departamentoSolicitud (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), departamentoSolicitud nvarchar(100), departamentoSolicitud_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table gen_zona (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), zona nvarchar(100), zona_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table equ_equipo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), equipo_serial nvarchar(100) not null, active bit default 1)
 GO
