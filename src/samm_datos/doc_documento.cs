@@ -18,6 +18,7 @@ namespace capadatos.samm_datos
         public int a_int_id_tercero_proveedor;
         public int a_int_id_documento;
         public int a_int_id_motivoestado;
+        public int a_int_id_prioridadDocumento;
         public string a_str_prefijo;
         public int a_int_documento_numero;
         public int a_int_version;

@@ -13,7 +13,6 @@ namespace capadatos.samm_datos
         public DateTime a_dat_fecha_fh;
         public DateTime a_dat_fechaSugerida_fh;
         public DateTime a_dat_fechaLimite_fh;
-        public int a_int_id_prioridadDocumento;
         public int a_int_id_equipo;
         public int a_int_id_zona;
         public string a_str_solicitante;

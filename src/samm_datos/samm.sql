@@ -43,7 +43,7 @@ create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, e
 GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, id_prioridadDocumento int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -53,7 +53,7 @@ create table gen_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), ui
 GO
 create table gen_envioCorreo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_estadoTipodocumento int, estrategia int, active bit)
 GO
-create table [doc_documento.solicitud] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_prioridadDocumento int,
+create table [doc_documento.solicitud] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
   id_equipo int, id_zona int, solicitante nvarchar(200), cargo nvarchar(100), direccion nvarchar(200), telefono nvarchar(50), id_departamentoSolicitud int, id_medioSolicitud int, motivoServicio nvarchar(max) not null, solucion bit default 0)
 GO
 create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50))
@@ -63,11 +63,11 @@ GO
 create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float)
 GO
 create table [doc_documento.entrada] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int, fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
-  id_prioridadDocumento int, telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
+  telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
 GO
 create table [doc_documento.salida] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
 GO
-create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.fecha_fh, t.fechaSugerida_fh, t.fechaLimite_fh, t.id_prioridadDocumento, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
+create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.fecha_fh, t.fechaSugerida_fh, t.fechaLimite_fh, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
   t.id_departamentoSolicitud, t.id_medioSolicitud, t.motivoServicio, t.solucion, d.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t inner join doc_documento d on d.id = t.id
 GO
 create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
