@@ -303,8 +303,10 @@ namespace renrevan
             
             if (p_crearSucursal)
             {
-                // The branch service is built from the user and eid the created tercero reports,
-                // not from this instance's fields.
+                // The branch is made from the same JSON, for the created tercero: the service is
+                // built from the user and eid of the tercero's stored row, not this instance's fields.
+                jsonCliente["id_tercero"] = idTercero.a_int_id;
+                idTercero = new ter_tercero(idTercero.a_int_id, id_usuarioActual);
                 Isucursal sucursalFa = Fabricasucursal.obtenerSucursal(idTercero.f_int_getIdUsuarioModifico(), idTercero.f_str_getEid());
                 ter_sucursal p_obj_ter_sucursal;
                 str_respuesta = sucursalFa.f_str_agregarSucursal(jsonCliente, out p_obj_ter_sucursal);
@@ -325,7 +327,21 @@ namespace renrevan
             bool p_bol_esEmpresaPropia, string p_str_clasificacion, string p_str_zona, string p_str_estadoTercero, string p_str_listaPrecio,
             string p_str_naturalezaTercero, Boolean p_bol_esProspecto)
         {
-            JObject jsondoc = null;
+            // What f_str_agregarTerceros reads: zone, status and nature as ids (it turns them back into
+            // codes), the price list as its code. The branch f_str_CrearCliente may make from the
+            // same JSON takes the tercero's name and code, as the branch of fp_str_CrearCliente does.
+            JObject jsondoc = new JObject
+            {
+                ["tercero"] = p_str_tercero, ["tercero_codigo"] = p_str_tercero_codigo, ["tercero_nit"] = p_str_tercero_nit,
+                ["direccion"] = p_str_direccion, ["contacto"] = p_str_contacto, ["telefono"] = p_str_telefono, ["fax"] = p_str_fax,
+                ["email"] = p_str_email, ["website"] = p_str_website, ["representante"] = p_str_representante, ["notas"] = p_str_notas,
+                ["tercero_nombreCorto"] = p_str_tercero_nombreCorto, ["esCliente"] = p_bol_esCliente, ["esProveedor"] = p_bol_esProveedor,
+                ["esTransportador"] = p_bol_esTransportador, ["esFabricante"] = p_bol_esFabricante, ["esEmpresaPropia"] = p_bol_esEmpresaPropia,
+                ["clasificacion"] = p_str_clasificacion, ["id_zona"] = new zona(id_usuarioActual, eid).f_int_obtenerID(p_str_zona),
+                ["id_estadoTercero"] = new EstadoTer(id_usuarioActual, eid).f_int_obtenerID(p_str_estadoTercero), ["id_listaPrecio"] = p_str_listaPrecio,
+                ["id_naturalezaTercero"] = new NaturalezaTercero(id_usuarioActual, eid).f_int_obtenerID(p_str_naturalezaTercero),
+                ["esProspecto"] = p_bol_esProspecto, ["sucursal"] = p_str_tercero, ["sucursal_codigo"] = p_str_tercero_codigo
+            };
             return jsondoc;
         }
 

@@ -20,11 +20,12 @@ namespace renrevan
 
         /// <summary>
         /// The id of the first row of the table whose column campo holds valor (only active rows
-        /// when p_bol_activos), or 0 when there is none.
+        /// when p_bol_activos), or 0 when there is none. A campo with spaces is a condition ending
+        /// in the column ("id_catalogo=5 and id_listaPrecio") and goes as it is.
         /// </summary>
         public int f_int_buscarValor(string campo, string valor, string tabla, bool p_bol_activos = false)
         {
-            DataTable t_dtt = tablaBase.f_dtt_consultar(tabla.Trim('[', ']'), (campo.StartsWith("[") ? campo : "[" + campo + "]") + " = @p0" + (p_bol_activos ? " and active = 1" : ""), "id", "top 1 id", "", valor ?? "");
+            DataTable t_dtt = tablaBase.f_dtt_consultar(tabla.Trim('[', ']'), (campo.StartsWith("[") || campo.Contains(" ") ? campo : "[" + campo + "]") + " = @p0" + (p_bol_activos ? " and active = 1" : ""), "id", "top 1 id", "", valor ?? "");
             return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
         }
     }

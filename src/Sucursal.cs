@@ -163,7 +163,7 @@ namespace renrevan
             }
             while (ldtt_codigos.Select("codigorecursiva='" + ls_codigo + Miscelanea.f_str_repetircaracteres(3 - li_int_super.ToString().Length, "0") + li_int_super.ToString() + "'").Length>0)
             {
-                li_int_super--;
+                li_int_super++;
             }
             ls_codigo = ls_codigo + Miscelanea.f_str_repetircaracteres(3 - li_int_super.ToString().Length, "0") + li_int_super.ToString();
             return ls_codigo;
@@ -238,7 +238,7 @@ namespace renrevan
 
             
 
-                System.Data.DataTable ldtt_terceros = lobj_cliente.f_dtt_ConsultarCliente("nit='" + fp_str_escaparTexto(a_str_nit_tercero) + "'", "id", "");
+                System.Data.DataTable ldtt_terceros = lobj_cliente.f_dtt_ConsultarCliente("tercero_nit='" + fp_str_escaparTexto(a_str_nit_tercero) + "'", "id", "");
                 System.Data.DataTable ldtt_zonas = samm_datos.gen_zona.f_dttgen_zona("zona_codigo='" + fp_str_escaparTexto(a_str_zona) + "'", "", "id", "");
                 System.Data.DataTable ldtt_Usuarios = samm_datos.seg_usuario.f_dttseg_usuarios("usuario in('" + fp_str_escaparTexto(a_str_usuario_asesor) + "','" + fp_str_escaparTexto(a_str_usuario_tecnico) + "')", "", "id,usuario", "");
                 System.Data.DataTable ldtt_sucursalPadres = samm_datos.ter_sucursal.f_dttter_sucursales("sucursal='" + fp_str_escaparTexto(a_str_sucursalpadre) + "'", "", "id", "");
@@ -506,6 +506,21 @@ namespace renrevan
         a_str_sucursalpadre);
         }
 
+        public System.Collections.ArrayList f_lis_obtenerID(System.Collections.ArrayList p_lis_identificador)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.ArrayList f_lis_obtenerIdentificador(System.Collections.ArrayList p_lis_id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string f_str_obtenerIdentificador(int ID)
+        {
+            throw new NotImplementedException();
+        }
+
         public int f_int_obtenerID(string identificador) {
             return new ConsultaBD().f_int_buscarValor("sucursal",identificador,"ter_sucursal");
          }
@@ -599,7 +614,7 @@ namespace renrevan
             Int32 li_int_Sucursal = 0;
         
             DataTable ldtt_sucursal = f_dtt_consultarsucursal("id_tercero=" + p_int_idTercero, "id", "");
-            if (ldtt_sucursal.Rows.Count == 1)
+            if (ldtt_sucursal.Rows.Count > 0)
             {
                 li_int_Sucursal = int.Parse(ldtt_sucursal.Rows[0]["id"].ToString());
             }

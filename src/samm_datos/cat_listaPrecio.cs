@@ -7,6 +7,9 @@ namespace capadatos.samm_datos
     /// </summary>
     public class cat_listaPrecio : tablaBase
     {
+        public string a_str_listaPrecio;
+        public string a_str_listaPrecio_codigo;
+
         public cat_listaPrecio(int p_int_idUsuario) : base("cat_listaPrecio", p_int_idUsuario) { }
         public cat_listaPrecio(int p_int_id, int p_int_idUsuario) : base("cat_listaPrecio", p_int_id, p_int_idUsuario) { }
 

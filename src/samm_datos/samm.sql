@@ -24,7 +24,7 @@ create table cat_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20)
 GO
 create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_listaPrecio int not null, precio float, active bit default 1)
 GO
-create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1)
+create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1, usuario nvarchar(100))
 GO
 create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, active bit default 1)
 GO
@@ -69,11 +69,11 @@ create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_docum
 GO
 create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200))
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_codigo nvarchar(50), tercero_nit nvarchar(30), tercero_nombreCorto nvarchar(100), direccion nvarchar(200), contacto nvarchar(200), telefono nvarchar(50), fax nvarchar(50), website nvarchar(200), representante nvarchar(200), notas nvarchar(max), clasificacion nvarchar(50), esCliente bit, esProveedor bit, esTransportador bit, esFabricante bit, esEmpresaPropia bit, esProspecto bit, id_zona int, id_estadoTercero int, id_naturalezaTercero int, id_formaPago int, tiempoEntrega int)
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int, contacto nvarchar(200), email nvarchar(200), accesoActivo bit)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200))
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), sucursal_codigo nvarchar(50), contacto nvarchar(200), telefono nvarchar(50), Fax nvarchar(50), Direccion nvarchar(200), codigorecursiva nvarchar(200), paraVenta bit, paraSoporte bit, paraAlquiler bit, active bit default 1, id_tercero int, id_sucursal int, id_zona int, id_estadoTercero int, [id_usuario.asesor] int, [id_usuario.tecnico] int)
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO
@@ -92,4 +92,12 @@ GO
 create table gen_empresa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), empresa nvarchar(200) not null, aplicacion nvarchar(50), active bit default 1)
 GO
 insert into gen_tabla (tabla, esmultiempresa) values ('gen_empresa', 0)
+GO
+create table ter_tercero_listaprecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, id_listaprecio int not null)
+GO
+create table ter_estadoTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTercero nvarchar(100) not null)
+GO
+create table ter_naturalezaTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), naturalezaTercero nvarchar(100) not null)
+GO
+create table gen_zona (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), zona_codigo nvarchar(50) not null)
 GO

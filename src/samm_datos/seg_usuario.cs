@@ -9,6 +9,7 @@ namespace capadatos.samm_datos
     {
         public string a_str_nombre;
         public string a_str_email;
+        public string a_str_usuario;
 
         public seg_usuario(int p_int_idUsuario) : base("seg_usuario", p_int_idUsuario) { }
         public seg_usuario(int p_int_id, int p_int_idUsuario) : base("seg_usuario", p_int_id, p_int_idUsuario) { }
