@@ -6,6 +6,7 @@ namespace capadatos.samm_datos
     public class doc_subtipoDocumento : tablaBase
     {
         public int a_int_id_tipoDocumento;
+        public string a_str_prefijo;
 
         public doc_subtipoDocumento(int p_int_idUsuario) : base("doc_subtipoDocumento", p_int_idUsuario) { }
         public doc_subtipoDocumento(int p_int_id, int p_int_idUsuario) : base("doc_subtipoDocumento", p_int_id, p_int_idUsuario) { }
