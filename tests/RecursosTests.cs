@@ -47,13 +47,13 @@ public class RecursosTests
     public void RecursoGuardadoGanaYAlQuitarloVuelveElTexto()
     {
         var t_rsm = new ResourceManagerRecursos("Resources.res_nombreColumna", Assembly.Load("App_GlobalResources"));
-        Assert.Equal(new[] { "res_campoGrilla", "res_controles", "res_etiquetas", "res_nombreColumna", "res_tituloPagina" }, Recursos.f_lst_obtenerArchivosRecursos());
+        Assert.Equal(new[] { "res_campoGrilla", "res_controles", "res_etiquetas", "res_mensajes", "res_nombreColumna", "res_tituloPagina" }, Recursos.f_lst_obtenerArchivosRecursos());
         Recursos.s_guardarTextoRecurso("res_nombreColumna", "telefono", "Celular", "uid", 1);
         Recursos.s_guardarTextoRecurso("res_nombreColumna", "fax", "Fax", "uid", 1);
         Assert.Equal("Celular", t_rsm.GetString("telefono"));
         Assert.Equal("Fax", Recursos.f_lst_obtenerTextosRecursoXArchivo("res_nombreColumna").Single(r => r.m_str_key == "fax").m_str_valor);
         var t_todos = Recursos.f_obj_obtenerTodosLosTextosRecursos();
-        Assert.Equal(5, t_todos.m_int_cantidadArchivos);
+        Assert.Equal(6, t_todos.m_int_cantidadArchivos);
         Assert.Equal(new[] { "fax", "telefono", "codigo" }, t_todos.m_lst_recursos.Take(3).Select(r => r.m_str_key));
 
         Recursos.s_guardarTextoRecurso("res_nombreColumna", "telefono", "Móvil", "uid", 1);

@@ -74,11 +74,11 @@ create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_docum
 GO
 create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_nit nvarchar(30), tercero_codigo nvarchar(50))
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_nit nvarchar(30), tercero_codigo nvarchar(50), tercero_nombreCorto nvarchar(100), direccion nvarchar(200), contacto nvarchar(200), telefono nvarchar(50), fax nvarchar(50), website nvarchar(200), representante nvarchar(200), notas nvarchar(max), clasificacion nvarchar(50), esCliente bit, esProveedor bit, esTransportador bit, esFabricante bit, esEmpresaPropia bit, esProspecto bit, id_zona int, id_estadoTercero int, id_naturalezaTercero int, id_formaPago int, tiempoEntrega int)
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int, sucursal_codigo nvarchar(50))
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int, sucursal_codigo nvarchar(50), contacto nvarchar(200), telefono nvarchar(50), Fax nvarchar(50), Direccion nvarchar(200), codigorecursiva nvarchar(200), paraVenta bit, paraSoporte bit, paraAlquiler bit, active bit default 1, id_sucursal int, id_zona int, id_estadoTercero int, [id_usuario.asesor] int, [id_usuario.tecnico] int)
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO
@@ -217,4 +217,10 @@ GO
 create table ort_departamentoSolicitud (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), departamentoSolicitud nvarchar(100), departamentoSolicitud_codigo nvarchar(50) not null, active bit default 1)
 GO
 create table gen_zona (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), zona nvarchar(100), zona_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table ter_tercero_listaprecio (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, id_listaprecio int not null)
+GO
+create table ter_estadoTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTercero nvarchar(100) not null)
+GO
+create table ter_naturalezaTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), naturalezaTercero nvarchar(100) not null)
 GO
