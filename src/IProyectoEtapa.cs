@@ -6,7 +6,7 @@ namespace renrevan
     /// <summary>
     /// Contract for project stages and their planned, projected and actual dates.
     /// </summary>
-    public interface IProyectoEtapa
+    public interface IProyectoEtapa : InterpreteId
     {
         /// <summary>
         /// Each stage keeps three pairs of start and end dates: planned, projected and actual. They

@@ -21,6 +21,9 @@ namespace capadatos.samm_datos
         public int a_int_version;
         public string a_str_documento_codigo;
         public DateTime a_dat_fechaCierre_ff;
+        public DateTime a_dat_fecha_fh;
+        public DateTime a_dat_fechaSugerida_fh;
+        public int a_int_id_prioridadDocumento;
 
         public doc_documento(int p_int_idUsuario) : base("doc_documento", p_int_idUsuario) { }
         public doc_documento(int p_int_id, int p_int_idUsuario) : base("doc_documento", p_int_id, p_int_idUsuario) { }

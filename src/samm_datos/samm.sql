@@ -43,7 +43,7 @@ create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, e
 GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, fecha_fh datetime, fechaSugerida_fh datetime, id_prioridadDocumento int, id_usuarioModifico int, fechaModificacion datetime)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -71,7 +71,7 @@ create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_docum
 GO
 create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200))
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_codigo nvarchar(50))
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
@@ -159,4 +159,13 @@ GO
 create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+create table [doc_documento.proyecto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), nombre nvarchar(200), descripcion nvarchar(max), fechaInicioEstimada_ff datetime, fechaFinEstimada_ff datetime, presupuesto float)
+GO
+create view view_doc_documento_proyecto as select d.*, p.nombre, p.descripcion, p.fechaInicioEstimada_ff, p.fechaFinEstimada_ff, p.presupuesto from doc_documento d inner join [doc_documento.proyecto] p on p.id = d.id
+GO
+create table pro_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), etapa nvarchar(200) not null, etapa_codigo nvarchar(50), descripcion nvarchar(max), fechaInicioPlaneada_ff datetime, fechaInicioProyectada_ff datetime, fechaInicioReal_ff datetime,
+  fechaFinPlaneada_ff datetime, fechaFinProyectada_ff datetime, fechaFinReal_ff datetime, orden int, completado int, porcentajePresupuesto float, valorPresupuesto float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table doc_documento_proyecto_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_etapa int not null, active bit default 1)
 GO

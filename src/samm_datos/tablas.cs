@@ -1,4 +1,6 @@
 using System.Data;
+using System.Data.Common;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.VisualBasic;
 
@@ -37,6 +39,30 @@ namespace capadatos.samm_datos
         {
             return Conexion.f_dtt_consultar("select tabla, esmultiempresa from gen_tabla"
                 + (p_tst_multiempresa == TriState.UseDefault ? "" : " where esmultiempresa = @p0"), null, p_tst_multiempresa == TriState.True);
+        }
+
+        /// <summary>
+        /// Deletes the rows of table p_str_tabla that point at row p_int_id of table
+        /// p_str_tablaReferida through a column id_&lt;entidad&gt;, id_&lt;entidad&gt;_&lt;rol&gt; or
+        /// [id_&lt;entidad&gt;.&lt;rol&gt;], the entity being the referred table's name after its module
+        /// prefix (pro_etapa: id_etapa). A table the database lacks has no rows to delete. Returns
+        /// the rows deleted.
+        /// </summary>
+        public static int f_int_eliminarReferencias(string p_str_tabla, string p_str_tablaReferida, int p_int_id)
+        {
+            string t_str_columna = "id_" + p_str_tablaReferida.Substring(p_str_tablaReferida.IndexOf('_') + 1);
+            DataTable t_dtt_columnas;
+            try
+            {
+                t_dtt_columnas = Conexion.f_dtt_esquema("select * from [" + p_str_tabla + "] where 1 = 0");
+            }
+            catch (DbException)
+            {
+                return 0;
+            }
+            return t_dtt_columnas.Rows.Cast<DataRow>().Select(r => r["ColumnName"].ToString())
+                .Where(c => c == t_str_columna || c.StartsWith(t_str_columna + "_") || c.StartsWith(t_str_columna + "."))
+                .Sum(c => Conexion.f_int_ejecutar("delete from [" + p_str_tabla + "] where [" + c + "] = @p0", null, p_int_id));
         }
     }
 }

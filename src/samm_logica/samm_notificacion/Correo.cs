@@ -27,7 +27,7 @@ namespace samm_logica.samm_notificacion
         /// <summary>Whether the company sends mail at all: it has an SMTP server set (gen_config, module otros, smtp).</summary>
         public bool f_bol_validarEnviodeCorreos()
         {
-            return Aplicacion.f_str_parametroGeneral(enu_config.smtp.ToString(), "otros", m_str_eid).Trim() != "";
+            return renrevan.Aplicacion.f_str_parametroGeneral(enu_config.smtp.ToString(), "otros", m_str_eid).Trim() != "";
         }
 
         /// <summary>
