@@ -26,8 +26,8 @@ namespace renrevan
         {
             doc_estadoTipoDocumento t_obj_estado = f_obj_obtenerEstadoInicial((int)enu_subtipoDocumento.proyecto);
             if (t_obj_estado == null) return respuesta.fallo + "|No hay estado inicial para los proyectos";
-            doc_documento t_obj_documento = new doc_documento(idUsuarioActual) { a_int_id_subtipoDocumento = (int)enu_subtipoDocumento.proyecto, a_int_id_estadoTipoDocumento = t_obj_estado.a_int_id, a_int_version = 1 };
-            return fp_str_guardar(t_obj_documento, new doc_documento_proyecto(idUsuarioActual), documento_padre, prefijo, fecha_fh, fechaSugerida_fh, prioridadDocumento, tercero_cliente, ducumento_codigo, p_str_nombre, p_dat_fechaInicioEstimada, p_dat_fechaFinEstimado, p_str_descripcion, presupuesto);
+            doc_documento_proyecto t_obj_proyecto = new doc_documento_proyecto(idUsuarioActual) { a_int_id_subtipoDocumento = (int)enu_subtipoDocumento.proyecto, a_int_id_estadoTipoDocumento = t_obj_estado.a_int_id, a_int_version = 1 };
+            return fp_str_guardar(t_obj_proyecto, documento_padre, prefijo, fecha_fh, fechaSugerida_fh, prioridadDocumento, tercero_cliente, ducumento_codigo, p_str_nombre, p_dat_fechaInicioEstimada, p_dat_fechaFinEstimado, p_str_descripcion, presupuesto);
         }
 
         /// <summary>Makes document prefijoPadre-numeroPadre the parent of project prefijo-numero.</summary>
@@ -54,7 +54,7 @@ namespace renrevan
         {
             doc_documento_proyecto t_obj_proyecto = new doc_documento_proyecto(p_int_id, idUsuarioActual);
             if (t_obj_proyecto.a_int_id == 0) return respuesta.fallo + "|No existe el proyecto " + p_int_id;
-            return fp_str_guardar(new doc_documento(p_int_id, idUsuarioActual), t_obj_proyecto, documento_padre, prefijo, fecha_fh, fechaSugerida_fh, prioridadDocumento, tercero_cliente, ducumento_codigo, p_str_nombre, p_dat_fechaInicioEstimada, p_dat_fechaFinEstimado, p_str_descripcion, p_dbl_presupuesto);
+            return fp_str_guardar(t_obj_proyecto, documento_padre, prefijo, fecha_fh, fechaSugerida_fh, prioridadDocumento, tercero_cliente, ducumento_codigo, p_str_nombre, p_dat_fechaInicioEstimada, p_dat_fechaFinEstimado, p_str_descripcion, p_dbl_presupuesto);
         }
 
         public DataTable f_dtt_ConsultarProyecto(string filtro, string p_str_campos)
@@ -85,22 +85,22 @@ namespace renrevan
         }
 
         /// <summary>
-        /// Writes the document and its project row (inserts them when new). The estimated start may
-        /// not come after the estimated end. documento_padre is the parent document as
+        /// Writes the project's document row and project row (inserts them when new). The estimated
+        /// start may not come after the estimated end. documento_padre is the parent document as
         /// "prefijo-numero" (none when empty), prioridadDocumento the code of a priority of projects,
         /// tercero_cliente the code (tercero_codigo) of the client (the user's own client when empty).
-        /// A new prefix gives the document the next number of that prefix in the company.
+        /// A new prefix gives the document the next number of that prefix in the company (a new
+        /// document takes it when inserted).
         /// </summary>
-        private string fp_str_guardar(doc_documento p_obj_documento, doc_documento_proyecto p_obj_proyecto, string documento_padre, string prefijo, DateTime fecha_fh, DateTime fechaSugerida_fh, string prioridadDocumento, string tercero_cliente, string ducumento_codigo, string p_str_nombre, DateTime p_dat_fechaInicioEstimada, DateTime p_dat_fechaFinEstimado, string p_str_descripcion, double p_dbl_presupuesto)
+        private string fp_str_guardar(doc_documento_proyecto p_obj_documento, string documento_padre, string prefijo, DateTime fecha_fh, DateTime fechaSugerida_fh, string prioridadDocumento, string tercero_cliente, string ducumento_codigo, string p_str_nombre, DateTime p_dat_fechaInicioEstimada, DateTime p_dat_fechaFinEstimado, string p_str_descripcion, double p_dbl_presupuesto)
         {
             if (p_dat_fechaInicioEstimada > p_dat_fechaFinEstimado) return respuesta.fallo + "|La fecha de inicio es mayor que la de fin";
             int t_int_padre = string.IsNullOrEmpty(documento_padre) ? 0 : f_int_obtenerID(documento_padre);
             if ((t_int_padre == 0 && !string.IsNullOrEmpty(documento_padre)) || (t_int_padre != 0 && t_int_padre == p_obj_documento.a_int_id))
                 return respuesta.fallo + "|El documento " + documento_padre + " no puede ser el padre del proyecto";
-            if (p_obj_documento.a_str_prefijo != prefijo)
+            if (p_obj_documento.a_str_prefijo != prefijo && p_obj_documento.a_int_id != 0)
             {
                 DataTable t_dtt_numero = tablaBase.f_dtt_consultar("doc_documento", "prefijo = @p0 and documento_numero is not null", "documento_numero desc", "top 1 documento_numero", eid, prefijo ?? "");
-                p_obj_documento.a_str_prefijo = prefijo;
                 p_obj_documento.a_int_documento_numero = t_dtt_numero.Rows.Count > 0 ? Convert.ToInt32(t_dtt_numero.Rows[0]["documento_numero"]) + 1 : 1;
             }
             p_obj_documento.a_int_id_documento = t_int_padre;
@@ -109,15 +109,15 @@ namespace renrevan
             p_obj_documento.a_int_id_prioridadDocumento = f_int_obtenerPrioridadDocumento(enu_tipoDocumento.proyecto, prioridadDocumento ?? "");
             p_obj_documento.a_int_id_tercero_cliente = string.IsNullOrEmpty(tercero_cliente) ? f_int_clienteUsuarioAutenticado() : consultaBD.f_int_buscarValor("tercero_codigo", tercero_cliente, "ter_tercero");
             p_obj_documento.a_str_documento_codigo = ducumento_codigo;
-            p_obj_proyecto.a_str_nombre = p_str_nombre;
-            p_obj_proyecto.a_dat_fechaInicioEstimada_ff = p_dat_fechaInicioEstimada;
-            p_obj_proyecto.a_dat_fechaFinEstimada_ff = p_dat_fechaFinEstimado;
-            p_obj_proyecto.a_str_descripcion = p_str_descripcion;
-            p_obj_proyecto.a_dbl_presupuesto = p_dbl_presupuesto;
+            p_obj_documento.a_str_prefijo = prefijo;
+            p_obj_documento.a_str_nombre = p_str_nombre;
+            p_obj_documento.a_dat_fechaInicioEstimada_ff = p_dat_fechaInicioEstimada;
+            p_obj_documento.a_dat_fechaFinEstimada_ff = p_dat_fechaFinEstimado;
+            p_obj_documento.a_str_descripcion = p_str_descripcion;
+            p_obj_documento.a_dbl_presupuesto = p_dbl_presupuesto;
 
             bool t_bol_nuevo = p_obj_documento.a_int_id == 0;
             string t_str_error = t_bol_nuevo ? p_obj_documento.f_strInsertar(uid, eid) : p_obj_documento.f_strActualizar();
-            if (t_str_error == "") t_str_error = t_bol_nuevo ? p_obj_proyecto.f_strInsertar(p_obj_documento.a_int_id, uid, eid) : p_obj_proyecto.f_strActualizar();
             if (t_str_error == "" && t_bol_nuevo) t_str_error = f_str_agregarHistorico(p_obj_documento, p_obj_documento.a_int_id_estadoTipoDocumento, eid, uid, idUsuarioActual, "", false);
             return t_str_error == "" ? respuesta.ok + "|" + p_obj_documento.a_int_id : respuesta.fallo + "|" + t_str_error;
         }

@@ -13,11 +13,12 @@ using Xunit;
 public class ArchivoTests
 {
     static readonly string Sitio = Path.Combine(Path.GetTempPath(), "renrevan_sitio_pruebas");
-    readonly IArchivo a = FabricaArchivo.f_obj_obtenerArchivo(1, "01", "lic");
+    readonly IArchivo a;
 
     public ArchivoTests()
     {
         BaseDatos.Nueva();
+        a = FabricaArchivo.f_obj_obtenerArchivo(1, "01", "lic");
         Assert.Equal("sitio_pruebas", a.PathSammweb);
         a.PathSammweb = Sitio;
         if (Directory.Exists(Sitio)) Directory.Delete(Sitio, true);

@@ -56,7 +56,7 @@ insert into [doc_documento.proyecto] (id, eid, nombre, fechaInicioEstimada_ff, f
         Assert.Equal("PRY|1|1|1|2|1|1|P1|Planta|Nueva planta|1000;PRY|2|1|1|0|1|0|P2|Bodega||500", Fila("view_doc_documento_proyecto", "",
             "prefijo, documento_numero, version, id_estadoTipoDocumento, id_prioridadDocumento, [id_tercero.cliente], id_documento, documento_codigo, nombre, descripcion, presupuesto"));
         doc_documento_proyecto planta = new doc_documento_proyecto(2, 1);
-        Assert.Equal(ene.AddDays(3) + "|" + ene + "|" + jun, new doc_documento(2, 1).a_dat_fechaSugerida_fh + "|" + planta.a_dat_fechaInicioEstimada_ff + "|" + planta.a_dat_fechaFinEstimada_ff);
+        Assert.Equal(ene.AddDays(3) + "|" + ene + "|" + jun, planta.a_dat_fechaSugerida_fh + "|" + planta.a_dat_fechaInicioEstimada_ff + "|" + planta.a_dat_fechaFinEstimada_ff);
         Assert.Equal("2|1;3|1", Fila("doc_documento_estadoTipoDocumento", "", "id_documento, id_estadoTipoDocumento"));
 
         Assert.Equal("ok|3", p.f_str_definirProyecto("PRY", 2, "PRY", 1));

@@ -12,6 +12,9 @@ namespace capadatos.samm_datos
         public cat_catalogo(int p_int_idUsuario) : base("cat_catalogo", p_int_idUsuario) { }
         public cat_catalogo(int p_int_id, int p_int_idUsuario) : base("cat_catalogo", p_int_id, p_int_idUsuario) { }
 
+        /// <summary>Row p_int_id of a subtype table (cat_catalogo.equipo, cat_catalogo.tempario), which holds the row with the same id.</summary>
+        protected cat_catalogo(string p_str_tabla, int p_int_id, int p_int_idUsuario) : base(p_str_tabla, p_int_id, p_int_idUsuario) { }
+
         /// <summary>The catalogue type (enu_tipoCatalogo) of the entry; 0 when it has none.</summary>
         public int a_int_id_tipoCatalogo()
         {

@@ -26,7 +26,7 @@ create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nva
 GO
 create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1, usuario nvarchar(100) not null default '', clave nvarchar(200), fechaCambioClave_fh datetime, [id_tercero.cliente] int, [id_tercero.proveedor] int, idDispositivo nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
-create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), active bit default 1)
+create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), prefijo nvarchar(20), active bit default 1)
 GO
 create table doc_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTipoDocumento nvarchar(100) not null, estadoTipoDocumento_codigo nvarchar(10) not null, id_tipoDocumento int not null, orden int, afectainventario bit default 0, active bit default 1)
 GO
@@ -43,7 +43,7 @@ create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, e
 GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, fecha_fh datetime, fechaSugerida_fh datetime, id_prioridadDocumento int, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, id_prioridadDocumento int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -53,7 +53,8 @@ create table gen_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), ui
 GO
 create table gen_envioCorreo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_estadoTipodocumento int, estrategia int, active bit)
 GO
-create table [doc_documento.solicitud] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), documento_codigo nvarchar(50))
+create table [doc_documento.solicitud] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
+  id_equipo int, id_zona int, solicitante nvarchar(200), cargo nvarchar(100), direccion nvarchar(200), telefono nvarchar(50), id_departamentoSolicitud int, id_medioSolicitud int, motivoServicio nvarchar(max) not null, solucion bit default 0)
 GO
 create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50))
 GO
@@ -61,21 +62,23 @@ create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid 
 GO
 create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float)
 GO
-create table [doc_documento.entrada] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
+create table [doc_documento.entrada] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int, fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
+  telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
 GO
 create table [doc_documento.salida] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
 GO
-create view view_doc_documento_solicitud as select t.*, t.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t
+create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.fecha_fh, t.fechaSugerida_fh, t.fechaLimite_fh, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
+  t.id_departamentoSolicitud, t.id_medioSolicitud, t.motivoServicio, t.solucion, d.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t inner join doc_documento d on d.id = t.id
 GO
 create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
 GO
 create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_codigo nvarchar(50))
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_nit nvarchar(30), tercero_codigo nvarchar(50))
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int)
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int, sucursal_codigo nvarchar(50))
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO
@@ -85,9 +88,9 @@ create table ter_contacto_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarch
 GO
 create view view_ter_contacto_sucursal as select id, eid, id_contacto, id_sucursal from ter_contacto_sucursal
 GO
-create table ort_programacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.ot] int, id_usuario int)
+create table ort_programacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.ot] int, id_usuario int, id_tipoProgramacion int, id_reporteTecnico int, desde_fh datetime)
 GO
-create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario from ort_programacion
+create view view_ort_programacion as select id, eid, [id_documento.ot], id_usuario, id_tipoProgramacion, id_reporteTecnico, desde_fh from ort_programacion
 GO
 create table geo_ubicacion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100), idObjeto int, latitud float, longitud float, ubicacion nvarchar(100), ubicacion_codigo nvarchar(100), fecha_fh datetime)
 GO
@@ -132,7 +135,7 @@ create view view_doc_flujoDocumento as select f.id, f.eid, f.active, f.[id_subti
 GO
 create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime)
 GO
-create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1)
+create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1, codigoInventario nvarchar(50))
 GO
 create table cat_tipoCatalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoCatalogo nvarchar(100), afectaInventario bit default 0)
 GO
@@ -160,9 +163,9 @@ create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY,
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table [doc_documento.proyecto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), nombre nvarchar(200), descripcion nvarchar(max), fechaInicioEstimada_ff datetime, fechaFinEstimada_ff datetime, presupuesto float)
+create table [doc_documento.proyecto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, nombre nvarchar(200), descripcion nvarchar(max), fechaInicioEstimada_ff datetime, fechaFinEstimada_ff datetime, presupuesto float)
 GO
-create view view_doc_documento_proyecto as select d.*, p.nombre, p.descripcion, p.fechaInicioEstimada_ff, p.fechaFinEstimada_ff, p.presupuesto from doc_documento d inner join [doc_documento.proyecto] p on p.id = d.id
+create view view_doc_documento_proyecto as select d.*, p.fecha_fh, p.fechaSugerida_fh, p.nombre, p.descripcion, p.fechaInicioEstimada_ff, p.fechaFinEstimada_ff, p.presupuesto from doc_documento d inner join [doc_documento.proyecto] p on p.id = d.id
 GO
 create table pro_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), etapa nvarchar(200) not null, etapa_codigo nvarchar(50), descripcion nvarchar(max), fechaInicioPlaneada_ff datetime, fechaInicioProyectada_ff datetime, fechaInicioReal_ff datetime,
   fechaFinPlaneada_ff datetime, fechaFinProyectada_ff datetime, fechaFinReal_ff datetime, orden int, completado int, porcentajePresupuesto float, valorPresupuesto float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
@@ -178,4 +181,49 @@ GO
 create table idae_versionCliente (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), serial nvarchar(200), version nvarchar(50))
 GO
 create view v_idae_detalleVersionCliente as select serial, version from idae_versionCliente
+GO
+-- Contracts and their periodic maintenance visits (Contrato)
+create table cnt_contrato (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), numero nvarchar(50) not null, fechaInicio_ff date not null, fechaFin_ff date not null, active bit default 1)
+GO
+create table cnt_contratoDetalleVisita (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_contrato int not null, fecha_ff date, frecuencia int, cadaN float, dia int, diaHabil int, estrategia int, porTrabajo bit, aproximarA int, active bit default 1)
+GO
+create table cnt_contratoEquipo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_contrato int not null, id_equipo int not null, fecha_ff date, promedio float, id_contratoDetalleVisita int, active bit default 1)
+GO
+create table cnt_contrato_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_contrato int not null, id_sucursal int not null, active bit default 1)
+GO
+create table cnt_configContrato (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_contratoEquipo int not null, [id_catalogo.tempario] int, [id_tercero.proveedor] int, frecuencia int, cadaN float, fecha_ff date, dia int, diaHabil int, estrategia int, porTrabajo bit, active bit default 1)
+GO
+create table cnt_visitaFija (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_contratoEquipo int not null, id_contratoDetalleVisita int, id_configContrato int, [id_catalogo.tempario] int, fecha_ff date, horometro float, esPorTrabajo bit, [id_documento.ot] int, active bit default 1)
+GO
+create table cnt_corrimientoVisitaFija (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_visitaFija int not null, fechaOriginal_ff date, active bit default 1)
+GO
+create table [cat_catalogo.equipo] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), manejaHorometro bit)
+GO
+create table [cat_catalogo.tempario] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), periodoDias int, periodoHoras int, esCiclico bit, incluirMenores bit, duracionEstimada float, modoAjuste int)
+GO
+create table cat_catalogo_equipo_catalogo_tempario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_catalogo.equipo] int not null, [id_catalogo.tempario] int not null, active bit default 1)
+GO
+create table equ_estadoEquipo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoEquipo nvarchar(50), activo bit)
+GO
+create table equ_equipo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), equipo_serial nvarchar(50), [id_catalogo.equipo] int, id_sucursal int, id_estadoEquipo int, horometroActual float, ultimaLectura_fh datetime, active bit default 1)
+GO
+create table equ_trazabilidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_equipo int not null, id_tipoTrazabilidad int, fecha_ff date, horometro float, active bit default 1)
+GO
+create table gen_diaFestivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_ff date not null, active bit default 1)
+GO
+create view view_equ_equipo as select e.*, s.activo as equ_estadoEquipo_activo from equ_equipo e left join equ_estadoEquipo s on s.id = e.id_estadoEquipo
+GO
+create view view_cnt_contratoEquipo as select ce.*, c.numero as cnt_contrato_numero, e.equipo_serial as equ_equipo_equipo_serial, e.horometroActual as equ_equipo_horometroActual, e.id_sucursal as equ_equipo_id_sucursal, e.[id_catalogo.equipo] as [equ_equipo_id_catalogo.equipo], cast(isnull(m.manejaHorometro, 0) as int) as manejahorometro from cnt_contratoEquipo ce inner join cnt_contrato c on c.id = ce.id_contrato inner join equ_equipo e on e.id = ce.id_equipo left join [cat_catalogo.equipo] m on m.id = e.[id_catalogo.equipo]
+GO
+create view view_cnt_visitafija as select v.*, ce.id_equipo as equ_equipo_id, ce.id_contrato as cnt_contratoEquipo_id_contrato, d.porTrabajo as cnt_contratoDetalleVisita_porTrabajo, t.periodoDias as [cat_catalogo.tempario_periododias], t.duracionEstimada as [cat_catalogo.tempario_duracionEstimada] from cnt_visitaFija v inner join cnt_contratoEquipo ce on ce.id = v.id_contratoEquipo left join cnt_contratoDetalleVisita d on d.id = v.id_contratoDetalleVisita left join [cat_catalogo.tempario] t on t.id = v.[id_catalogo.tempario]
+GO
+create view view_cat_catalogo_equipo_catalogo_tempario as select x.*, t.periodoDias as [cat_catalogo.tempario_periododias], t.duracionEstimada as [cat_catalogo.tempario_duracionEstimada] from cat_catalogo_equipo_catalogo_tempario x inner join [cat_catalogo.tempario] t on t.id = x.[id_catalogo.tempario]
+GO
+create table [doc_documento.gasto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_fh datetime not null, id_moneda int, observaciones nvarchar(max))
+GO
+create table doc_medioSolicitud (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), medioSolicitud nvarchar(100) not null, active bit default 1)
+GO
+create table ort_departamentoSolicitud (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), departamentoSolicitud nvarchar(100), departamentoSolicitud_codigo nvarchar(50) not null, active bit default 1)
+GO
+create table gen_zona (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), zona nvarchar(100), zona_codigo nvarchar(50) not null, active bit default 1)
 GO
