@@ -163,6 +163,15 @@ create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY,
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
+create table [doc_documento.proyecto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, nombre nvarchar(200), descripcion nvarchar(max), fechaInicioEstimada_ff datetime, fechaFinEstimada_ff datetime, presupuesto float)
+GO
+create view view_doc_documento_proyecto as select d.*, p.fecha_fh, p.fechaSugerida_fh, p.nombre, p.descripcion, p.fechaInicioEstimada_ff, p.fechaFinEstimada_ff, p.presupuesto from doc_documento d inner join [doc_documento.proyecto] p on p.id = d.id
+GO
+create table pro_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), etapa nvarchar(200) not null, etapa_codigo nvarchar(50), descripcion nvarchar(max), fechaInicioPlaneada_ff datetime, fechaInicioProyectada_ff datetime, fechaInicioReal_ff datetime,
+  fechaFinPlaneada_ff datetime, fechaFinProyectada_ff datetime, fechaFinReal_ff datetime, orden int, completado int, porcentajePresupuesto float, valorPresupuesto float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table doc_documento_proyecto_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_etapa int not null, active bit default 1)
+GO
 create table syn_sistemaIntegrar (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistemaIntegrar_codigo nvarchar(50), id_tipoAutenticacion int, urlAutenticar nvarchar(500), metodoAutenticar nvarchar(10), usuario nvarchar(200), clave nvarchar(500), token nvarchar(max), estructuraResponseAutenticar nvarchar(300))
 GO
 create table idae_solicitudAcerca (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), version nvarchar(50), versionSamm nvarchar(10), cambio nvarchar(max))
