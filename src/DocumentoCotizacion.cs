@@ -40,18 +40,18 @@ namespace renrevan {
             string str = "";
             object obj = new capadatos.samm_datos.doc_documento_cotizacion(this.idUsuarioActual);
             Newtonsoft.Json.Linq.JToken token = "";
-            // Missing workflow state defaults to "NUE" before validation, so a JSON without it
-            // still passes as a new document.
+            // Missing workflow state defaults to the quotes' "NUE" state before validation, so a
+            // JSON without it still passes as a new document.
             if (!p_job_cot.TryGetValue("id_estadoTipoDocumento", out token))
             {
-                p_job_cot.Add("id_estadoTipoDocumento", "NUE");
+                p_job_cot.Add("id_estadoTipoDocumento", samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.cotizacion, eid));
             }
             if (!p_job_cot.TryGetValue("id_moneda", out token))
             {
-                // Missing currency falls back to the code of the gen_moneda row with id=1; Rows[0]
-                // throws if that row does not exist.
-                DataTable dtt_moneda = this.consultaBD.f_dtt_datosXtabla("gen_moneda", "id=1", "moneda_codigo", this.eid);
-                p_job_cot.Add("id_moneda", dtt_moneda.Rows[0]["moneda_codigo"].ToString());
+                // Missing currency falls back to the gen_moneda row with id=1; Rows[0] throws if
+                // that row does not exist.
+                DataTable dtt_moneda = this.consultaBD.f_dtt_datosXtabla("gen_moneda", "id=1", "id", this.eid);
+                p_job_cot.Add("id_moneda", dtt_moneda.Rows[0]["id"].ToString());
             }
             str = new Miscelanea().f_str_validarJSONObjeto(p_job_cot, "doc_documento.cotizacion", ref obj);
 
@@ -59,7 +59,7 @@ namespace renrevan {
             if (str == "") {
                 capadatos.samm_datos.doc_subtipoDocumento obj_subtipoD = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_cot.a_int_id_subtipoDocumento, this.idUsuarioActual);
                 if (p_obj_cot.a_int_id_subtipoDocumento == 0) {
-                    f_obj_ObtenerSubtipoConfigurado("doc_documento.cotizacion");
+                    p_obj_cot.a_int_id_subtipoDocumento = f_obj_ObtenerSubtipoConfigurado("doc_documento.cotizacion").a_int_id;
                 }
                 // The prefix is always read from the subtipo on the document after the default
                 // lookup, so the insert carries the subtipo's prefix rather than one sent in JSON.

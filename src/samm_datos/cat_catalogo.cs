@@ -2,15 +2,22 @@ namespace capadatos.samm_datos
 {
     /// <summary>
     /// The catalogue: equipment, spare parts, activities, tempario, products and others (its
-    /// type, enu_tipoCatalogo).
+    /// type, enu_tipoCatalogo), with their inventory code, tax (gen_impuesto) and sale price.
     /// </summary>
     public class cat_catalogo : tablaBase
     {
         public string a_str_catalogo;
         public string a_str_catalogo_codigo;
+        public int a_int_id_impuesto;
+        public double a_dbl_precioVenta;
 
         public cat_catalogo(int p_int_idUsuario) : base("cat_catalogo", p_int_idUsuario) { }
         public cat_catalogo(int p_int_id, int p_int_idUsuario) : base("cat_catalogo", p_int_id, p_int_idUsuario) { }
+
+        public static System.Data.DataTable f_dttcat_catalogos(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
+        {
+            return f_dtt_consultar("cat_catalogo", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
+        }
 
         /// <summary>The catalogue type (enu_tipoCatalogo) of the entry; 0 when it has none.</summary>
         public int a_int_id_tipoCatalogo()

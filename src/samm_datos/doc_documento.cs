@@ -5,8 +5,9 @@ namespace capadatos.samm_datos
 {
     /// <summary>
     /// Service documents: their subtype and current state, prefix-number (and version), code, the
-    /// document they were made from (id_documento) and the motive of their state. The history of
-    /// their states is doc_documento_estadoTipoDocumento.
+    /// document they were made from (id_documento) and the motive of their state; their dates,
+    /// priority, currency, description and the totals of their items (Documento.f_str_totalizarDocumento).
+    /// The history of their states is doc_documento_estadoTipoDocumento.
     /// </summary>
     public class doc_documento : tablaBase
     {
@@ -21,6 +22,15 @@ namespace capadatos.samm_datos
         public int a_int_version;
         public string a_str_documento_codigo;
         public DateTime a_dat_fechaCierre_ff;
+        public DateTime a_dat_fecha_fh;
+        public DateTime a_dat_fechaSugerida_fh;
+        public DateTime a_dat_fechaLimite_fh;
+        public int a_int_id_prioridadDocumento;
+        public int a_int_id_moneda;
+        public string a_str_documento;
+        public double a_dbl_subtotal;
+        public double a_dbl_iva;
+        public double a_dbl_total;
 
         public doc_documento(int p_int_idUsuario) : base("doc_documento", p_int_idUsuario) { }
         public doc_documento(int p_int_id, int p_int_idUsuario) : base("doc_documento", p_int_id, p_int_idUsuario) { }

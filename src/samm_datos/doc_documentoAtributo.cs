@@ -12,5 +12,11 @@ namespace capadatos.samm_datos
 
         public doc_documentoAtributo(int p_int_idUsuario) : base("doc_documentoAtributo", p_int_idUsuario) { }
         public doc_documentoAtributo(int p_int_id, int p_int_idUsuario) : base("doc_documentoAtributo", p_int_id, p_int_idUsuario) { }
+
+        /// <summary>Reads view_doc_documentoAtributo: the row's columns plus the attribute's cat_atributo_atributo and cat_atributo_atributo_codigo.</summary>
+        public static System.Data.DataTable f_dttdoc_documentoAtributos(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
+        {
+            return f_dtt_consultar("view_doc_documentoAtributo", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
+        }
     }
 }

@@ -14,7 +14,7 @@ create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid
 GO
 create table seg_registroPeticion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int, urlServicio nvarchar(500), modulo nvarchar(100), aplicacion nvarchar(100), peticion nvarchar(max), fechaPeticion_fh datetime, esExitosa bit, mensajeRespuesta nvarchar(max), resEnArchivo bit, codigo nvarchar(100), fechaRespuesta_fh datetime)
 GO
-create table gen_moneda (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), abreviatura nvarchar(10) not null, cambio float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+create table gen_moneda (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), abreviatura nvarchar(10) not null, cambio float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime, moneda_codigo nvarchar(20))
 GO
 create table cat_sistema (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistema nvarchar(100) not null, sistema_codigo nvarchar(50) not null, active bit default 1)
 GO
@@ -26,7 +26,7 @@ create table cat_catalogo_listaPrecio (id int IDENTITY(1,1) PRIMARY KEY, eid nva
 GO
 create table seg_usuario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_perfil int, nombre nvarchar(200), email nvarchar(200), active bit default 1, usuario nvarchar(100) not null default '', clave nvarchar(200), fechaCambioClave_fh datetime, [id_tercero.cliente] int, [id_tercero.proveedor] int, idDispositivo nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
-create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), active bit default 1)
+create table doc_subtipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tipoDocumento int not null, subtipoDocumento_codigo nvarchar(50), active bit default 1, prefijo nvarchar(20))
 GO
 create table doc_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTipoDocumento nvarchar(100) not null, estadoTipoDocumento_codigo nvarchar(10) not null, id_tipoDocumento int not null, orden int, afectainventario bit default 0, active bit default 1)
 GO
@@ -43,7 +43,8 @@ create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, e
 GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime,
+  fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_prioridadDocumento int, id_moneda int, documento nvarchar(200), subtotal float, iva float, total float)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -59,7 +60,8 @@ create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(
 GO
 create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int)
 GO
-create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float)
+create table [doc_documento.cotizacion] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int not null default 0, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float,
+  documento_cotizacion nvarchar(200), contacto nvarchar(200), cargo nvarchar(100), telefono nvarchar(50), id_equipo int, validez int, encabezado nvarchar(max), condiciones nvarchar(max), notas nvarchar(max), valorA float, valorI float, valorU float)
 GO
 create table [doc_documento.entrada] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
 GO
@@ -69,9 +71,13 @@ create view view_doc_documento_solicitud as select t.*, t.documento_codigo as do
 GO
 create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
 GO
-create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
+create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo, d.prefijo as doc_documento_prefijo, d.documento_numero as doc_documento_documento_numero,
+  d.id_subtipoDocumento as doc_documento_id_subtipoDocumento, d.id_estadoTipoDocumento as doc_documento_id_estadoTipoDocumento, d.[id_tercero.cliente] as [doc_documento_id_tercero.cliente], d.id_documento as doc_documento_id_documento,
+  d.fecha_fh as doc_documento_fecha_fh, d.fechaSugerida_fh as doc_documento_fechaSugerida_fh, d.fechaLimite_fh as doc_documento_fechaLimite_fh, d.id_prioridadDocumento as doc_documento_id_prioridadDocumento, d.id_moneda as doc_documento_id_moneda,
+  c.tercero as ter_tercero_tercero, s.sucursal as ter_sucursal_sucursal, e.estadoTipoDocumento as doc_estadoTipoDocumento_estadoTipoDocumento
+  from [doc_documento.cotizacion] t inner join doc_documento d on d.id = t.id left join ter_tercero c on c.id = d.[id_tercero.cliente] left join ter_sucursal s on s.id = t.id_sucursal left join doc_estadoTipoDocumento e on e.id = d.id_estadoTipoDocumento
 GO
-create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200))
+create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_nit nvarchar(30))
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
@@ -132,7 +138,7 @@ create view view_doc_flujoDocumento as select f.id, f.eid, f.active, f.[id_subti
 GO
 create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime)
 GO
-create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1)
+create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1, codigoInventario nvarchar(50), id_impuesto int, precioVenta float)
 GO
 create table cat_tipoCatalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoCatalogo nvarchar(100), afectaInventario bit default 0)
 GO
@@ -159,4 +165,17 @@ GO
 create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_catalogo int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
+GO
+-- Quotes (issue 14): taxes, attribute options, check-list attributes, equipment, the attributes of each subtype and the values on each document
+create table gen_impuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), valor float)
+GO
+create table equ_opcionAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), opcionAtributo_codigo nvarchar(50))
+GO
+create table cat_pruebaCheckList_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200))
+GO
+create table equ_equipo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), equipo_serial nvarchar(50))
+GO
+create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, a.id_subtipoDocumento, a.id as id_atributo, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo, a.requerido as cat_atributo_requerido from cat_atributo a
+GO
+create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
 GO

@@ -116,5 +116,48 @@ namespace samm_logica
             }
             return "";
         }
+
+        /// <summary>
+        /// Saves on document p_int_idDocumento the totals of its active items: subtotal, VAT and total
+        /// are the sums of their planned figures (executed ones when not p_bol_planeado). Returns ""
+        /// or the error text.
+        /// </summary>
+        public static string f_str_totalizarDocumento(int p_int_idDocumento, bool p_bol_planeado, string p_str_eid, int p_int_idUsuario)
+        {
+            doc_documento t_obj_documento = new doc_documento(p_int_idDocumento, p_int_idUsuario);
+            if (t_obj_documento.a_int_id == 0) return "No existe el documento " + p_int_idDocumento;
+            string t_str_cifra = p_bol_planeado ? "Planeado" : "Ejecutado";
+            DataRow t_drw = doc_itemDocumento.f_dttdoc_itemDocumentos("active = 1 and id_documento = " + p_int_idDocumento, "",
+                string.Format("sum(subtotal{0}) as subtotal, sum(iva{0}) as iva, sum(total{0}) as total", t_str_cifra), p_str_eid).Rows[0];
+            t_obj_documento.a_dbl_subtotal = (double)tablaBase.f_obj_convertir(t_drw["subtotal"], typeof(double));
+            t_obj_documento.a_dbl_iva = (double)tablaBase.f_obj_convertir(t_drw["iva"], typeof(double));
+            t_obj_documento.a_dbl_total = (double)tablaBase.f_obj_convertir(t_drw["total"], typeof(double));
+            return t_obj_documento.f_strActualizar();
+        }
+
+        /// <summary>
+        /// The unit value charged for catalogue entry p_obj_catalogo on an item: the entry's sale price
+        /// (precioVenta). The item, its document type, uid and company do not change it.
+        /// </summary>
+        public static double f_dbl_cobrar(cat_catalogo p_obj_catalogo, ref doc_itemDocumento p_obj_item, int p_int_idTipoDocumento, string p_str_uid, string p_str_eid)
+        {
+            return p_obj_catalogo.a_dbl_precioVenta;
+        }
+
+        /// <summary>
+        /// Records in the history of the document (p_obj_documento, the table object of any kind of
+        /// document, whose id is the document's) that it is in state p_int_idEstado, for company
+        /// p_str_eid. Returns "" or the error text.
+        /// </summary>
+        public static string f_str_agregarHistoricoContratos(tablaBase p_obj_documento, int p_int_idEstado, string p_str_eid, string p_str_uid, int p_int_idUsuario)
+        {
+            doc_documento_estadoTipoDocumento t_obj_historico = new doc_documento_estadoTipoDocumento(p_int_idUsuario)
+            {
+                a_int_id_documento = p_obj_documento.a_int_id,
+                a_int_id_estadoTipoDocumento = p_int_idEstado,
+                a_str_notas = ""
+            };
+            return t_obj_historico.f_strInsertar(p_str_uid, p_str_eid);
+        }
     }
 }
