@@ -166,6 +166,16 @@ create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY,
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
+create table syn_sistemaIntegrar (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistemaIntegrar_codigo nvarchar(50), id_tipoAutenticacion int, urlAutenticar nvarchar(500), metodoAutenticar nvarchar(10), usuario nvarchar(200), clave nvarchar(500), token nvarchar(max), estructuraResponseAutenticar nvarchar(300))
+GO
+create table idae_solicitudAcerca (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), version nvarchar(50), versionSamm nvarchar(10), cambio nvarchar(max))
+GO
+create view v_idae_solicitudesAcerca as select version, versionSamm, cambio from idae_solicitudAcerca
+GO
+create table idae_versionCliente (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), serial nvarchar(200), version nvarchar(50))
+GO
+create view v_idae_detalleVersionCliente as select serial, version from idae_versionCliente
+GO
 -- Quotes (issue 14): taxes, attribute options, check-list attributes, equipment, the attributes of each subtype and the values on each document
 create table gen_impuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), valor float)
 GO
@@ -178,4 +188,3 @@ GO
 create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, a.id_subtipoDocumento, a.id as id_atributo, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo, a.requerido as cat_atributo_requerido from cat_atributo a
 GO
 create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
-GO
