@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using capadatos.samm_datos;
 using Xunit;
 
@@ -10,8 +12,17 @@ public static class BaseDatos
 {
     private static bool creada;
 
+    // Under Mono, System.Web's HttpUtility.HtmlDecode (HtmlSanitizerHelper) puts the web
+    // configuration system in place of the application's, which then finds no App.config outside a
+    // web site: the tests put the application's back.
+    private static readonly FieldInfo sistema = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+    private static readonly object original = sistema?.GetValue(null);
+
+    public static void Configuracion() { sistema?.SetValue(null, original); }
+
     public static void Nueva()
     {
+        Configuracion();
         if (!creada)
         {
             File.Delete("samm_pruebas.db");
@@ -26,6 +37,7 @@ public static class BaseDatos
     /// <summary>Runs SQL of the test's own, to set up rows.</summary>
     public static void Sql(string sql)
     {
+        Configuracion();
         Assert.Equal("", Idae.f_str_ejecutarComandoSQLConGO(sql));
     }
 }

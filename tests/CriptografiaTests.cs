@@ -6,8 +6,11 @@ using System.Text;
 using renrevan;
 using Xunit;
 
-public class CriptografiaTests
+public class CriptografiaTests : System.IDisposable
 {
+    // f_str_encriptarAutenticacion goes through System.Web (see BaseDatos.Configuracion).
+    public void Dispose() { BaseDatos.Configuracion(); }
+
     /// <summary>The installation's RSA key, which the singleton reads on its first use: the file made here once, or the one found.
     /// The path is built as the code builds it (the test host's base directory has no closing separator).</summary>
     static readonly string Ruta = (AppDomain.CurrentDomain.BaseDirectory + "plantillas\\seguridad\\Seguridadpr.xml").Replace('\\', Path.DirectorySeparatorChar);

@@ -3,7 +3,7 @@ using System.Data;
 namespace capadatos.samm_datos
 {
     /// <summary>
-    /// The contacts (ter_contacto) of a document.
+    /// The contacts (ter_contacto) of a document, who get its mail.
     /// </summary>
     public class doc_documento_contacto : tablaBase
     {
