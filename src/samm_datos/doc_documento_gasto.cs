@@ -7,8 +7,6 @@ namespace capadatos.samm_datos
     /// </summary>
     public class doc_documento_gasto : doc_documento
     {
-        public DateTime a_dat_fecha_fh;
-        public int a_int_id_moneda;
         public string a_str_observaciones;
 
         public doc_documento_gasto(int p_int_idUsuario) : base("doc_documento.gasto", p_int_idUsuario) { }

@@ -4,13 +4,11 @@ using System.Data;
 namespace capadatos.samm_datos
 {
     /// <summary>
-    /// Projects: a document (doc_documento, same id) with the project's dates, name, description,
+    /// Projects: a document (doc_documento, same id, which keeps its dates) with the project's name, description,
     /// estimated dates and budget.
     /// </summary>
     public class doc_documento_proyecto : doc_documento
     {
-        public DateTime a_dat_fecha_fh;
-        public DateTime a_dat_fechaSugerida_fh;
         public string a_str_nombre;
         public string a_str_descripcion;
         public DateTime a_dat_fechaInicioEstimada_ff;

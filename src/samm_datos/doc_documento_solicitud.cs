@@ -10,9 +10,6 @@ namespace capadatos.samm_datos
     {
         public int a_int_id_sucursal;
         public string a_str_email;
-        public DateTime a_dat_fecha_fh;
-        public DateTime a_dat_fechaSugerida_fh;
-        public DateTime a_dat_fechaLimite_fh;
         public int a_int_id_equipo;
         public int a_int_id_zona;
         public string a_str_solicitante;

@@ -14,7 +14,7 @@ create table gen_config (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid
 GO
 create table seg_registroPeticion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int, urlServicio nvarchar(500), modulo nvarchar(100), aplicacion nvarchar(100), peticion nvarchar(max), fechaPeticion_fh datetime, esExitosa bit, mensajeRespuesta nvarchar(max), resEnArchivo bit, codigo nvarchar(100), fechaRespuesta_fh datetime)
 GO
-create table gen_moneda (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), abreviatura nvarchar(10) not null, cambio float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+create table gen_moneda (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), abreviatura nvarchar(10) not null, cambio float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime, moneda_codigo nvarchar(20))
 GO
 create table cat_sistema (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sistema nvarchar(100) not null, sistema_codigo nvarchar(50) not null, active bit default 1)
 GO
@@ -43,7 +43,8 @@ create table doc_estadoTipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, e
 GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, id_prioridadDocumento int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, id_prioridadDocumento int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime,
+  fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_moneda int, documento nvarchar(200), subtotal float, iva float, total float)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -60,19 +61,24 @@ create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(
 GO
 create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int)
 GO
-create table [doc_documento.cotizacion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float)
+create table [doc_documento.cotizacion] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int not null default 0, [id_usuario.asesor] int, email nvarchar(200), documento_codigo nvarchar(50), esAIU bit default 0, procentajeA float, procentajeI float, procentajeU float,
+  documento_cotizacion nvarchar(200), contacto nvarchar(200), cargo nvarchar(100), telefono nvarchar(50), id_equipo int, validez int, encabezado nvarchar(max), condiciones nvarchar(max), notas nvarchar(max), valorA float, valorI float, valorU float)
 GO
 create table [doc_documento.entrada] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int, fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
   telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
 GO
 create table [doc_documento.salida] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
 GO
-create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.fecha_fh, t.fechaSugerida_fh, t.fechaLimite_fh, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
+create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
   t.id_departamentoSolicitud, t.id_medioSolicitud, t.motivoServicio, t.solucion, d.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t inner join doc_documento d on d.id = t.id
 GO
 create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
 GO
-create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo from [doc_documento.cotizacion] t
+create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo, d.prefijo as doc_documento_prefijo, d.documento_numero as doc_documento_documento_numero,
+  d.id_subtipoDocumento as doc_documento_id_subtipoDocumento, d.id_estadoTipoDocumento as doc_documento_id_estadoTipoDocumento, d.[id_tercero.cliente] as [doc_documento_id_tercero.cliente], d.id_documento as doc_documento_id_documento,
+  d.fecha_fh as doc_documento_fecha_fh, d.fechaSugerida_fh as doc_documento_fechaSugerida_fh, d.fechaLimite_fh as doc_documento_fechaLimite_fh, d.id_prioridadDocumento as doc_documento_id_prioridadDocumento, d.id_moneda as doc_documento_id_moneda,
+  c.tercero as ter_tercero_tercero, s.sucursal as ter_sucursal_sucursal, e.estadoTipoDocumento as doc_estadoTipoDocumento_estadoTipoDocumento
+  from [doc_documento.cotizacion] t inner join doc_documento d on d.id = t.id left join ter_tercero c on c.id = d.[id_tercero.cliente] left join ter_sucursal s on s.id = t.id_sucursal left join doc_estadoTipoDocumento e on e.id = d.id_estadoTipoDocumento
 GO
 create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tercero nvarchar(200), email nvarchar(200), tercero_nit nvarchar(30), tercero_codigo nvarchar(50), tercero_nombreCorto nvarchar(100), direccion nvarchar(200), contacto nvarchar(200), telefono nvarchar(50), fax nvarchar(50), website nvarchar(200), representante nvarchar(200), notas nvarchar(max), clasificacion nvarchar(50), esCliente bit, esProveedor bit, esTransportador bit, esFabricante bit, esEmpresaPropia bit, esProspecto bit, id_zona int, id_estadoTercero int, id_naturalezaTercero int, id_formaPago int, tiempoEntrega int)
 GO
@@ -135,7 +141,7 @@ create view view_doc_flujoDocumento as select f.id, f.eid, f.active, f.[id_subti
 GO
 create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime)
 GO
-create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1, codigoInventario nvarchar(50))
+create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1, codigoInventario nvarchar(50), id_impuesto int, precioVenta float)
 GO
 create table cat_tipoCatalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tipoCatalogo nvarchar(100), afectaInventario bit default 0)
 GO
@@ -163,9 +169,9 @@ create table cat_catalogo_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY,
 GO
 create table syn_puntoIntegracion_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_puntoIntegracion int not null, id_estadoTipoDocumento int not null, active bit default 1)
 GO
-create table [doc_documento.proyecto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, nombre nvarchar(200), descripcion nvarchar(max), fechaInicioEstimada_ff datetime, fechaFinEstimada_ff datetime, presupuesto float)
+create table [doc_documento.proyecto] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), nombre nvarchar(200), descripcion nvarchar(max), fechaInicioEstimada_ff datetime, fechaFinEstimada_ff datetime, presupuesto float)
 GO
-create view view_doc_documento_proyecto as select d.*, p.fecha_fh, p.fechaSugerida_fh, p.nombre, p.descripcion, p.fechaInicioEstimada_ff, p.fechaFinEstimada_ff, p.presupuesto from doc_documento d inner join [doc_documento.proyecto] p on p.id = d.id
+create view view_doc_documento_proyecto as select d.*, p.nombre, p.descripcion, p.fechaInicioEstimada_ff, p.fechaFinEstimada_ff, p.presupuesto from doc_documento d inner join [doc_documento.proyecto] p on p.id = d.id
 GO
 create table pro_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), etapa nvarchar(200) not null, etapa_codigo nvarchar(50), descripcion nvarchar(max), fechaInicioPlaneada_ff datetime, fechaInicioProyectada_ff datetime, fechaInicioReal_ff datetime,
   fechaFinPlaneada_ff datetime, fechaFinProyectada_ff datetime, fechaFinReal_ff datetime, orden int, completado int, porcentajePresupuesto float, valorPresupuesto float, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
@@ -232,4 +238,15 @@ GO
 create table ter_estadoTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTercero nvarchar(100) not null)
 GO
 create table ter_naturalezaTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), naturalezaTercero nvarchar(100) not null)
+-- Quotes (issue 14): taxes, attribute options, check-list attributes, the attributes of each subtype and the values on each document
+GO
+create table gen_impuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), valor float)
+GO
+create table equ_opcionAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), opcionAtributo_codigo nvarchar(50))
+GO
+create table cat_pruebaCheckList_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200))
+GO
+create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, a.id_subtipoDocumento, a.id as id_atributo, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo, a.requerido as cat_atributo_requerido from cat_atributo a
+GO
+create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
 GO
