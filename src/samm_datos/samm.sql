@@ -250,3 +250,6 @@ create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, 
 GO
 create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
 GO
+-- Project budgets (issue 26)
+create table pro_presupuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), presupuesto nvarchar(200) not null, presupuesto_codigo nvarchar(50) not null, presupuestoAsignado int, porcentajeProyectoTotal float, id_usuarioModifico int, fechaModificacion datetime)
+GO
