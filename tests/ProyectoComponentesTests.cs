@@ -11,6 +11,7 @@ public class ProyectoComponentesTests
     public ProyectoComponentesTests()
     {
         BaseDatos.Nueva();
+        BaseDatos.Sql("insert into doc_documento (eid, id_subtipoDocumento, prefijo, documento_numero, version) values ('01', 17, 'PRY', 1, 1), ('01', 17, 'PRY', 2, 1)");
     }
 
     private static string Fila(string tabla, string filtro, string campos)
@@ -29,5 +30,19 @@ public class ProyectoComponentesTests
         Assert.Equal("", p.f_str_EditarProyectoPresupuesto(1, "Obra", "P1", 6000, 50));
         Assert.Equal("No existe el presupuesto", p.f_str_EditarProyectoPresupuesto(1, "Obra", "P9", 1, 1));
         Assert.Equal("1|Obra|P1|6000|50;2|Equipos|P2|2000|10", Fila("pro_presupuesto", "", "id, presupuesto, presupuesto_codigo, presupuestoAsignado, porcentajeProyectoTotal"));
+    }
+
+    [Fact]
+    public void FactorExitoCreadoEnSuProyectoConsultadoEditadoYDesactivado()
+    {
+        IProyectoFactorExito f = FabricaProyectoFactorExito.f_obj_crearfactorexito(1, "01");
+        Assert.Equal("ok|1", f.f_str_crearfactorexito("Apoyo del cliente", "PRY-1"));
+        Assert.Equal("fallo|El proyecto no existe", f.f_str_crearfactorexito("Otro", "PRY-9"));
+        Assert.Equal("1|Apoyo del cliente|1|True", string.Join("|", f.f_dtt_consultarfactorexito("id = 1", "id, factorexito, [id_documento.proyecto], active").Rows[0].ItemArray));
+        Assert.Equal("ok|1", f.f_str_editarFactorExito(1, "Apoyo", "PRY-2", "F1"));
+        Assert.Equal("fallo|No existe el factor de éxito 7", f.f_str_editarFactorExito(7, "Apoyo", "PRY-2", "F1"));
+        Assert.Equal("ok|1", f.f_str_Desactivar(1));
+        Assert.Equal("fallo|El recurso no existe", f.f_str_Desactivar(7));
+        Assert.Equal("Apoyo|F1|2|False", Fila("pro_factorexito", "", "factorexito, factorexito_codigo, [id_documento.proyecto], active"));
     }
 }

@@ -253,3 +253,6 @@ GO
 -- Project budgets (issue 26)
 create table pro_presupuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), presupuesto nvarchar(200) not null, presupuesto_codigo nvarchar(50) not null, presupuestoAsignado int, porcentajeProyectoTotal float, id_usuarioModifico int, fechaModificacion datetime)
 GO
+-- Project success factors (issue 26)
+create table pro_factorexito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), factorexito nvarchar(200) not null, factorexito_codigo nvarchar(50), [id_documento.proyecto] int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
