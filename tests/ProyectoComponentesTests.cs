@@ -45,4 +45,17 @@ public class ProyectoComponentesTests
         Assert.Equal("fallo|El recurso no existe", f.f_str_Desactivar(7));
         Assert.Equal("Apoyo|F1|2|False", Fila("pro_factorexito", "", "factorexito, factorexito_codigo, [id_documento.proyecto], active"));
     }
+
+    [Fact]
+    public void CalidadCreadaConsultadaEditadaYDesactivada()
+    {
+        IProyectoCalidad c = FabricaProyectoCalidad.f_obj_crearproyectocalidad(1, "01");
+        Assert.Equal("ok|1", c.f_str_CrearCalidad("Sin defectos"));
+        Assert.StartsWith("fallo|", c.f_str_CrearCalidad(null));
+        Assert.Equal("Sin defectos", c.f_dtt_consultarCalidad("id = 1", "calidad").Rows[0][0]);
+        Assert.Equal("ok|1", c.f_str_editarCAlidad(1, "Cero defectos", "C1"));
+        Assert.Equal("ok|1", c.f_str_Desactivar(1));
+        Assert.Equal("fallo|El recurso no existe", c.f_str_Desactivar(7));
+        Assert.Equal("Cero defectos|C1|False", Fila("pro_calidad", "", "calidad, calidad_codigo, active"));
+    }
 }

@@ -256,3 +256,6 @@ GO
 -- Project success factors (issue 26)
 create table pro_factorexito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), factorexito nvarchar(200) not null, factorexito_codigo nvarchar(50), [id_documento.proyecto] int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
+-- Project quality criteria (issue 26)
+create table pro_calidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), calidad nvarchar(200) not null, calidad_codigo nvarchar(50), active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
