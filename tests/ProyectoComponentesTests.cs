@@ -58,4 +58,19 @@ public class ProyectoComponentesTests
         Assert.Equal("fallo|El recurso no existe", c.f_str_Desactivar(7));
         Assert.Equal("Cero defectos|C1|False", Fila("pro_calidad", "", "calidad, calidad_codigo, active"));
     }
+
+    [Fact]
+    public void EntregableCreadoNombreRepetidoRechazadoConsultadoEditadoYDesactivado()
+    {
+        DateTime ene = new DateTime(2024, 1, 15), feb = new DateTime(2024, 2, 15);
+        IEntregable e = FabricaEntregable.f_obj_crearproyectoentregable(1, "01");
+        Assert.Equal("ok|1", e.f_str_CrearProyectoEntregable("Planos", "E1", "Planos finales", "PDF", ene, ene, DateTime.MinValue, true, 20, 1000.4, 0, 0));
+        Assert.Equal("El entregable ya existe", e.f_str_CrearProyectoEntregable("Otro", "E2", "Planos finales", "", ene, ene, ene, false, 0, 0, 0, 0));
+        Assert.Equal("1|E1|True|1000|", string.Join("|", e.f_dtt_ConsultarEntregable("Nombre = 'Planos finales'", "id, entregable_codigo, esExterno, valorPlaneado, fechaReal", "").Rows[0].ItemArray));
+        Assert.Equal("", e.f_str_EditarEntregable(1, "Planos", "E1", "Planos v2", "DWG", ene, feb, feb, false, 20, 1000, 100, 1200));
+        Assert.Equal("No existe el entregable", e.f_str_EditarEntregable(1, "Planos", "E9", "Planos v3", "", ene, feb, feb, false, 0, 0, 0, 0));
+        Assert.Equal("ok|1", e.f_str_Desactivar(1));
+        Assert.Equal("fallo|El recurso no existe", e.f_str_Desactivar(7));
+        Assert.Equal("Planos v2|DWG|" + feb + "|False|100|1200|False", Fila("pro_entregable", "", "Nombre, Producto, fechaReal, esExterno, porcentajeReal, valorReal, active"));
+    }
 }

@@ -259,3 +259,7 @@ GO
 -- Project quality criteria (issue 26)
 create table pro_calidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), calidad nvarchar(200) not null, calidad_codigo nvarchar(50), active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
+-- Project deliverables (issue 26)
+create table pro_entregable (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), entregable nvarchar(200), entregable_codigo nvarchar(50) not null, Nombre nvarchar(200) not null, Producto nvarchar(200),
+  fechaPlaneada datetime, fechaProyectada datetime, fechaReal datetime, esExterno bit, porcentajePlaneado float, valorPlaneado int, porcentajeReal float, valorReal int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
