@@ -237,9 +237,15 @@ namespace renrevan
 			return this.fp_str_Editar(id_hito, p_str_hito, p_str_hito_codigo, p_str_documento_proyecto, p_dat_fecha_planeada, p_dat_fecha_proyectada, p_dat_fecha_real, p_str_Descripcion);
 		}
 
+		/// <summary>
+		/// Deletes the active milestone of that name of the project (its code) the way the class
+		/// deletes elsewhere: it is deactivated (fp_str_Desactivar); "fallo|El hito no existe" otherwise.
+		/// </summary>
 		string IHito.f_str_BorrarHito(string p_str_hito, string p_str_documento_proyecto)
 		{
-			throw new NotSupportedException();
+			int id_proyecto = new DocumentoProyecto(this.id_usuarioActual, "", "").f_int_obtenerID(p_str_documento_proyecto);
+			DataTable hitos = tablaBase.f_dtt_consultar("pro_hito", "hito = @p0 and [id_documento.proyecto] = @p1 and active = 1", "", "id", eid, p_str_hito, id_proyecto);
+			return hitos.Rows.Count == 0 ? (respuesta.fallo).ToString() + "|El hito no existe" : this.fp_str_Desactivar(Convert.ToInt32(hitos.Rows[0]["id"]));
 		}
 
 		DataTable IHito.f_dtt_ListChek(string p_str_documento_proyecto)

@@ -73,4 +73,22 @@ public class ProyectoComponentesTests
         Assert.Equal("fallo|El recurso no existe", e.f_str_Desactivar(7));
         Assert.Equal("Planos v2|DWG|" + feb + "|False|100|1200|False", Fila("pro_entregable", "", "Nombre, Producto, fechaReal, esExterno, porcentajeReal, valorReal, active"));
     }
+
+    [Fact]
+    public void HitoCreadoNombreRepetidoRechazadoEditadoCompletadoEnSuListaYBorrado()
+    {
+        DateTime ene = new DateTime(2024, 1, 15), feb = new DateTime(2024, 2, 15);
+        IHito h = FabricaHito.f_obj_crearproyectohito(1, "01");
+        Assert.Equal("ok|1", h.f_str_CrearHito("Cimientos", "H1", "PRY-1", ene, ene, DateTime.MinValue, "Base"));
+        Assert.Equal("fallo|el Hito ya existe, debe tener otro nombre", h.f_str_CrearHito("Cimientos", "H9", "PRY-2", ene, ene, ene, ""));
+        Assert.Equal("El proyecto no existe", h.f_str_CrearHito("Muros", "H9", "PRY-9", ene, ene, ene, ""));
+        Assert.Equal("ok|2", h.f_str_CrearHito("Techo", "H2", "PRY-2", feb, feb, DateTime.MinValue, ""));
+        Assert.Equal("", h.f_str_EditarHito(1, "Cimientos", "H1", "PRY-1", ene, feb, DateTime.MinValue, "Base firme"));
+        Assert.Equal("ok|1", h.completar_hito(1, 1, feb));
+        Assert.Equal("1|Base firme|" + feb + "|" + feb + "|True", string.Join(";", h.f_dtt_ListChek("PRY-1").Rows.Cast<DataRow>().Select(r => r["id"] + "|" + r["Descripcion"] + "|" + r["fecha_proyectada"] + "|" + r["fecha_real"] + "|" + r["Completado"])));
+        Assert.Equal("fallo|El hito no existe", h.f_str_BorrarHito("Cimientos", "PRY-2"));
+        Assert.Equal("ok|1", h.f_str_BorrarHito("Cimientos", "PRY-1"));
+        Assert.Equal("fallo|El hito no existe", h.f_str_BorrarHito("Cimientos", "PRY-1"));
+        Assert.Equal("1|False;2|True", Fila("pro_hito", "", "id, active"));
+    }
 }

@@ -263,3 +263,7 @@ GO
 create table pro_entregable (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), entregable nvarchar(200), entregable_codigo nvarchar(50) not null, Nombre nvarchar(200) not null, Producto nvarchar(200),
   fechaPlaneada datetime, fechaProyectada datetime, fechaReal datetime, esExterno bit, porcentajePlaneado float, valorPlaneado int, porcentajeReal float, valorReal int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
+-- Project milestones (issue 26)
+create table pro_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), hito nvarchar(200) not null, hito_codigo nvarchar(50), [id_documento.proyecto] int, fecha_planeada datetime, fecha_proyectada datetime, fecha_real datetime,
+  Descripcion nvarchar(max), Completado bit default 0, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
