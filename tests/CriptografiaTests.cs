@@ -41,7 +41,7 @@ public class CriptografiaTests : System.IDisposable
             Assert.Equal("", cripto.f_str_desencriptarLogin(ref usuario, ref clave, Hex(cliente.Encrypt(Encoding.ASCII.GetBytes(login), false))));
         }
         Assert.Equal(("ana", "s3cr3t"), (usuario, clave));
-        Assert.StartsWith("Falla en la autenticación. No se encuentran las credenciales. [", cripto.f_str_desencriptarLogin(ref usuario, ref clave, "0A1B2C"));
+        Assert.StartsWith("Falla en la autenticación. No se encuentran las credenciales. [", cripto.f_str_desencriptarLogin(ref usuario, ref clave, "XYZW"));
     }
 
     [Fact]

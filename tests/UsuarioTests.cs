@@ -153,7 +153,7 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
         };
         Assert.Equal("ok|1", u.f_str_cambiarClave(1, cifrar("n1"), cifrar("n2"), cifrar("n2"), true));
         Assert.True(cripto.f_bol_esIgualTextoHASH("n2", new seg_usuario(1, 1).a_str_clave));
-        Assert.StartsWith("fallo|Falla en la autenticación", u.f_str_cambiarClave(1, "0A1B", cifrar("n3"), cifrar("n3"), true));
+        Assert.StartsWith("fallo|Falla en la autenticación", u.f_str_cambiarClave(1, "XYZW", cifrar("n3"), cifrar("n3"), true));
     }
 
     static byte[] Bytes(string hex) => Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
