@@ -25,7 +25,7 @@ namespace renrevan
             string resultado = "";
             if (p_dat_fechainicioPlaneada > p_dat_fechaTerminacionPlaneada)
             {
-                resultado = respuesta.fallo.ToString() + "Fecha  de Inicio mayor que Fin";
+                resultado = respuesta.fallo.ToString() + "|Fecha  de Inicio mayor que Fin";
 
                 return resultado;
             }
@@ -92,7 +92,7 @@ namespace renrevan
 
             if (p_dat_fechainicioPlaneada > p_dat_fechaTerminacionPlaneada)
             {
-                resultado = respuesta.fallo.ToString() + "Fecha  de Inicio mayor que Fin";
+                resultado = respuesta.fallo.ToString() + "|Fecha  de Inicio mayor que Fin";
                 return resultado;
             }
 
@@ -351,12 +351,12 @@ namespace renrevan
             result = pro_actividad.f_strActualizar();
             if (result.Equals(""))
             {
-                result = respuesta.ok.ToString() + pro_actividad.a_int_id.ToString();
+                result = respuesta.ok.ToString() + "|" + pro_actividad.a_int_id.ToString();
                 this.fp_editar_fechas_proyectadas_etapa(p_int_id_etapa, p_ind_idactividad);
             }
             else
             {
-                result = respuesta.fallo.ToString() + result;
+                result = respuesta.fallo.ToString() + "|" + result;
             }
             return result;
         }

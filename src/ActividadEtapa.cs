@@ -46,7 +46,7 @@ namespace renrevan
 
                 if (!a.Equals(""))
                 {
-                    a = respuesta.fallo.ToString()+ a;
+                    a = respuesta.fallo.ToString()+ "|" + a;
                 }
                 else { 
                     a = respuesta.ok.ToString() +"|"+ t_obj.a_int_id.ToString();

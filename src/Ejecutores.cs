@@ -270,6 +270,9 @@ namespace renrevan
             return new ConsultaBD().f_int_buscarValor("ejecutores_codigo", identificador, "pro_ejecutores");
 
         }
+        public System.Collections.ArrayList f_lis_obtenerID(System.Collections.ArrayList p_lis_identificador) { throw new NotSupportedException(); }
+        public System.Collections.ArrayList f_lis_obtenerIdentificador(System.Collections.ArrayList p_lis_id) { throw new NotSupportedException(); }
+        public string f_str_obtenerIdentificador(int ID) { throw new NotSupportedException(); }
 
         public string f_str_AsignarProyecto(int id_ejecutor, int id_documento_proyecto)
         {

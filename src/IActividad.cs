@@ -5,7 +5,7 @@ namespace renrevan
     /// <summary>
     /// Project activity operations; methods that change data return a string.
     /// </summary>
-    public interface IActividad
+    public interface IActividad : InterpreteId
     {
         /// <summary>
         /// Takes three date pairs: planned, projected and real start and end dates.

@@ -5,7 +5,7 @@ namespace renrevan
     /// <summary>
     /// Contract for executors, their cost per time unit, and their assignment to projects.
     /// </summary>
-    public interface IEjecutores
+    public interface IEjecutores : InterpreteId
     {
 
         /// <summary>

@@ -250,3 +250,21 @@ create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, 
 GO
 create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
 GO
+create table pro_actividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad nvarchar(200), actividad_codigo nvarchar(50), descripcionDetallada nvarchar(max),
+  fechainicioPlaneada datetime, fechainicioProyectada datetime, fechaInicioReal datetime, duracion float, fechaTerminacionPlaneada datetime, fechaTerminacionProyectada datetime, fechaTerminacionReal datetime,
+  active bit default 1, id_usuario_modifico int, id_usuario_creo int, fechaModificacion datetime, fechaCreacion datetime)
+GO
+create table pro_actividad_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_etapa nvarchar(200), id_etapa int not null, id_actividad int not null, active bit default 1)
+GO
+create table pro_actividadPredecesora (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividadPredecesora nvarchar(200), actividadPredecesora_codigo nvarchar(50), id_actividad_origen int not null, id_actividad_destino int not null, active bit default 1)
+GO
+create view view_pro_actividadPredecesora as select p.*, o.fechainicioPlaneada as pro_actividad_origen_fechainicioPlaneada, o.fechaTerminacionPlaneada as pro_actividad_origen_fechaTerminacionPlaneada,
+  d.fechainicioPlaneada as pro_actividad_destino_fechainicioPlaneada, d.fechaTerminacionPlaneada as pro_actividad_destino_fechaTerminacionPlaneada
+  from pro_actividadPredecesora p left join pro_actividad o on o.id = p.id_actividad_origen left join pro_actividad d on d.id = p.id_actividad_destino
+GO
+create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), active bit default 1)
+GO
+create table pro_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int not null, ejecutores nvarchar(200) not null, ejecutores_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50), active bit default 1)
+GO
+create table doc_documento_proyecto_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_ejecutores int not null, active bit default 1)
+GO

@@ -1,0 +1,24 @@
+using System;
+using System.Data;
+
+namespace capadatos.samm_datos
+{
+    /// <summary>
+    /// Links each activity to its stage.
+    /// </summary>
+    public class pro_actividad_etapa : tablaBase
+    {
+        public string a_str_actividad_etapa;
+        public int a_int_id_etapa;
+        public int a_int_id_actividad;
+        public bool a_bol_active = true;
+
+        public pro_actividad_etapa(int p_int_idUsuario) : base("pro_actividad_etapa", p_int_idUsuario) { }
+        public pro_actividad_etapa(int p_int_id, int p_int_idUsuario) : base("pro_actividad_etapa", p_int_id, p_int_idUsuario) { }
+
+        public static DataTable f_dttpro_actividad_etapas(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
+        {
+            return f_dtt_consultar("pro_actividad_etapa", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
+        }
+    }
+}
