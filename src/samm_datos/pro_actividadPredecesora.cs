@@ -4,7 +4,8 @@ using System.Data;
 namespace capadatos.samm_datos
 {
     /// <summary>
-    /// Activity id_actividad_origen goes before activity id_actividad_destino. Read through view_pro_actividadPredecesora, which adds the planned dates of both.
+    /// Activity [id_actividad.origen] goes before activity [id_actividad.destino]. Read through view_pro_actividadPredecesora,
+    /// which names them id_actividad_origen and id_actividad_destino and adds the planned dates of both.
     /// </summary>
     public class pro_actividadPredecesora : tablaBase
     {

@@ -256,11 +256,11 @@ create table pro_actividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), 
 GO
 create table pro_actividad_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_etapa nvarchar(200), id_etapa int not null, id_actividad int not null, active bit default 1)
 GO
-create table pro_actividadPredecesora (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividadPredecesora nvarchar(200), actividadPredecesora_codigo nvarchar(50), id_actividad_origen int not null, id_actividad_destino int not null, active bit default 1)
+create table pro_actividadPredecesora (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividadPredecesora nvarchar(200), actividadPredecesora_codigo nvarchar(50), [id_actividad.origen] int not null, [id_actividad.destino] int not null, active bit default 1)
 GO
-create view view_pro_actividadPredecesora as select p.*, o.fechainicioPlaneada as pro_actividad_origen_fechainicioPlaneada, o.fechaTerminacionPlaneada as pro_actividad_origen_fechaTerminacionPlaneada,
+create view view_pro_actividadPredecesora as select p.*, p.[id_actividad.origen] as id_actividad_origen, p.[id_actividad.destino] as id_actividad_destino, o.fechainicioPlaneada as pro_actividad_origen_fechainicioPlaneada, o.fechaTerminacionPlaneada as pro_actividad_origen_fechaTerminacionPlaneada,
   d.fechainicioPlaneada as pro_actividad_destino_fechainicioPlaneada, d.fechaTerminacionPlaneada as pro_actividad_destino_fechaTerminacionPlaneada
-  from pro_actividadPredecesora p left join pro_actividad o on o.id = p.id_actividad_origen left join pro_actividad d on d.id = p.id_actividad_destino
+  from pro_actividadPredecesora p left join pro_actividad o on o.id = p.[id_actividad.origen] left join pro_actividad d on d.id = p.[id_actividad.destino]
 GO
 create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), active bit default 1)
 GO

@@ -1,0 +1,91 @@
+using System;
+using System.Data;
+using System.Linq;
+using capadatos.samm_datos;
+using renrevan;
+using Xunit;
+
+public class ActividadTests
+{
+    private static readonly DateTime d = new DateTime(2024, 1, 1), nada = DateTime.MinValue;
+
+    /// <summary>Project 2 with stage 1 (Jan-Jun 2024) and stage 2 (no activities, from March); user 1 ana.</summary>
+    public ActividadTests()
+    {
+        BaseDatos.Nueva();
+        BaseDatos.Sql(@"insert into pro_etapa (eid, etapa, fechaInicioPlaneada_ff, fechaFinPlaneada_ff) values ('01', 'Obra', '2024-01-01 00:00:00', '2024-06-30 00:00:00'), ('01', 'Cierre', '2024-03-01 00:00:00', '2024-06-30 00:00:00')
+GO
+insert into doc_documento_proyecto_etapa (eid, [id_documento.proyecto], id_etapa) values ('01', 2, 1), ('01', 2, 2)
+GO
+insert into seg_usuario (eid, usuario) values ('01', 'ana')");
+    }
+
+    private static string Fila(string tabla, string filtro, string campos)
+    {
+        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+    }
+
+    private static string Etapa()
+    {
+        pro_etapa e = new pro_etapa(1, 1);
+        return e.a_dat_fechaInicioProyectada_ff.ToString("MMdd") + "-" + e.a_dat_fechaFinProyectada_ff.ToString("MMdd");
+    }
+
+    private static string Crear(IActividad a, string nombre, int desde, int hasta, int etapa = 1)
+    {
+        return a.f_str_CrearActividad(etapa, nombre, nombre, "", d.AddDays(desde), nada, nada, hasta - desde, d.AddDays(hasta), nada, nada);
+    }
+
+    [Fact]
+    public void ActividadCreadaEnSuEtapaEditadaReplaneadaYDesactivada()
+    {
+        IActividad a = FabricaActividad.f_obj_crearActividad(1, "01");
+        Assert.Equal("ok|1", Crear(a, "Excavar", 31, 40));
+        Assert.Equal("0201-0210", Etapa());
+        Assert.Equal("La actividad no puede iniciar antes de la etapa", Crear(a, "Antes", -5, 10));
+        Assert.Equal("fallo|Fecha  de Inicio mayor que Fin", Crear(a, "Al revés", 40, 31));
+        Assert.Equal("ok|2", Crear(a, "Muros", 60, 195));
+        Assert.Equal("0201-0714", Etapa());
+        Assert.Equal("1|1;1|2", Fila("pro_actividad_etapa", "", "id_etapa, id_actividad"));
+        Assert.Equal(2, a.f_int_obtenerID("Muros"));
+
+        Assert.Equal("ok|1", a.f_str_EditarActividad(1, 1, "Excavar", "E", "", d.AddDays(33), nada, nada, 5, d.AddDays(38), nada, nada));
+        Assert.Equal("0203-0714", Etapa());
+        Assert.Equal("ok|2", a.f_str_editaractividadPlaneadas(1, 2, d.AddDays(60), d.AddDays(80)));
+        Assert.Equal("0203-0321", Etapa());
+        Assert.Equal(d.AddDays(81).ToString(), a.f_str_obtener_fechaInicioSugerida(1));
+        Assert.Equal(new DateTime(2024, 3, 1).ToString(), a.f_str_obtener_fechaInicioSugerida(2));
+
+        IActividadPredecesora p = FabricaActividadPredecesora.f_obj_obtenerActividad_predecesora(1, "01");
+        Assert.Equal("ok|1", p.f_str_crear_actividadPredecesora("Excavar antes de Muros", "P1", 1, 2));
+        Assert.Equal("fallo la actividad no puede iniciar antes que la actividad origen", p.f_str_crear_actividadPredecesora("Cruce", "P2", 2, 1));
+        Assert.Equal("la actividad colisiona con actividades origen", a.f_str_EditarActividad(1, 2, "Muros", "M", "", d.AddDays(35), nada, nada, 5, d.AddDays(50), nada, nada));
+
+        Assert.Equal("ok|2", a.f_str_ActivarDesactivar(2, false));
+        Assert.Equal("1|1", Fila("pro_actividad_etapa", "", "id_etapa, id_actividad"));
+        Assert.Equal("", Fila("pro_actividadPredecesora", "", "id"));
+    }
+
+    [Fact]
+    public void EjecutorCreadoEditadoAsignadoAUnProyectoYDesactivado()
+    {
+        IEjecutores e = FabricaEjecutores.f_obj_crearEjecutor(1, "01");
+        Assert.Equal("ok|1", e.f_str_CrearEjecutor("ana", "E1", 10, "hora"));
+        Assert.Equal("fallo|El Ejecutor ya existe", e.f_str_CrearEjecutor("ana", "E1", 10, "hora"));
+        Assert.Equal("fallo|El usuario no existe", e.f_str_CrearEjecutor("nadie", "E2", 10, "hora"));
+        Assert.Equal("ok|1", e.f_str_EditarEjecutor(1, "ana", "E2", 20, "dia"));
+        Assert.Equal("1|ana|E2|20|dia", Fila("pro_ejecutores", "", "id_usuario, ejecutores, ejecutores_codigo, costo, unidadTiempo"));
+        Assert.Equal(1, e.f_int_obtenerID("E2"));
+
+        Assert.Equal("ok|1", e.f_str_AsignarProyecto(1, 2));
+        Assert.Equal("ok|1", e.f_str_AsignarProyecto(1, 2));
+        Assert.Equal("ok|2", e.f_str_AsignarProyecto(1, 2));
+        Assert.Equal("ok|2", e.f_str_EditarIntermedia(2));
+        Assert.Equal("2|1|False;2|1|False", Fila("doc_documento_proyecto_ejecutores", "", "[id_documento.proyecto], id_ejecutores, active"));
+        Assert.Equal("fallo|no existe el ejecutor", e.f_str_AsignarProyecto(9, 2));
+
+        Assert.Equal("ok|1", e.f_str_Desactivar(1));
+        Assert.Equal("False", Fila("pro_ejecutores", "", "active"));
+        Assert.Equal("", Fila("doc_documento_proyecto_ejecutores", "", "id"));
+    }
+}
