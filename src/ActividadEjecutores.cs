@@ -47,7 +47,7 @@ namespace renrevan
 
                 if (!a.Equals(""))
                 {
-                    a = respuesta.fallo.ToString() + a;
+                    a = respuesta.fallo.ToString() + "|" + a;
                 }
                 else { 
                     a = respuesta.ok.ToString() +"|"+ t_obj.a_int_id.ToString();
@@ -59,7 +59,7 @@ namespace renrevan
 
         private DataTable fp_dtt_ConsultarActividadEjecutor(String filtro, String campos, String orden)
         {
-            return capadatos.samm_datos.pro_actividad_ejecutor.f_dttpro_actividad_ejecutores(filtro,campos,orden,"");
+            return capadatos.samm_datos.pro_actividad_ejecutor.f_dttpro_actividad_ejecutores(filtro,orden,campos,eid);
         }
 
 

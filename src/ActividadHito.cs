@@ -29,7 +29,7 @@ namespace renrevan
 
             if (!a.Equals(""))
             {
-                a = respuesta.fallo.ToString() + a;
+                a = respuesta.fallo.ToString() + "|" + a;
             }
             else
             {
@@ -42,7 +42,7 @@ namespace renrevan
 
         private DataTable fp_dtt_ConsultarActividadHito(String filtro, String campos, String orden)
         {
-            return capadatos.samm_datos.pro_actividad_hito.f_dttpro_actividad_hitos(filtro,campos,orden,eid);
+            return capadatos.samm_datos.pro_actividad_hito.f_dttpro_actividad_hitos(filtro,orden,campos,eid);
         }
 
 

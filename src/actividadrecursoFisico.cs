@@ -62,7 +62,7 @@ namespace renrevan
         }
         System.Data.DataTable fp_dtt_ConsultarDuracion(String filtro, String campos, String orden)
         {
-            return capadatos.samm_datos.pro_actividad_recursoFisico.f_dttpro_actividad_recursoFisicos(filtro, campos, orden, eid);
+            return capadatos.samm_datos.pro_actividad_recursoFisico.f_dttpro_actividad_recursoFisicos(filtro, orden, campos, eid);
         }
         string fp_str_EditarDuracion(int id_recursoFisico, String p_str_actividad_recursoFisico, String p_str_duracion, int p_int_cantidad, String p_str_recursoFisico, String p_str_actividad)
         {

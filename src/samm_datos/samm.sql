@@ -268,3 +268,15 @@ create table pro_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20),
 GO
 create table doc_documento_proyecto_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_ejecutores int not null, active bit default 1)
 GO
+create table pro_actividad_ejecutor (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_ejecutor nvarchar(200), id_actividad int not null, id_ejecutores int not null, active bit default 1)
+GO
+create table pro_actividad_calidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_calidad nvarchar(200), id_actividad int not null, id_calidad int not null, active bit default 1)
+GO
+create table pro_actividad_factorexito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_factorexito nvarchar(200), id_actividad int not null, id_factorexito int not null, active bit default 1)
+GO
+create table pro_actividad_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_hito nvarchar(200), id_actividad int not null, id_hito int not null, active bit default 1)
+GO
+create table pro_actividad_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_recursoFisico nvarchar(200), duracion nvarchar(50), cantidad int, id_recursoFisico int not null, id_actividad int not null, active bit default 1)
+GO
+create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, active bit default 1)
+GO
