@@ -88,4 +88,89 @@ insert into seg_usuario (eid, usuario) values ('01', 'ana')");
         Assert.Equal("False", Fila("pro_ejecutores", "", "active"));
         Assert.Equal("", Fila("doc_documento_proyecto_ejecutores", "", "id"));
     }
+
+    /// <summary>Activities 1 Excavar (A1) and 2 Muros (A2) in stage 1 (code E1); executor 1 (code EJ1) of user 1.</summary>
+    private static void Actividades()
+    {
+        BaseDatos.Sql(@"update pro_etapa set etapa_codigo = 'E' || id
+GO
+insert into pro_actividad (eid, actividad, actividad_codigo, fechainicioPlaneada, fechaTerminacionPlaneada) values ('01', 'Excavar', 'A1', '2024-02-01 00:00:00', '2024-02-10 00:00:00'), ('01', 'Muros', 'A2', '2024-03-01 00:00:00', '2024-03-20 00:00:00')
+GO
+insert into pro_ejecutores (eid, id_usuario, ejecutores, ejecutores_codigo) values ('01', 1, 'ana', 'EJ1')");
+    }
+
+    private static string Tabla(DataTable t)
+    {
+        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+    }
+
+    [Fact]
+    public void ActividadEtapaPorNombresYPorIds()
+    {
+        Actividades();
+        IActividadEtapa ae = FabricaActividadEtapa.f_obj_crearEtapa(1, "01");
+        Assert.Equal("ok|1", ae.f_str_CrearActividadEtapa("Excavar en obra", "E1", "Excavar"));
+        Assert.Equal("fallo|La actividad no existe", ae.f_str_CrearActividadEtapa("x", "E1", "Nada"));
+        Assert.Equal("fallo|La etapa no existe", ae.f_str_CrearActividadEtapa("x", "E9", "Excavar"));
+        Assert.Equal("ok|2", ae.f_str_CrearActividadEtapaXids(2, 2));
+        Assert.Equal("ok|2", ae.f_str_EditarActividadEtapa(2, "Muros en cierre", 1, 2));
+        Assert.Equal("fallo|NO existe la etapa  o la actividad", ae.f_str_EditarActividadEtapa(9, "", 1, 2));
+        Assert.Equal("1|Muros en cierre;1|Excavar en obra", Tabla(ae.f_dtt_ConsultarActividadEtapa("active = 1", "id_etapa, actividad_etapa", "id desc")));
+    }
+
+    [Fact]
+    public void ActividadEjecutoresPorNombresPorIdsYDesactivados()
+    {
+        Actividades();
+        IActividadEjecutores ae = FabricaActividadEjecutores.f_obj_crearActEjec(1, "01");
+        Assert.Equal("ok|1", ae.f_str_CrearActividadEjecutor("Excava", "Excavar", "EJ1"));
+        Assert.Equal("fallo|El ejecutor no existe", ae.f_str_CrearActividadEjecutor("x", "Excavar", "EJ9"));
+        Assert.Equal("fallo|La actividad no existe", ae.f_str_CrearActividadEjecutor("x", "Nada", "EJ1"));
+        Assert.Equal("ok|2", ae.f_str_crearActividadEjecutorXnbActividad(1, "Muros"));
+        Assert.Equal("registro ya creado", ae.f_str_crearActividadEjecutorXids(1, 2));
+        Assert.Equal("ok|1", ae.f_str_EditarActividadEjecutor(1, "Excava y carga", 1, 1));
+        Assert.Equal("ok|2", ae.f_str_activar_desactivar(2, 2, false));
+        Assert.Equal("ok|3", ae.f_str_crearActividadEjecutorXids(1, 2));
+        Assert.Equal("3|2|True;2|2|False;1|1|True", Tabla(ae.f_dtt_ConsultarActividadEjecutor("id_ejecutores = 1", "id, id_actividad, active", "id desc")));
+    }
+
+    [Fact]
+    public void ActividadCalidadYFactorExitoSeDesactivanAlRepetirse()
+    {
+        Actividades();
+        IActividadCalidad c = FabricaActividadCalidad.f_obj_obtener_actividad_calidad(1, "01");
+        Assert.Equal("ok|1", c.f_str_crear_actividad_calidad("Compactación", 1, 7));
+        Assert.Equal("ok|1", c.f_str_editar_actividad_calidad(1, "Compactación 95%", 1, 8));
+        Assert.Equal("ok|1", c.f_str_crear_actividad_calidad("otra vez", 1, 8));
+        Assert.Equal("ok|2", c.f_str_crear_actividad_calidad("otra vez", 1, 8));
+        Assert.Equal("ok|2", c.f_str_activar_desactivar_actividad_calidad(2, false));
+        Assert.Equal("8|Compactación 95%|False;8|otra vez|False", Tabla(c.f_dtt_consultar_actividad_calidad("id_actividad = 1", "id_calidad, actividad_calidad, active")));
+
+        IActividadFactorExito f = FabricaActividadFactorExito.f_ob_obtener_actividad_factor_exito(1, "01");
+        Assert.Equal("ok|1", f.f_str_crear_actividad_factorexito("A tiempo", 1, 3));
+        Assert.Equal("ok|1", f.f_str_crear_actividad_factorexito("A tiempo", 1, 3));
+        Assert.Equal("ok|1", f.f_str_activar_desactivar_actividad_factorexito(1, true));
+        Assert.Equal("3|A tiempo|True", Tabla(f.f_dtt_consultar_actividad_factorexito("id_actividad = 1", "id_factorexito, actividad_factorexito, active")));
+    }
+
+    [Fact]
+    public void ActividadHitoYRecursoFisicoConsultadosConOrdenYCampos()
+    {
+        Actividades();
+        IActividadHito h = FabricaActividadHito.f_obj_crearActividadHito(1, "01");
+        Assert.Equal("ok|1", h.f_str_CrearActividadHito("Entrega", 4, 1));
+        Assert.Equal("ok|2", h.f_str_CrearActividadHito("Revisión", 5, 2));
+        Assert.Equal("ok|2", h.f_str_EditarActividadHito(2, "Revisión final", 5, 1));
+        Assert.Equal("fallo|NO existe el hito  o la actividad", h.f_str_EditarActividadHito(9, "", 5, 1));
+        Assert.Equal("ok|1", h.f_str_activar_desactivarActividadHito(1, false));
+        Assert.Equal("5|Revisión final;4|Entrega", Tabla(h.f_dtt_ConsultarActividadHito("id_actividad = 1", "id_hito, actividad_hito", "id desc")));
+
+        IActividadRecursoFisico r = FabricaActividadRecursoFisico.f_obj_crearActRecu(1, "01");
+        Assert.Equal("ok|1", r.f_str_CrearDuracion("Grúa", "3 días", 2, 6, 1));
+        Assert.Equal("ok|1", r.f_str_EditarDuracion(1, "Grúa", "5 días", 1, "6", "1"));
+        Assert.Equal("fallo|NO existe el recurso o la actividad", r.f_str_EditarDuracion(1, "Grúa", "5 días", 1, "6", "2"));
+        Assert.Equal("ok|1", r.f_str_CrearDuracion("Grúa", "1 día", 1, 6, 1));
+        Assert.Equal("ok|2", r.f_str_CrearDuracion("Grúa", "1 día", 1, 6, 1));
+        Assert.Equal("2|1 día|True;1|5 días|False", Tabla(r.f_dtt_ConsultarDuracion("id_recursoFisico = 6", "id, duracion, active", "id desc")));
+    }
 }
