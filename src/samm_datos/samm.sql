@@ -280,3 +280,8 @@ create table pro_actividad_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid 
 GO
 create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, active bit default 1)
 GO
+create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), recursoFisico nvarchar(200) not null, recursoFisico_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50),
+  esPropio bit, codigoInventario nvarchar(50), id_equipo int, id_catalogo int, active bit default 1)
+GO
+create table doc_documento_proyecto_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_recursoFisico int not null, active bit default 1)
+GO
