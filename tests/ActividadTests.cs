@@ -173,4 +173,29 @@ insert into pro_ejecutores (eid, id_usuario, ejecutores, ejecutores_codigo) valu
         Assert.Equal("ok|2", r.f_str_CrearDuracion("Grúa", "1 día", 1, 6, 1));
         Assert.Equal("2|1 día|True;1|5 días|False", Tabla(r.f_dtt_ConsultarDuracion("id_recursoFisico = 6", "id, duracion, active", "id desc")));
     }
+
+    [Fact]
+    public void RecursoFisicoCreadoAsignadoYDesactivado()
+    {
+        BaseDatos.Sql("insert into equ_equipo (eid, equipo_serial, [id_catalogo.equipo]) values ('01', 'S-1', 4)");
+        IRecursoFisico r = FabricaRecursoFisico.f_obj_crearRecursofisico(1, "01");
+        Assert.Equal("ok|1", r.f_str_CrearRecursoFisico("Grúa", "G1", 50, "hora", true, "S-1", "INV-9"));
+        Assert.Equal("fallo|El recurso ya existe", r.f_str_CrearRecursoFisico("Grúa 2", "G1", 50, "hora", true, "S-1", ""));
+        Assert.Equal("fallo|El equipo no existe", r.f_str_CrearRecursoFisico("Grúa 3", "G3", 50, "hora", true, "S-9", ""));
+        Assert.Equal("ok|2", r.f_str_CrearRecursoFisico("Andamio", "AN", 5, "dia", false, "", ""));
+        Assert.Equal("ok|2", r.f_str_EditarRecursoFisico(2, "Andamio alto", "AN", 6, "dia", false, "", "3"));
+        Assert.Equal("AN|Andamio alto|6|0|3;G1|Grúa|50|1|4", Tabla(r.f_dtt_ConsultarRecursoFisico("", "recursoFisico_codigo, recursoFisico, costo, id_equipo, id_catalogo", "recursoFisico_codigo")));
+
+        Assert.Equal("ok|1", r.f_str_AsignarProyecto(1, 2));
+        Assert.Equal("ok|1", r.f_str_AsignarProyecto(1, 2));
+        Assert.Equal("ok|2", r.f_str_AsignarProyecto(1, 2));
+        Assert.Equal("fallo|no existe el recurso", r.f_str_AsignarProyecto(9, 2));
+        Assert.Equal("2|1|False;2|1|True", Tabla(r.f_dtt_consultarasignado("", "[id_documento.proyecto], id_recursoFisico, active", "id")));
+
+        BaseDatos.Sql("insert into pro_actividad_recursoFisico (eid, id_recursoFisico, id_actividad) values ('01', 1, 1)");
+        Assert.Equal("ok|1", r.f_str_Desactivar(1));
+        Assert.Equal("fallo|El recurso no existe", r.f_str_Desactivar(9));
+        Assert.Equal("False", Fila("pro_recursoFisico", "id = 1", "active"));
+        Assert.Equal("", Fila("pro_actividad_recursoFisico", "", "id"));
+    }
 }
