@@ -267,3 +267,38 @@ GO
 create table pro_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), hito nvarchar(200) not null, hito_codigo nvarchar(50), [id_documento.proyecto] int, fecha_planeada datetime, fecha_proyectada datetime, fecha_real datetime,
   Descripcion nvarchar(max), Completado bit default 0, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
+create table pro_actividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad nvarchar(200), actividad_codigo nvarchar(50), descripcionDetallada nvarchar(max),
+  fechainicioPlaneada datetime, fechainicioProyectada datetime, fechaInicioReal datetime, duracion float, fechaTerminacionPlaneada datetime, fechaTerminacionProyectada datetime, fechaTerminacionReal datetime,
+  active bit default 1, id_usuario_modifico int, id_usuario_creo int, fechaModificacion datetime, fechaCreacion datetime)
+GO
+create table pro_actividad_etapa (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_etapa nvarchar(200), id_etapa int not null, id_actividad int not null, active bit default 1)
+GO
+create table pro_actividadPredecesora (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividadPredecesora nvarchar(200), actividadPredecesora_codigo nvarchar(50), [id_actividad.origen] int not null, [id_actividad.destino] int not null, active bit default 1)
+GO
+create view view_pro_actividadPredecesora as select p.*, p.[id_actividad.origen] as id_actividad_origen, p.[id_actividad.destino] as id_actividad_destino, o.fechainicioPlaneada as pro_actividad_origen_fechainicioPlaneada, o.fechaTerminacionPlaneada as pro_actividad_origen_fechaTerminacionPlaneada,
+  d.fechainicioPlaneada as pro_actividad_destino_fechainicioPlaneada, d.fechaTerminacionPlaneada as pro_actividad_destino_fechaTerminacionPlaneada
+  from pro_actividadPredecesora p left join pro_actividad o on o.id = p.[id_actividad.origen] left join pro_actividad d on d.id = p.[id_actividad.destino]
+GO
+create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), active bit default 1)
+GO
+create table pro_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int not null, ejecutores nvarchar(200) not null, ejecutores_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50), active bit default 1)
+GO
+create table doc_documento_proyecto_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_ejecutores int not null, active bit default 1)
+GO
+create table pro_actividad_ejecutor (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_ejecutor nvarchar(200), id_actividad int not null, id_ejecutores int not null, active bit default 1)
+GO
+create table pro_actividad_calidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_calidad nvarchar(200), id_actividad int not null, id_calidad int not null, active bit default 1)
+GO
+create table pro_actividad_factorexito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_factorexito nvarchar(200), id_actividad int not null, id_factorexito int not null, active bit default 1)
+GO
+create table pro_actividad_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_hito nvarchar(200), id_actividad int not null, id_hito int not null, active bit default 1)
+GO
+create table pro_actividad_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_recursoFisico nvarchar(200), duracion nvarchar(50), cantidad int, id_recursoFisico int not null, id_actividad int not null, active bit default 1)
+GO
+create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, active bit default 1)
+GO
+create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), recursoFisico nvarchar(200) not null, recursoFisico_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50),
+  esPropio bit, codigoInventario nvarchar(50), id_equipo int, id_catalogo int, active bit default 1)
+GO
+create table doc_documento_proyecto_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_recursoFisico int not null, active bit default 1)
+GO
