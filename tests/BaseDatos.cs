@@ -16,9 +16,13 @@ public static class BaseDatos
     // configuration system in place of the application's, which then finds no App.config outside a
     // web site: the tests put the application's back.
     private static readonly FieldInfo sistema = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-    private static readonly object original = sistema?.GetValue(null);
 
-    public static void Configuracion() { sistema?.SetValue(null, original); }
+    public static void Configuracion()
+    {
+        object actual = sistema?.GetValue(null);
+        if (actual != null && actual.GetType().Name != "ClientConfigurationSystem")
+            sistema.SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+    }
 
     public static void Nueva()
     {
