@@ -41,7 +41,7 @@ namespace renrevan
             {
                 if (p_obj_alq.a_int_id_subtipoDocumento == 0)
                 {
-                    f_obj_ObtenerSubtipoConfigurado("doc_documento.alquiler");
+                    p_obj_alq.a_int_id_subtipoDocumento = f_obj_ObtenerSubtipoConfigurado("doc_documento.alquiler").a_int_id;
                 }
                 p_obj_alq.a_str_prefijo = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_alq.a_int_id_subtipoDocumento, idUsuarioActual).a_str_prefijo;
 

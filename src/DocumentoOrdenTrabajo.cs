@@ -42,7 +42,7 @@ namespace renrevan
                 capadatos.samm_datos.doc_subtipoDocumento obj_sudListaPrecio = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_ot.a_int_id_subtipoDocumento,idUsuarioActual);
                 if (p_obj_ot.a_int_id_subtipoDocumento == 0)
                 {
-                    f_obj_ObtenerSubtipoConfigurado("doc_documento.ot");
+                    p_obj_ot.a_int_id_subtipoDocumento = f_obj_ObtenerSubtipoConfigurado("doc_documento.ot").a_int_id;
                 }
                 p_obj_ot.a_str_prefijo = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_ot.a_int_id_subtipoDocumento, idUsuarioActual).a_str_prefijo;
               

@@ -1,9 +1,9 @@
 namespace capadatos.samm_datos
 {
     /// <summary>
-    /// Goods issues; the row has the id of its document.
+    /// Goods issues: a document (doc_documento, same id) with the issue's own columns.
     /// </summary>
-    public class doc_documento_salida : tablaBase
+    public class doc_documento_salida : doc_documento
     {
         public int a_int_id_sucursal;
         public int a_int_id_tercero_transportador;

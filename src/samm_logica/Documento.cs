@@ -159,5 +159,40 @@ namespace samm_logica
             };
             return t_obj_historico.f_strInsertar(p_str_uid, p_str_eid);
         }
+
+        /// <summary>
+        /// As the five-parameter form: the catalogue entry's sale price; p_int_idReferencia (0 from
+        /// work orders) does not change it.
+        /// </summary>
+        public static double f_dbl_cobrar(cat_catalogo p_obj_catalogo, ref doc_itemDocumento p_obj_item, int p_int_idTipoDocumento, string p_str_uid, string p_str_eid, int p_int_idReferencia)
+        {
+            return f_dbl_cobrar(p_obj_catalogo, ref p_obj_item, p_int_idTipoDocumento, p_str_uid, p_str_eid);
+        }
+
+        /// <summary>
+        /// As the five-parameter form, with p_str_notas as the notes of the history row;
+        /// p_bol_notificar (false from rentals) changes nothing here.
+        /// </summary>
+        public static string f_str_agregarHistoricoContratos(tablaBase p_obj_documento, int p_int_idEstado, string p_str_eid, string p_str_uid, int p_int_idUsuario, string p_str_notas, bool p_bol_notificar)
+        {
+            doc_documento_estadoTipoDocumento t_obj_historico = new doc_documento_estadoTipoDocumento(p_int_idUsuario)
+            {
+                a_int_id_documento = p_obj_documento.a_int_id,
+                a_int_id_estadoTipoDocumento = p_int_idEstado,
+                a_str_notas = p_str_notas ?? ""
+            };
+            return t_obj_historico.f_strInsertar(p_str_uid, p_str_eid);
+        }
+
+        /// <summary>
+        /// Hands document p_obj_documento, now in state p_int_idEstado, to the integration points that
+        /// listen to that state. The partner services are outside this library: the synchronisation
+        /// picks such documents up through doc_documento.f_dtt_documentosASincronizar, so nothing is
+        /// sent here and the result is "" (no error).
+        /// </summary>
+        public string f_str_consumirPuntoIntegracionXEstadoDocumento(doc_documento p_obj_documento, int p_int_idEstado, string p_str_notas, bool p_bol_forzar, string p_str_reqID, int p_int_idUsuario, string p_str_eid, string p_str_uid)
+        {
+            return "";
+        }
     }
 }
