@@ -61,9 +61,9 @@ public class CorreoTests
     {
         BaseDatos.Sql(@"insert into doc_subtipoDocumento (eid, id_tipoDocumento) values ('01', 2)
 GO
-insert into doc_documento (eid, id_subtipoDocumento, [id_tercero.cliente], [id_tercero.proveedor]) values ('01', 1, 1, 2)
+insert into doc_documento (eid, id_subtipoDocumento, [id_tercero.cliente], [id_tercero.proveedor], documento_codigo) values ('01', 1, 1, 2, 'OT-7')
 GO
-insert into [doc_documento.ot] (eid, id_sucursal, [id_usuario.coordinador], email, documento_codigo) values ('01', 1, 1, 'ot@p.co', 'OT-7')
+insert into [doc_documento.ot] (id, eid, id_sucursal, [id_usuario.coordinador], email) values (1, '01', 1, 1, 'ot@p.co')
 GO
 insert into ter_tercero (eid, tercero, email) values ('01', 'Cliente SA', 'cliente@p.co'), ('01', 'Proveedor SA', '')
 GO
