@@ -39,13 +39,6 @@ GO
 insert into cat_atributo (eid, atributo, atributo_codigo, id_subtipoDocumento) values ('01', 'Color', 'COL', 2), ('01', 'Placa', 'PLA', 1)");
     }
 
-    /// <summary>FabricaDocumentos waits for the document classes of other issues; until it builds, this does what its
-    /// obtenerCotizacion (class Cotizacion) and obtenerCotizacion2 (class DocumentoCotizacion) do.</summary>
-    private static T Fabrica<T>(string p_str_clase)
-    {
-        return (T)Activator.CreateInstance(typeof(T).Assembly.GetType("renrevan." + p_str_clase), 1, "01", "licencia");
-    }
-
     private static string Fila(string tabla, string filtro, string campos)
     {
         return Tabla(tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, ""));
@@ -67,7 +60,7 @@ insert into cat_atributo (eid, atributo, atributo_codigo, id_subtipoDocumento) v
     [Fact]
     public void CotizacionPorParametrosConDosItems()
     {
-        IDocumentoCotizable c = Fabrica<IDocumentoCotizable>("Cotizacion");
+        IDocumentoCotizable c = FabricaDocumentos.obtenerCotizacion(1, "01", "licencia");
         Assert.Equal("ok|1", Crear(c, "", "COT", "900", "Norte", "USD"));
         Assert.Equal("", c.f_str_agregarDetalleDocumentoPlaneado("", "F-1", "REP-1", "COT-1", "", "", "", "", "0", "0", false, false, 4, 25, 10, 19));
         Assert.Equal("", c.f_str_agregarDetalleDocumentoPlaneado("Visita", "", "ACT-1", "COT-1", "", "", "", "", "0", "0", false, false, 1, 200, 0, 0));
@@ -91,7 +84,7 @@ insert into cat_atributo (eid, atributo, atributo_codigo, id_subtipoDocumento) v
         BaseDatos.Sql(@"insert into doc_documento (eid, id_subtipoDocumento, id_estadoTipoDocumento, prefijo, documento_numero) values ('01', 3, 1, 'SOL', 1)
 GO
 insert into doc_itemDocumento (eid, id_documento, id_catalogo, cantidadPlaneado) values ('01', 1, 1, 3)");
-        IDocumentoCotizable c = Fabrica<IDocumentoCotizable>("Cotizacion");
+        IDocumentoCotizable c = FabricaDocumentos.obtenerCotizacion(1, "01", "licencia");
         Assert.Equal("fallo|No existe el cliente 999", Crear(c, "", "COT", "999"));
         Assert.Equal("fallo|No existe el subtipo de cotización SOL", Crear(c, "", "SOL", "900"));
         Assert.Equal("fallo|No existe la sucursal Sur del cliente", Crear(c, "", "COT", "900", "Sur"));
@@ -112,7 +105,7 @@ insert into doc_itemDocumento (eid, id_documento, id_catalogo, cantidadPlaneado)
     [Fact]
     public void CotizacionDesdeJSONConsultaYAtributos()
     {
-        IDocumentoCotizacion d = Fabrica<IDocumentoCotizacion>("DocumentoCotizacion");
+        IDocumentoCotizacion d = FabricaDocumentos.obtenerCotizacion2(1, "01", "licencia");
         doc_documento_cotizacion q;
         Assert.Equal("ok|", d.f_str_crearCOT(JObject.Parse(@"{'id_tercero_cliente': 1, 'id_sucursal': 2, 'email': 'compras@c.co',
             'doc_itemDocumento': [{'id_catalogo': 1, 'cantidadPlaneado': 4, 'valorUnitarioPlaneado': 25, 'porcdto': 10, 'porciva': 19}, {'id_catalogo': 2, 'cantidadPlaneado': 1, 'valorUnitarioPlaneado': 200}],
@@ -127,7 +120,7 @@ insert into doc_itemDocumento (eid, id_documento, id_catalogo, cantidadPlaneado)
         Assert.Equal("1|CTE|1|Cliente SA", Tabla(d.f_dtt_consultarCotizacion("id = 1", "", "id, doc_documento_prefijo, doc_documento_documento_numero, ter_tercero_tercero", "01")));
         Assert.Equal("", Tabla(d.f_dtt_consultarCotizacion("id = 1", "", "id", "02")));
         Assert.Equal("1|COL|Color", Tabla(d.f_dtt_obtenerAtributosCOT("id_subtipoDocumento = 2", "id_atributo, cat_atributo_atributo_codigo, cat_atributo_atributo")));
-        IDocumentoCotizable c = Fabrica<IDocumentoCotizable>("Cotizacion");
+        IDocumentoCotizable c = FabricaDocumentos.obtenerCotizacion(1, "01", "licencia");
         JObject a = c.f_job_atributosCotizacion("CTE-1");
         Assert.Equal("ok|1|COL|Color|Azul", string.Join("|", a["respuesta"], a["atributos"].Single()["id_atributo"], a["atributos"].Single()["atributo_codigo"], a["atributos"].Single()["atributo"], a["atributos"].Single()["documentoAtributo"]));
         a = c.f_job_atributosCotizacion("CTE-9");
@@ -138,7 +131,7 @@ insert into doc_itemDocumento (eid, id_documento, id_catalogo, cantidadPlaneado)
     public void DetalleDesdeTabla()
     {
         BaseDatos.Sql("insert into doc_documento (eid, id_subtipoDocumento, id_estadoTipoDocumento, prefijo, documento_numero) values ('01', 4, 0, 'SAL', 1), ('01', 1, 2, 'COT', 1)");
-        IDocumentoCotizacion d = Fabrica<IDocumentoCotizacion>("DocumentoCotizacion");
+        IDocumentoCotizacion d = FabricaDocumentos.obtenerCotizacion2(1, "01", "licencia");
         DataTable t = new DataTable();
         t.Columns.Add("catalogo");
         t.Columns.Add("cantidad");

@@ -36,10 +36,9 @@ GO
 insert into cat_catalogo (eid, catalogo, catalogo_codigo, id_tipoCatalogo) values ('01', 'Filtro', 'REP-1', 2), ('01', 'Mantenimiento', 'ACT-1', 3), ('01', 'Equipo', 'EQ-1', 1)");
     }
 
-    /// <summary>FabricaDocumentos waits for the document classes of other issues; until it builds, this does what its obtenerDocumentoServicio does.</summary>
     private static IDocumentoServicio Servicio()
     {
-        return (IDocumentoServicio)Activator.CreateInstance(typeof(IDocumentoServicio).Assembly.GetType("renrevan.DocumentoServicio"), 1, "01", "licencia");
+        return FabricaDocumentos.obtenerDocumentoServicio(1, "01", "licencia");
     }
 
     private static string Fila(string tabla, string filtro, string campos)

@@ -46,12 +46,9 @@ GO
 insert into cat_catalogo (eid, catalogo, catalogo_codigo, id_tipoCatalogo) values ('01', 'Filtro', 'REP-1', 2), ('01', 'Aceite', 'REP-2', 2)");
     }
 
-    // FabricaDocumentos waits for the document classes of other issues; until it builds, these do what its obtenerSolicitud,
-    // obtenerEntrada and obtenerDocumentoGasto do.
-    private static IDocumentoSolicitud Solicitud(int usuario) { return (IDocumentoSolicitud)Crear("Solicitud", usuario); }
-    private static IDocumentoEntrable Entrada() { return (IDocumentoEntrable)Crear("RemisionEntrada", 1); }
-    private static IDocumentoGasto Gasto() { return (IDocumentoGasto)Crear("DocumentoGasto", 1); }
-    private static object Crear(string clase, int usuario) { return Activator.CreateInstance(typeof(IDocumentoSolicitud).Assembly.GetType("renrevan." + clase), usuario, "01", "licencia"); }
+    private static IDocumentoSolicitud Solicitud(int usuario) { return FabricaDocumentos.obtenerSolicitud(usuario, "01", "licencia"); }
+    private static IDocumentoEntrable Entrada() { return FabricaDocumentos.obtenerEntrada(1, "01", "licencia"); }
+    private static IDocumentoGasto Gasto() { return FabricaDocumentos.obtenerDocumentoGasto(1, "01", "licencia"); }
 
     private static string Fila(string tabla, string filtro, string campos)
     {

@@ -29,10 +29,9 @@ GO
 insert into doc_documento (eid, id_subtipoDocumento, prefijo, documento_numero, version) values ('01', 1, 'SOL', 7, 1)");
     }
 
-    /// <summary>FabricaDocumentos waits for the document classes of other issues; until it builds, this does what its obtenerproyecto does.</summary>
     private static IDocumentoProyecto Proyecto()
     {
-        return (IDocumentoProyecto)Activator.CreateInstance(typeof(IDocumentoProyecto).Assembly.GetType("renrevan.DocumentoProyecto"), 1, "01", "licencia");
+        return FabricaDocumentos.obtenerproyecto(1, "01", "licencia");
     }
 
     private static string Fila(string tabla, string filtro, string campos)
