@@ -57,7 +57,7 @@ GO
 create table [doc_documento.solicitud] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
   id_equipo int, id_zona int, solicitante nvarchar(200), cargo nvarchar(100), direccion nvarchar(200), telefono nvarchar(50), id_departamentoSolicitud int, id_medioSolicitud int, motivoServicio nvarchar(max) not null, solucion bit default 0)
 GO
-create table [doc_documento.ot] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50),
+create table [doc_documento.ot] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int not null, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50),
   id_tipoServicio int, id_equipo int, documento_ot nvarchar(200), contacto nvarchar(200), cargo nvarchar(100), telefono nvarchar(50), fax nvarchar(50), direccionUbicacion nvarchar(200), motivoServicio nvarchar(max), enTaller bit default 0,
   diagnosticoInicial nvarchar(max), duracionEstimada float, fechaGarantia_ff datetime, fechaCompromiso_fh datetime, trabajos nvarchar(max), recomendaciones nvarchar(max), compromisos nvarchar(max), reclamacionFabrica nvarchar(max),
   porcentajeCliente float, porcentajeDistribuidor float, porcentajeFabricante float, segunTempario bit default 0, distribuyeCentros bit default 0, id_motivoCancelacion int, id_sistema int, id_departamentoSolicitud int, id_contrato int, id_zona int)
@@ -70,7 +70,7 @@ GO
 create table [doc_documento.entrada] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int, fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
   telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
 GO
-create table [doc_documento.salida] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
+create table [doc_documento.salida] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int)
 GO
 create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
   t.id_departamentoSolicitud, t.id_medioSolicitud, t.motivoServicio, t.solucion, d.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t inner join doc_documento d on d.id = t.id
@@ -254,11 +254,11 @@ create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, 
 GO
 create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
 GO
-create table [doc_documento.alquiler] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, id_equipo int, documento_alquiler nvarchar(200))
+create table [doc_documento.alquiler] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, id_equipo int not null, documento_alquiler nvarchar(200))
 GO
 create view view_doc_documento_alquiler as select d.*, t.id_sucursal, t.id_equipo, t.documento_alquiler, d.documento_codigo as doc_documento_alquiler_documento_codigo from [doc_documento.alquiler] t inner join doc_documento d on d.id = t.id
 GO
-create table [doc_documento.ordenCompra] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int)
+create table [doc_documento.ordenCompra] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int not null)
 GO
 create view sel_doc_CMM_general as select id, documento_codigo from doc_documento
 GO
