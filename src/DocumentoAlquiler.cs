@@ -31,7 +31,7 @@ namespace renrevan
             JToken jselec = "";
             if (p_job_alq.TryGetValue("id_estadoTipoDocumento", out jselec) == false)
             {
-                p_job_alq.Add("id_estadoTipoDocumento", "NUE");
+                p_job_alq.Add("id_estadoTipoDocumento", samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.alquiler, eid));
             }
 
             Miscelanea miscelanea = new Miscelanea();

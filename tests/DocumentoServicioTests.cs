@@ -269,7 +269,7 @@ insert into doc_documento (eid, id_subtipoDocumento, id_estadoTipoDocumento, id_
         c = s.f_job_listarCamposXSubtipo(2, new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("columna", "email") });
         Assert.Equal("email|0|2", string.Join("|", c["campos"].Single()["columna"], c["campos"].Single()["requerido"], c["atributos"].Count()));
         c = s.f_job_listarCamposXSubtipo(2, new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("requerido", "1") });
-        Assert.Equal("0|PLA", c["campos"].Count() + "|" + c["atributos"].Single()["atributo_codigo"]);
+        Assert.Equal("id_sucursal|PLA", c["campos"].Single()["columna"] + "|" + c["atributos"].Single()["atributo_codigo"]);
         c = s.f_job_listarCamposXSubtipo(99, null);
         Assert.Equal("0|0", c["campos"].Count() + "|" + c["atributos"].Count());
     }

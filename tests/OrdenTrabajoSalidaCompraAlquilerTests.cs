@@ -64,4 +64,36 @@ insert into cat_catalogo (eid, catalogo, catalogo_codigo, codigoInventario, id_i
         Assert.Equal("1|1|No enciende|Garantía", Fila("doc_documento.ot", "id = 3", "id_sucursal, id_equipo, motivoServicio, diagnosticoInicial"));
         Assert.Equal("El JSON no contiene el campo idOT", o.f_str_crearReaperturaOT("{}"));
     }
+
+    [Fact]
+    public void SalidaYOrdenDeCompraConDetalles()
+    {
+        IDocumentoSalida s = FabricaDocumentos.obtenerDocumentoSalida(1, "01", "licencia");
+        doc_documento_salida sal;
+        Assert.Equal("ok|", s.f_str_crearSalida(JObject.Parse("{'id_subtipoDocumento': 3, 'id_usuario_recibe': 1, 'id_sucursal': 1, 'doc_itemDocumento': [{'id_catalogo': 1, 'cantidadPlaneado': 2, 'valorUnitarioPlaneado': 30, 'porciva': 19}]}"), out sal));
+        Assert.Equal("3|SAL|1", Fila("doc_documento", "id = 1", "id_subtipoDocumento, prefijo, documento_numero"));
+        Assert.Equal("1|1", Fila("doc_documento.salida", "id = 1", "[id_usuario.recibe], id_sucursal"));
+        Assert.Equal("schema|Es requerido el campo id_usuario.recibe no null/vacio", s.f_str_crearSalida(JObject.Parse("{'id_subtipoDocumento': 3}"), out sal));
+
+        IDocumentoOrdenCompra c = FabricaDocumentos.obtenerDocumentoOrdenCompra(1, "01", "licencia");
+        doc_documento_ordenCompra oc;
+        Assert.Equal("ok|", c.f_str_crearOrdenCompra(JObject.Parse("{'id_subtipoDocumento': 4, 'id_sucursal': 1, 'id_tercero_proveedor': 1, 'doc_itemDocumento': [{'id_catalogo': 1, 'cantidadPlaneado': 3, 'valorUnitarioPlaneado': 10, 'porciva': 19}]}"), out oc));
+        Assert.Equal(2, oc.a_int_id);
+        Assert.Equal("4|OC|1|1", Fila("doc_documento", "id = 2", "id_subtipoDocumento, prefijo, documento_numero, [id_tercero.proveedor]"));
+        Assert.Equal("1|60|71.4;2|30|35.7", Fila("doc_itemDocumento", "", "id_documento, subtotalPlaneado, round(totalPlaneado, 2)"));
+        Assert.Equal("schema|Es requerido el campo id_sucursal no null/vacio", c.f_str_crearOrdenCompra(JObject.Parse("{'id_subtipoDocumento': 4}"), out oc));
+        Assert.Equal("2", Fila("doc_documento", "", "count(*)"));
+    }
+
+    [Fact]
+    public void AlquilerDesdeJSON()
+    {
+        IDocumentoAlquiler a = FabricaDocumentos.obtenerAlquiler(1, "01", "licencia");
+        doc_documento_alquiler alq;
+        Assert.Equal("ok|", a.f_str_crearAlquiler(JObject.Parse("{'id_equipo': 1, 'id_tercero_cliente': 1, 'doc_itemDocumento': [{'id_catalogo': 1, 'cantidadPlaneado': 1, 'valorUnitarioPlaneado': 30}]}"), out alq));
+        Assert.Equal("5|ALQ|1|3", Fila("doc_documento", "id = 1", "id_subtipoDocumento, prefijo, documento_numero, id_estadoTipoDocumento"));
+        Assert.Equal("1|ALQ|1", string.Join("|", a.f_dtt_consultarAlquiler("id = 1", "", "id, prefijo, id_equipo", "01").Rows[0].ItemArray));
+        Assert.Equal("schema|Es requerido el campo id_equipo no null/vacio", a.f_str_crearAlquiler(JObject.Parse("{'id_tercero_cliente': 1}"), out alq));
+        Assert.Equal("1", Fila("doc_documento", "", "count(*)"));
+    }
 }
