@@ -20,6 +20,7 @@ namespace capadatos.samm_datos
         public int a_int_id_documento;
         public int a_int_id_motivoestado;
         public int a_int_id_prioridadDocumento;
+        public int a_int_id_usuario_asignado;
         public string a_str_prefijo;
         public int a_int_documento_numero;
         public int a_int_version;

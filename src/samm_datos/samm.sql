@@ -44,7 +44,7 @@ GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
 create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, id_prioridadDocumento int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime,
-  fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_moneda int, documento nvarchar(200), subtotal float, iva float, total float)
+  fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_moneda int, documento nvarchar(200), subtotal float, iva float, total float, [id_usuario.asignado] int)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -139,7 +139,7 @@ create view view_doc_flujoDocumento as select f.id, f.eid, f.active, f.[id_subti
   o.id_tipoDocumento as doc_subtipoDocumento_origen_id_tipoDocumento, d.id_tipoDocumento as doc_subtipoDocumento_destino_id_tipoDocumento
   from doc_flujoDocumento f left join doc_subtipoDocumento o on o.id = f.[id_subtipoDocumento.origen] left join doc_subtipoDocumento d on d.id = f.[id_subtipoDocumento.destino]
 GO
-create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime, fechaOrden datetime, fechaOriginal datetime)
 GO
 create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1, codigoInventario nvarchar(50), id_impuesto int, precioVenta float)
 GO

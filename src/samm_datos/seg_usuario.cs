@@ -32,5 +32,15 @@ namespace capadatos.samm_datos
         {
             return f_dtt_consultar("seg_usuario", "usuario = @p0", "id", "id, eid", "", p_str_login ?? "");
         }
+
+        /// <summary>
+        /// The analysts and consultants of the company a request can be assigned to: its active users
+        /// whose profile is technical (seg_perfil.esTecnico), as id, nombre, usuario, by id.
+        /// </summary>
+        public static DataTable f_dtt_obtenerAnalistasConsultores(int p_int_idUsuarioActual, string p_str_eid)
+        {
+            return Conexion.f_dtt_consultar("select u.id, u.nombre, u.usuario from seg_usuario u inner join seg_perfil p on p.id = u.id_perfil"
+                + " where u.eid = @p0 and u.active = 1 and p.esTecnico = 1 order by u.id", null, p_str_eid ?? "");
+        }
     }
 }

@@ -159,5 +159,16 @@ namespace samm_logica
             };
             return t_obj_historico.f_strInsertar(p_str_uid, p_str_eid);
         }
+
+        /// <summary>
+        /// Moves the document to state p_int_idEstado for user p_int_idUsuario of company p_str_eid, as
+        /// the service document does (renrevan.DocumentoServicio.f_str_cambiarEstadoDocumento), with
+        /// p_str_comentario as the notes of the change. Returns "ok|id of the document" or "fallo|mensaje".
+        /// </summary>
+        public string f_str_cambiarEstadoDocumento(ref doc_documento p_obj_documento, int p_int_idEstado, string p_str_eid, string p_str_uid, int p_int_idUsuario, string p_str_responderA, string p_str_token, string p_str_comentario, DateTime p_dat_fechaCierre, bool p_bol_permitirEnvioCorreo, DataTable p_dtt_correosAlternativos, string[] p_strV_rutaReporte, string[] p_strV_rutaAdjuntos, bool p_bol_afectaInventario)
+        {
+            return new renrevan.DocumentoServicio(p_int_idUsuario, p_str_eid, p_str_uid).f_str_cambiarEstadoDocumento(ref p_obj_documento, p_int_idEstado, p_dat_fechaCierre, p_bol_permitirEnvioCorreo, p_str_comentario,
+                true, p_dtt_correosAlternativos, p_strV_rutaReporte, p_strV_rutaAdjuntos, p_bol_afectaInventario, p_str_responderA, p_str_token);
+        }
     }
 }
