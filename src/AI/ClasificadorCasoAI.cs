@@ -72,8 +72,8 @@ namespace renrevan.AI
             var t_obj_resultadoAnalisis = f_obj_parsearRespuesta(t_obj_respuesta);
             f_log_respuesta(t_obj_respuesta, t_obj_solicitud, t_str_textoPrompt);
 
-            // The returned string is the accumulated query text and is not run here; the caller is
-            // responsible for running it.
+            // The returned string joins the state change's answer ("ok|id" or "fallo|mensaje") with the
+            // error texts of the comment and the document update (empty when they succeed).
             string t_str_respuesta = f_str_actualizarDocumento(t_obj_documento, t_obj_resultadoAnalisis);
 
             return new ResultadoClasificacionCaso
