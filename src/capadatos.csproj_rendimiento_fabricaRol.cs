@@ -10,7 +10,7 @@ namespace renrevan
 		/// </summary>
 		public static IProyectoRol f_obj_obtener_proyectorol(int id_usuarioActual, String eid)
 		{
-			ProyetoRol rol = new ProyetoRol(id_usuarioActual, eid);
+			ProyectoRol rol = new ProyectoRol(id_usuarioActual, eid);
 			return rol;
 		}
 	}

@@ -19,7 +19,7 @@ namespace renrevan
 		/// </summary>
 		public static IProyectoRol obtenerproyectorol(int id_usuarioActual, String eid)
 		{
-			ProyetoRol rol = new ProyetoRol(id_usuarioActual, eid);
+			ProyectoRol rol = new ProyectoRol(id_usuarioActual, eid);
 			return rol;
 		}
 	}

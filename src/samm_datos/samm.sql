@@ -302,3 +302,7 @@ create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(2
 GO
 create table doc_documento_proyecto_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_recursoFisico int not null, active bit default 1)
 GO
+create table pro_rol (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), rol nvarchar(200) not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table pro_rol_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_rol int not null, id_contacto int not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO

@@ -1,0 +1,60 @@
+using System;
+using System.Data;
+using System.Linq;
+using capadatos.samm_datos;
+using renrevan;
+using Xunit;
+
+/// <summary>Project roles and the contacts that hold them, branches of projects, files reviewed by executors.</summary>
+public class ProyectoRolesSucursalesTests
+{
+    public ProyectoRolesSucursalesTests()
+    {
+        BaseDatos.Nueva();
+        BaseDatos.Sql("insert into ter_contacto (eid, id_tercero, contacto) values ('01', 1, 'Ana'), ('01', 1, 'Luis')");
+    }
+
+    private static string Fila(string tabla, string campos)
+    {
+        return string.Join(";", tablaBase.f_dtt_consultar(tabla, "", "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+    }
+
+    [Fact]
+    public void RolCreadoConsultadoEditadoYSuEnlaceDesactivado()
+    {
+        IProyectoRol r = FabricaRol.f_obj_obtener_proyectorol(1, "01");
+        Assert.Equal("ok|1", r.f_str_crearproyectorol("Gerente"));
+        Assert.StartsWith("fallo|", r.f_str_crearproyectorol(null));
+        Assert.Equal("ok|2", Fabricaproyectos.obtenerproyectorol(1, "01").f_str_crearproyectorol("Interventor"));
+        Assert.Equal("Gerente", r.f_str_consultalraproyectoRol("id = 1", "rol").Rows[0][0]);
+        Assert.Equal("ok|1", r.f_str_editarProyectorol(1, "Director"));
+        Assert.Equal("fallo|No existe el rol 9", r.f_str_editarProyectorol(9, "X"));
+        Assert.Equal("ok|1", FabricaRolContacto.obtenerRolContacto(1, "01").f_str_crearolcontacto(1, 2));
+        Assert.Equal("ok|1", r.f_str_activardesactivar(1, 2, false));
+        Assert.Equal("fallo|No existe el rol del contacto", r.f_str_activardesactivar(2, 2, false));
+        Assert.Equal("Director|True;Interventor|True", Fila("pro_rol", "rol, active"));
+        Assert.Equal("1|2|False", Fila("pro_rol_contacto", "id_rol, id_contacto, active"));
+        Assert.Equal("ok|1", Fabricaproyectos.obtenerproyectoentregable(1, "01").f_str_CrearProyectoEntregable("Planos", "E1", "Planos", "PDF", DateTime.Today, DateTime.Today, DateTime.MinValue, false, 0, 0, 0, 0));
+    }
+
+    [Fact]
+    public void ContactoConRolEditadoYDesasignado()
+    {
+        IProyectoRol r = FabricaRol.f_obj_obtener_proyectorol(1, "01");
+        r.f_str_crearproyectorol("Gerente");
+        r.f_str_crearproyectorol("Interventor");
+        IProyectoRolContacto c = FabricaRolContacto.obtenerRolContacto(1, "01");
+        Assert.Equal("ok|1", c.f_str_crearolcontacto(1, 1));
+        Assert.Equal("fallo|El contacto ya tiene el rol", c.f_str_crearolcontacto(1, 1));
+        Assert.Equal("fallo|No existe el rol 9", c.f_str_crearolcontacto(9, 1));
+        Assert.Equal("fallo|No existe el contacto 9", c.f_str_crearolcontacto(1, 9));
+        Assert.Equal("ok|2", c.f_str_crearolcontacto(2, 2));
+        Assert.Equal("ok|2", c.f_str_editarRolContacto(2, 1, 2));
+        Assert.Equal("fallo|No existe el contacto 9", c.f_str_editarRolContacto(2, 1, 9));
+        Assert.Equal("fallo|No existe el rol del contacto", c.f_str_editarRolContacto(7, 1, 2));
+        Assert.Equal("ok|1", c.f_str_DesasignarRolcontacto(1, 1, false));
+        Assert.Equal("ok|2", c.f_str_activardesactivarXid(2, false));
+        Assert.Equal("1|1|False;1|2|False", Fila("pro_rol_contacto", "id_rol, id_contacto, active"));
+        Assert.Equal(2, c.f_dtt_consultar("id_rol = 1", "id").Rows.Count);
+    }
+}
