@@ -12,6 +12,8 @@ public class ProyectoRolesSucursalesTests
     {
         BaseDatos.Nueva();
         BaseDatos.Sql("insert into ter_contacto (eid, id_tercero, contacto) values ('01', 1, 'Ana'), ('01', 1, 'Luis')");
+        BaseDatos.Sql("insert into doc_documento (eid, id_subtipoDocumento, prefijo, documento_numero, version) values ('01', 17, 'PRY', 1, 1), ('01', 17, 'PRY', 2, 1)");
+        BaseDatos.Sql("insert into ter_sucursal (eid, id_tercero, sucursal) values ('01', 1, 'Norte'), ('01', 1, 'Sur')");
     }
 
     private static string Fila(string tabla, string campos)
@@ -56,5 +58,24 @@ public class ProyectoRolesSucursalesTests
         Assert.Equal("ok|2", c.f_str_activardesactivarXid(2, false));
         Assert.Equal("1|1|False;1|2|False", Fila("pro_rol_contacto", "id_rol, id_contacto, active"));
         Assert.Equal(2, c.f_dtt_consultar("id_rol = 1", "id").Rows.Count);
+    }
+
+    [Fact]
+    public void SucursalEnlazadaPorNombreYPorIdConsultadaEditadaYDesactivada()
+    {
+        IProyectoSucursal s = FabricaProyectoSucursal.f_str_obtenerProyectoSucursal(1, "01");
+        Assert.Equal("ok|1", s.f_str_crearProyectoSucursal("Norte", "PRY-1"));
+        Assert.Equal("fallo|La sucursal ya está en el proyecto", s.f_str_crearProyectoSucursal("Norte", "PRY-1"));
+        Assert.Equal("fallo|No existe la sucursal Este", s.f_str_crearProyectoSucursal("Este", "PRY-1"));
+        Assert.Equal("fallo|El proyecto no existe", s.f_str_crearProyectoSucursal("Sur", "PRY-9"));
+        Assert.Equal("ok|2", s.f_str_crearPoyectoSucursalIds("Sede sur", 2, 1));
+        Assert.Equal("fallo|No existe la sucursal 9", s.f_str_crearPoyectoSucursalIds("X", 9, 1));
+        Assert.Equal("Norte|1", string.Join("|", s.f_dtt_consultar("id_sucursal = 1").AsEnumerable().Select(r => r["proyectoSucursal"] + "|" + r["id_documento.proyecto"])));
+        Assert.Equal("ok|2", s.f_str_editarProyectoSucursal(2, "Sur", 2, 2, true));
+        Assert.Equal("fallo|No existe la sucursal del proyecto", s.f_str_editarProyectoSucursal(7, "Sur", 2, 2, true));
+        Assert.Equal("ok|1", s.f_str_activar_desactivar(1, 1, false));
+        Assert.Equal("ok|2", s.f_str_activar_desactivarXid(2, false));
+        Assert.Equal("fallo|No existe la sucursal del proyecto", s.f_str_activar_desactivar(2, 1, false));
+        Assert.Equal("Norte|1|1|False;Sur|2|2|False", Fila("pro_proyecto_sucursal", "proyectoSucursal, id_sucursal, [id_documento.proyecto], active"));
     }
 }

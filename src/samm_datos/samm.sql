@@ -306,3 +306,5 @@ create table pro_rol (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nv
 GO
 create table pro_rol_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_rol int not null, id_contacto int not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
+create table pro_proyecto_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), proyectoSucursal nvarchar(200), id_sucursal int not null, [id_documento.proyecto] int not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
