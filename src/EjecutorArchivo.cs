@@ -215,7 +215,7 @@ namespace renrevan
             res = ejearch.f_strActualizar();
             if (res.Equals(""))
             {
-                res = respuesta.ok + "|" + ejearch;
+                res = respuesta.ok + "|" + ejearch.a_int_id;
             }
             else
             {

@@ -78,4 +78,29 @@ public class ProyectoRolesSucursalesTests
         Assert.Equal("fallo|No existe la sucursal del proyecto", s.f_str_activar_desactivar(2, 1, false));
         Assert.Equal("Norte|1|1|False;Sur|2|2|False", Fila("pro_proyecto_sucursal", "proyectoSucursal, id_sucursal, [id_documento.proyecto], active"));
     }
+
+    [Fact]
+    public void ArchivoDelProyectoConRevisorSinRevisarRevisadoAprobadoYReasignado()
+    {
+        BaseDatos.Sql("insert into seg_usuario (eid, usuario) values ('01', 'ana')");
+        BaseDatos.Sql("insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 1, 'Ana')");
+        BaseDatos.Sql("insert into gen_archivo (eid, tabla, idObjeto, archivo, esPrincipal) values ('01', 'doc_documento', 1, 'plano.pdf', 1), ('01', 'doc_documento', 2, 'acta.pdf', 1)");
+        ISeguimientoArchivo a = FabricaEjecutorArchivo.f_obj_obtenerEjecutorArchivo(1, "01");
+        Assert.Equal("ok|1", a.f_str_agregarRevisorAlArchivo(1, "ana"));
+        Assert.Equal("fallo|el usuario no se encuentra registrado", a.f_str_agregarRevisorAlArchivo(1, "nadie"));
+        Assert.Equal("fallo|no se encuentra el archivo", a.f_str_agregarRevisorAlArchivo(9, "ana"));
+        Assert.Equal(1, a.f_dtt_listadoArchivosSinRevisar("ana").Rows.Count);
+        Assert.Equal("plano.pdf", a.f_dtt_listadoArchivosSinRevisar("ana", 1, "doc_documento").Rows[0]["gen_archivo_archivo"]);
+        Assert.Equal(0, a.f_dtt_listadoArchivosSinRevisar("ana", 1, "ter_tercero").Rows.Count);
+        Assert.Equal("fallo|no existe el archivo", a.f_str_revisarArchivoPorEjecutor(1, 9, "ana"));
+        Assert.Equal("fallo|no existe el usuario", a.f_str_revisarArchivoPorEjecutor(1, 1, "nadie"));
+        Assert.Equal("ok|1", a.f_str_revisarArchivoPorEjecutor(1, 1, "ana"));
+        Assert.Equal(0, a.f_dtt_listadoArchivosSinRevisar("ana").Rows.Count);
+        Assert.Equal("fallo|el archivo no existe", a.f_str_aprobarArchivoPorEjecutor(1, 9, "ana"));
+        Assert.Equal("ok|1", a.f_str_aprobarArchivoPorEjecutor(1, 1, "ana"));
+        DataRow f = a.f_dtt_listadoArchivosElemento("ana", 1, "doc_documento").Rows[0];
+        Assert.Equal("True|True|Ana|plano.pdf", f["revisado"] + "|" + f["aprobado"] + "|" + f["pro_ejecutores_ejecutores"] + "|" + f["gen_archivo_archivo"]);
+        Assert.Equal("ok|1", a.f_str_editarEjecutorArchivo(1, 2, 1));
+        Assert.Equal("2|1", Fila("pro_ejecutores_archivo", "id_archivo, id_ejecutores"));
+    }
 }

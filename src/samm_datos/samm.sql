@@ -308,3 +308,9 @@ create table pro_rol_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20
 GO
 create table pro_proyecto_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), proyectoSucursal nvarchar(200), id_sucursal int not null, [id_documento.proyecto] int not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
+create table pro_ejecutores_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), ejecutor_archivo nvarchar(200), id_archivo int not null, id_ejecutores int not null, revisado bit default 0, aprobado bit default 0, fecha_revision datetime, fecha_aprobacion datetime)
+GO
+create view view_pro_ejecutores_archivo as select t.*, a.archivo as gen_archivo_archivo, a.archivo_codigo as gen_archivo_archivo_codigo, a.tabla as gen_archivo_tabla, a.idObjeto as gen_archivo_idObjeto, a.descripcion as gen_archivo_descripcion, a.esPrincipal as gen_archivo_esPrincipal,
+  e.ejecutores as pro_ejecutores_ejecutores, e.costo as pro_ejecutores_costo, e.id_usuario as pro_ejecutores_id_usuario
+  from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id = t.id_ejecutores
+GO
