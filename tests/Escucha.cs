@@ -22,6 +22,7 @@ public sealed class Escucha : IDisposable
     public Dictionary<string, string> Headers = new Dictionary<string, string>();
     public readonly List<(string metodo, string ruta, NameValueCollection headers, string cuerpo)> Recibidas = new List<(string, string, NameValueCollection, string)>();
     private readonly TcpListener l = new TcpListener(IPAddress.Loopback, 18765);
+    private readonly List<TcpClient> clientes = new List<TcpClient>();
 
     public Escucha()
     {
@@ -33,26 +34,42 @@ public sealed class Escucha : IDisposable
             {
                 while (true)
                 {
-                    using (TcpClient c = l.AcceptTcpClient())
-                    {
-                        NetworkStream s = c.GetStream();
-                        string[] inicio = Linea(s).Split(' ');
-                        var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
-                        for (string h = Linea(s); h != ""; h = Linea(s)) headers.Add(h.Substring(0, h.IndexOf(':')), h.Substring(h.IndexOf(':') + 1).Trim());
-                        byte[] cuerpo = new byte[int.Parse(headers["Content-Length"] ?? "0")];
-                        for (int n = 0; n < cuerpo.Length; n += s.Read(cuerpo, n, cuerpo.Length - n)) { }
-                        lock (Recibidas) Recibidas.Add((inicio[0], inicio[1], headers, Encoding.UTF8.GetString(cuerpo)));
-                        byte[] b = Encoding.UTF8.GetBytes(Cuerpo);
-                        var r = new StringBuilder($"HTTP/1.1 {Estado} X\r\nContent-Type: {Tipo}\r\nContent-Length: {b.Length}\r\nConnection: close\r\n");
-                        foreach (var h in Headers) r.Append($"{h.Key}: {h.Value}\r\n");
-                        byte[] cabecera = Encoding.UTF8.GetBytes(r.Append("\r\n").ToString());
-                        s.Write(cabecera, 0, cabecera.Length);
-                        s.Write(b, 0, b.Length);
-                    }
+                    TcpClient c = l.AcceptTcpClient();
+                    lock (clientes) clientes.Add(c);
+                    new Thread(() => Atender(c)) { IsBackground = true }.Start();
                 }
             }
             catch (Exception) { }
         }) { IsBackground = true }.Start();
+    }
+
+    // Requests of one connection, one after the other, until the client closes it (keep-alive).
+    private void Atender(TcpClient c)
+    {
+        try
+        {
+            using (c)
+            {
+                NetworkStream s = c.GetStream();
+                for (string linea = Linea(s); linea != ""; linea = Linea(s))
+                {
+                    string[] inicio = linea.Split(' ');
+                    var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+                    for (string h = Linea(s); h != ""; h = Linea(s)) headers.Add(h.Substring(0, h.IndexOf(':')), h.Substring(h.IndexOf(':') + 1).Trim());
+                    if (headers["Expect"] == "100-continue") s.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"), 0, 25);
+                    byte[] cuerpo = new byte[int.Parse(headers["Content-Length"] ?? "0")];
+                    for (int n = 0; n < cuerpo.Length; n += s.Read(cuerpo, n, cuerpo.Length - n)) { }
+                    lock (Recibidas) Recibidas.Add((inicio[0], inicio[1], headers, Encoding.UTF8.GetString(cuerpo)));
+                    byte[] b = Encoding.UTF8.GetBytes(Cuerpo);
+                    var r = new StringBuilder($"HTTP/1.1 {Estado} X\r\nContent-Type: {Tipo}\r\nContent-Length: {b.Length}\r\n");
+                    foreach (var h in Headers) r.Append($"{h.Key}: {h.Value}\r\n");
+                    byte[] cabecera = Encoding.UTF8.GetBytes(r.Append("\r\n").ToString());
+                    s.Write(cabecera, 0, cabecera.Length);
+                    s.Write(b, 0, b.Length);
+                }
+            }
+        }
+        catch (Exception) { }
     }
 
     private static string Linea(Stream s)
@@ -62,5 +79,9 @@ public sealed class Escucha : IDisposable
         return Encoding.UTF8.GetString(b.ToArray());
     }
 
-    public void Dispose() { l.Stop(); }
+    public void Dispose()
+    {
+        l.Stop();
+        lock (clientes) clientes.ForEach(c => c.Close());
+    }
 }
