@@ -279,7 +279,7 @@ create view view_pro_actividadPredecesora as select p.*, p.[id_actividad.origen]
   d.fechainicioPlaneada as pro_actividad_destino_fechainicioPlaneada, d.fechaTerminacionPlaneada as pro_actividad_destino_fechaTerminacionPlaneada
   from pro_actividadPredecesora p left join pro_actividad o on o.id = p.[id_actividad.origen] left join pro_actividad d on d.id = p.[id_actividad.destino]
 GO
-create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), active bit default 1)
+create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), festivos nvarchar(2), active bit default 1)
 GO
 create table pro_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int not null, ejecutores nvarchar(200) not null, ejecutores_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50), active bit default 1)
 GO
