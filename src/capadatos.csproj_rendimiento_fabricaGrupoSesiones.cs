@@ -20,9 +20,7 @@ namespace renrevan
 		{
 			String buffer = "";
 			ILicencia licencia = FabricaLicencia.f_obj_obtenerLicencia();
-			// The create-constructor receives the user id first and a literal 1 second, unlike the
-			// edit path's (id, user) order.
-			pro_GrupoSesion gruposesion = new pro_GrupoSesion(this.id_usuarioActual, 1);
+			pro_GrupoSesion gruposesion = new pro_GrupoSesion(this.id_usuarioActual);
 			gruposesion.a_str_GrupoSesion = p_str_grupo_sesion;
 			gruposesion.a_str_GrupoSesion_codigo = p_str_gruposesion_codigo;
 			buffer = gruposesion.f_strInsertar(licencia.f_str_obtenerLicencia(false), eid);
@@ -57,8 +55,6 @@ namespace renrevan
 		{
 			string buffer = "";
 			ILicencia licencia = FabricaLicencia.f_obj_obtenerLicencia();
-			// Here the first argument is the record id and the second the user, the reverse of the
-			// create call.
 			pro_GrupoSesion gruposesion = new pro_GrupoSesion(id, this.id_usuarioActual);
 			gruposesion.a_str_GrupoSesion = p_str_grupo_sesion;
 			gruposesion.a_str_GrupoSesion_codigo = p_str_gruposesion_codigo;

@@ -31,4 +31,16 @@ public class SesionesTests
         Assert.Equal("False", Fila("pro_horarioProyecto", "id = 1", "active"));
         Assert.Equal("ok|3", h.f_str_crear_horarioTrabajoProyecto(2, "si", "no", "no", "no", "no", "no", "no", "no"));
     }
+
+    [Fact]
+    public void GrupoDeSesionesCreadoYEditado()
+    {
+        IGrupoSesion g = FabricaGrupoSesion.f_obtener_gruposesion(7, "01");
+        Assert.Equal("ok|1", g.f_str_crear_gruposesion("Mañana", "M"));
+        Assert.Equal("ok|2", g.f_str_crear_gruposesion("Tarde", "T"));
+        Assert.Equal("ok|1", g.f_str_editar_gruposesion(1, "Madrugada", "MD"));
+        // Created as the user, not as record 7 by user 1.
+        Assert.Equal("7;7", Fila("pro_GrupoSesion", "", "id_usuarioModifico"));
+        Assert.Equal("Madrugada|MD;Tarde|T", string.Join(";", g.f_str_consultar_gruposesion("", "GrupoSesion, GrupoSesion_codigo").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray))));
+    }
 }
