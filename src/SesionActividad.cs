@@ -187,7 +187,7 @@ namespace renrevan
                     ILicencia obj_licencia = FabricaLicencia.f_obj_obtenerLicencia();
 
                     capadatos.samm_datos.pro_SesionActividad obj_sesionActiva =
-                         new capadatos.samm_datos.pro_SesionActividad(id,id_usuarioActual);
+                         new capadatos.samm_datos.pro_SesionActividad(id_sesion,id_usuarioActual);
 
                     obj_sesionActiva.a_int_id_actividad = p_int_idActividad;
                     obj_sesionActiva.a_dbl_duracion = p_dbl_duracion;
@@ -407,7 +407,7 @@ namespace renrevan
                     capadatos.samm_datos.pro_etapa obj_etapa =
                     new capadatos.samm_datos.pro_etapa(id_etapa, id_usuarioActual);
 
-                    obj_etapa.a_dat_fechaFinProyectada_ff = p_dat_fecha_inicio;
+                    obj_etapa.a_dat_fechaFinProyectada_ff = p_dat_fecha_inicio.AddHours(p_dbl_duracion);
                     obj_etapa.f_strActualizar(null);
                 }
             }

@@ -43,4 +43,48 @@ public class SesionesTests
         Assert.Equal("7;7", Fila("pro_GrupoSesion", "", "id_usuarioModifico"));
         Assert.Equal("Madrugada|MD;Tarde|T", string.Join(";", g.f_str_consultar_gruposesion("", "GrupoSesion, GrupoSesion_codigo").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray))));
     }
+
+    private static string Filas(DataTable t)
+    {
+        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => r["id"]));
+    }
+
+    [Fact]
+    public void SesionesDeEjecutoresCreadasCruzadasEditadasAsignadasYListadas()
+    {
+        BaseDatos.Sql(@"insert into pro_etapa (eid, etapa, fechaInicioPlaneada_ff, fechaFinPlaneada_ff) values ('01', 'Obra', '2024-01-01 00:00:00', '2024-06-30 00:00:00')
+GO
+insert into doc_documento_proyecto_etapa (eid, [id_documento.proyecto], id_etapa) values ('01', 2, 1)
+GO
+insert into pro_actividad (eid, actividad, fechainicioPlaneada) values ('01', 'Muro', '2024-01-01 00:00:00')
+GO
+insert into pro_actividad_etapa (eid, id_etapa, id_actividad) values ('01', 1, 1)
+GO
+insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 1, 'ana'), ('01', 2, 'luis')");
+        ISesionActividad a = FabricaSesionActividad.f_obj_obtenerSesionActividad(1, "01");
+        DateTime d = new DateTime(2024, 2, 1, 8, 0, 0);
+        Func<string> etapa = () => { pro_etapa e = new pro_etapa(1, 1); return e.a_dat_fechaInicioProyectada_ff.ToString("MMdd HH") + "-" + e.a_dat_fechaFinProyectada_ff.ToString("MMdd HH"); };
+        Assert.Equal("ok|1", a.f_str_crear_SesionActividad(1, 1, 0, 2, "", "S1", "d", d));
+        // The stage ends when its last session ends, not when it starts.
+        Assert.Equal("0201 08-0201 10", etapa());
+        Assert.Equal("Se cruzan sesiones para el ejecutor ana con sesion S1", a.f_str_crear_SesionActividad(1, 1, 0, 2, "", "S9", "", d.AddHours(1)));
+        Assert.Equal("ok|2", a.f_str_crear_SesionActividad(1, 0, 0, 3, "", "S2", "", d.AddDays(2)));
+        Assert.Equal("0201 08-0203 11", etapa());
+        // Executor luis joins work 1 as a copy row, leaves it free, and takes the free row again.
+        Assert.Equal("ok|3", a.f_str_asignar_ejecutor_sesion(1, 2));
+        Assert.Equal("ok|3", a.f_str_desasignar_ejecutor_sesion(1, 2));
+        Assert.Equal("ok|1", a.f_str_asignar_ejecutor_sesion(1, 2));
+        Assert.StartsWith("Se cruzan sesiones para el ejecutor luis con sesion S1", a.f_str_asignar_ejecutor_sesion(1, 2));
+        Assert.Equal("ok|3", a.f_str_desasignar_ejecutor_sesion(1, 2));
+        // Moving work 1 moves each of its rows, the free one too.
+        Assert.Equal("ok|", a.f_str_editar_sesionActividad(1, 1, 0, 0, 1, "", "S1b", "d1", d.AddDays(1)));
+        Assert.Equal("1|1|S1b|1;2|0|S2|3;3|0|S1b|1", Fila("pro_SesionActividad", "", "id, id_ejecutores, SesionActividad, duracion"));
+        Assert.Equal("1", Filas(a.f_dtt_sesionActividadXejecutores(1)));
+        Assert.Equal("1;3;2", Filas(a.f_dtt_consultarSesionXidproyecto(2)));
+        Assert.Equal("1;3", Filas(a.f_dtt_proyectoSesionesXfecha(d.AddDays(1), d.AddDays(1.5), 2)));
+        Assert.Equal("2", a.f_dtt_consultarProyectosXidsSesiones("1,2").Rows[0][0].ToString());
+        Assert.Equal("2", Filas(a.f_dtt_consultar_sesionesXfechas("fecha_inicio >= '2024-02-03'")));
+        Assert.Equal("ok|2", a.f_str_ActivarDesactivarSesionActividad(2));
+        Assert.Equal("1;3", Filas(a.f_dtt_consultarSesionActividad("active = 1", "id")));
+    }
 }

@@ -295,7 +295,7 @@ create table pro_actividad_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(
 GO
 create table pro_actividad_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_recursoFisico nvarchar(200), duracion nvarchar(50), cantidad int, id_recursoFisico int not null, id_actividad int not null, active bit default 1)
 GO
-create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, active bit default 1)
+create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, id_GrupoSesion int, duracion float, SesionActividad_codigo nvarchar(50), SesionActividad nvarchar(200), descripcion nvarchar(max), fecha_inicio datetime, fechaCreacion datetime default CURRENT_TIMESTAMP, active bit default 1)
 GO
 create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), recursoFisico nvarchar(200) not null, recursoFisico_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50),
   esPropio bit, codigoInventario nvarchar(50), id_equipo int, id_catalogo int, active bit default 1)

@@ -64,5 +64,11 @@ namespace capadatos.samm_datos
                 .Where(c => c == t_str_columna || c.StartsWith(t_str_columna + "_") || c.StartsWith(t_str_columna + "."))
                 .Sum(c => Conexion.f_int_ejecutar("delete from [" + p_str_tabla + "] where [" + c + "] = @p0", null, p_int_id));
         }
+
+        /// <summary>Rows of table p_str_tabla that meet the condition p_str_consulta written by the caller, ordered by p_str_orden.</summary>
+        public static DataTable f_dtt_consulta_fecha_general(string p_str_consulta, string p_str_orden, string p_str_tabla)
+        {
+            return Conexion.f_dtt_consultar("select * from [" + p_str_tabla + "] where " + p_str_consulta + " order by " + p_str_orden, null);
+        }
     }
 }
