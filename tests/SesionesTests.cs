@@ -44,13 +44,8 @@ public class SesionesTests
         Assert.Equal("Madrugada|MD;Tarde|T", string.Join(";", g.f_str_consultar_gruposesion("", "GrupoSesion, GrupoSesion_codigo").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray))));
     }
 
-    private static string Filas(DataTable t)
-    {
-        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => r["id"]));
-    }
-
-    [Fact]
-    public void SesionesDeEjecutoresCreadasCruzadasEditadasAsignadasYListadas()
+    /// <summary>Project 2 with stage 1 (2024) holding activity 1; executors 1 ana (cost 10) and 2 luis (cost 20).</summary>
+    private static void Proyecto()
     {
         BaseDatos.Sql(@"insert into pro_etapa (eid, etapa, fechaInicioPlaneada_ff, fechaFinPlaneada_ff) values ('01', 'Obra', '2024-01-01 00:00:00', '2024-06-30 00:00:00')
 GO
@@ -60,7 +55,18 @@ insert into pro_actividad (eid, actividad, fechainicioPlaneada) values ('01', 'M
 GO
 insert into pro_actividad_etapa (eid, id_etapa, id_actividad) values ('01', 1, 1)
 GO
-insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 1, 'ana'), ('01', 2, 'luis')");
+insert into pro_ejecutores (eid, id_usuario, ejecutores, costo) values ('01', 1, 'ana', 10), ('01', 2, 'luis', 20)");
+    }
+
+    private static string Filas(DataTable t)
+    {
+        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => r["id"]));
+    }
+
+    [Fact]
+    public void SesionesDeEjecutoresCreadasCruzadasEditadasAsignadasYListadas()
+    {
+        Proyecto();
         ISesionActividad a = FabricaSesionActividad.f_obj_obtenerSesionActividad(1, "01");
         DateTime d = new DateTime(2024, 2, 1, 8, 0, 0);
         Func<string> etapa = () => { pro_etapa e = new pro_etapa(1, 1); return e.a_dat_fechaInicioProyectada_ff.ToString("MMdd HH") + "-" + e.a_dat_fechaFinProyectada_ff.ToString("MMdd HH"); };
@@ -86,5 +92,32 @@ insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 1, 'ana')
         Assert.Equal("2", Filas(a.f_dtt_consultar_sesionesXfechas("fecha_inicio >= '2024-02-03'")));
         Assert.Equal("ok|2", a.f_str_ActivarDesactivarSesionActividad(2));
         Assert.Equal("1;3", Filas(a.f_dtt_consultarSesionActividad("active = 1", "id")));
+    }
+
+    [Fact]
+    public void ReportesDeAvanceCreadosEditadosCruzadosCosteadosYEnBloque()
+    {
+        Proyecto();
+        DateTime d = new DateTime(2024, 2, 1, 8, 0, 0);
+        Assert.Equal("ok|1", FabricaSesionActividad.f_obj_obtenerSesionActividad(1, "01").f_str_crear_SesionActividad(1, 1, 0, 8, "", "S1", "", d));
+        IReporteActividad r = FabricaReporteActividad.f_obj_obtenerReporteActividad(1, "01");
+        Assert.Equal("ok|1", r.f_str_crear_reporteActividad(1, 1, 1, 0, d, 2, "base", 30));
+        Assert.Equal("False|True|True", r.f_str_validarReporteActividad(1, d.AddHours(1), 1) + "|" + r.f_str_validarReporteActividad(1, d.AddHours(2), 1) + "|" + r.f_str_validarReporteActividad(2, d, 1));
+        Assert.Equal("fallo|El reporte se cruza con otro del ejecutor", r.f_str_crear_reporteActividad(1, 1, 1, 0, d.AddHours(-1), 2, "", 0));
+        Assert.Equal("ok|2", r.f_str_crear_reporteActividad(1, 1, 2, 0, d, 3, "luis", 10));
+        // A report may move over its own old span.
+        Assert.Equal("ok|1", r.f_str_editar_ReporteActividad(1, 1, 1, 1, 0, d.AddHours(1), 3, "muros", 50));
+        Assert.Equal("muros|50", string.Join(";", r.t_dtt_consultarReporteActividad("id = 1", "texto, porcentajeAvance").Rows.Cast<DataRow>().Select(f => f[0] + "|" + f[1])));
+        Assert.Equal(90, r.f_dbl_obtenerCostosReportes(2));
+        Assert.Equal("ok|2", r.f_str_activarDesactivar_ReporteActividad(2, false));
+        Assert.Equal(30, r.f_dbl_obtenerCostosReportes(2));
+        DataTable t = new DataTable();
+        foreach (string c in "id_sesionActividad,id_ejecutores,id_sucursal,fechaInicio,duracion,texto,porcentajeAvance".Split(',')) t.Columns.Add(c, c == "fechaInicio" ? typeof(DateTime) : c == "texto" ? typeof(string) : typeof(double));
+        t.Rows.Add(1, 2, 0, d.AddDays(1), 2, "a", 60);
+        t.Rows.Add(1, 2, 0, d.AddDays(1).AddHours(1), 2, "b", 70);
+        Assert.Equal("fallo|El reporte de la fila 2 se cruza con otro del ejecutor", r.f_crear_reporteXmultiple_sesiones(t));
+        t.Rows[1]["id_ejecutores"] = 1;
+        Assert.Equal("ok|3,4", r.f_crear_reporteXmultiple_sesiones(t));
+        Assert.Equal("1|1|2;1|1|1", Fila("pro_reporteActividad", "id > 2", "id_actividad, id_sesionActividad, id_ejecutores"));
     }
 }

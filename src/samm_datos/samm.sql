@@ -304,3 +304,5 @@ create table doc_documento_proyecto_recursoFisico (id int IDENTITY(1,1) PRIMARY 
 GO
 create table pro_GrupoSesion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), GrupoSesion nvarchar(200), GrupoSesion_codigo nvarchar(50), id_usuarioModifico int, active bit default 1)
 GO
+create table pro_reporteActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_sesionActividad int, id_ejecutores int, id_sucursal int, fechaInicio datetime, duracion float, texto nvarchar(max), porcentajeAvance float, active bit default 1)
+GO
