@@ -31,7 +31,7 @@ namespace renrevan
             JToken jselec = "";
             if (p_job_alq.TryGetValue("id_estadoTipoDocumento", out jselec) == false)
             {
-                p_job_alq.Add("id_estadoTipoDocumento", "NUE");
+                p_job_alq.Add("id_estadoTipoDocumento", samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.alquiler, eid));
             }
 
             Miscelanea miscelanea = new Miscelanea();
@@ -41,7 +41,7 @@ namespace renrevan
             {
                 if (p_obj_alq.a_int_id_subtipoDocumento == 0)
                 {
-                    f_obj_ObtenerSubtipoConfigurado("doc_documento.alquiler");
+                    p_obj_alq.a_int_id_subtipoDocumento = f_obj_ObtenerSubtipoConfigurado("doc_documento.alquiler").a_int_id;
                 }
                 p_obj_alq.a_str_prefijo = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_alq.a_int_id_subtipoDocumento, idUsuarioActual).a_str_prefijo;
 

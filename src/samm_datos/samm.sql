@@ -44,7 +44,7 @@ GO
 create table doc_motivoestado (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), motivoestado nvarchar(200) not null, motivoestado_codigo nvarchar(50), id_estadoTipoDocumento int not null, active bit default 1)
 GO
 create table doc_documento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_subtipoDocumento int not null, id_estadoTipoDocumento int, active bit default 1, [id_tercero.cliente] int, [id_tercero.proveedor] int, prefijo nvarchar(20), documento_numero int, version int, documento_codigo nvarchar(50), id_documento int, id_motivoestado int, id_prioridadDocumento int, fechaCierre_ff datetime, id_usuarioModifico int, fechaModificacion datetime,
-  fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_moneda int, documento nvarchar(200), subtotal float, iva float, total float)
+  fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime, id_moneda int, documento nvarchar(200), subtotal float, iva float, total float, [id_usuario.asignado] int)
 GO
 create table doc_documento_estadoTipoDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_estadoTipoDocumento int not null, id_motivoestado int, notas nvarchar(200), id_usuarioModifico int, fechaModificacion datetime)
 GO
@@ -57,7 +57,10 @@ GO
 create table [doc_documento.solicitud] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, email nvarchar(200), fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
   id_equipo int, id_zona int, solicitante nvarchar(200), cargo nvarchar(100), direccion nvarchar(200), telefono nvarchar(50), id_departamentoSolicitud int, id_medioSolicitud int, motivoServicio nvarchar(max) not null, solucion bit default 0)
 GO
-create table [doc_documento.ot] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50))
+create table [doc_documento.ot] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int not null, [id_usuario.coordinador] int, email nvarchar(200), documento_codigo nvarchar(50),
+  id_tipoServicio int, id_equipo int, documento_ot nvarchar(200), contacto nvarchar(200), cargo nvarchar(100), telefono nvarchar(50), fax nvarchar(50), direccionUbicacion nvarchar(200), motivoServicio nvarchar(max), enTaller bit default 0,
+  diagnosticoInicial nvarchar(max), duracionEstimada float, fechaGarantia_ff datetime, fechaCompromiso_fh datetime, trabajos nvarchar(max), recomendaciones nvarchar(max), compromisos nvarchar(max), reclamacionFabrica nvarchar(max),
+  porcentajeCliente float, porcentajeDistribuidor float, porcentajeFabricante float, segunTempario bit default 0, distribuyeCentros bit default 0, id_motivoCancelacion int, id_sistema int, id_departamentoSolicitud int, id_contrato int, id_zona int)
 GO
 create table [doc_documento.requisicion] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int)
 GO
@@ -67,12 +70,13 @@ GO
 create table [doc_documento.entrada] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int, fecha_fh datetime, fechaSugerida_fh datetime, fechaLimite_fh datetime,
   telefonoEntrega nvarchar(50), direccionEntrega nvarchar(200), asunto nvarchar(200), solicitante nvarchar(200), observaciones nvarchar(max), id_moneda int, esPorAjuste bit default 0)
 GO
-create table [doc_documento.salida] (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int, [id_tercero.transportador] int)
+create table [doc_documento.salida] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, [id_usuario.recibe] int not null, [id_tercero.transportador] int)
 GO
 create view view_doc_documento_solicitud as select d.*, t.id_sucursal, t.email, t.id_equipo, t.id_zona, t.solicitante, t.cargo, t.direccion, t.telefono,
   t.id_departamentoSolicitud, t.id_medioSolicitud, t.motivoServicio, t.solucion, d.documento_codigo as doc_documento_solicitud_documento_codigo from [doc_documento.solicitud] t inner join doc_documento d on d.id = t.id
 GO
-create view view_doc_documento_ot as select t.*, t.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t
+create view view_doc_documento_ot as select d.*, t.id_sucursal, t.[id_usuario.coordinador], t.email, t.id_tipoServicio, t.id_equipo, t.documento_ot, t.contacto, t.cargo, t.telefono, t.motivoServicio,
+  d.documento_codigo as doc_documento_ot_documento_codigo from [doc_documento.ot] t inner join doc_documento d on d.id = t.id
 GO
 create view view_doc_documento_cotizacion as select t.*, t.documento_codigo as doc_documento_cotizacion_documento_codigo, d.prefijo as doc_documento_prefijo, d.documento_numero as doc_documento_documento_numero,
   d.id_subtipoDocumento as doc_documento_id_subtipoDocumento, d.id_estadoTipoDocumento as doc_documento_id_estadoTipoDocumento, d.[id_tercero.cliente] as [doc_documento_id_tercero.cliente], d.id_documento as doc_documento_id_documento,
@@ -139,7 +143,7 @@ create view view_doc_flujoDocumento as select f.id, f.eid, f.active, f.[id_subti
   o.id_tipoDocumento as doc_subtipoDocumento_origen_id_tipoDocumento, d.id_tipoDocumento as doc_subtipoDocumento_destino_id_tipoDocumento
   from doc_flujoDocumento f left join doc_subtipoDocumento o on o.id = f.[id_subtipoDocumento.origen] left join doc_subtipoDocumento d on d.id = f.[id_subtipoDocumento.destino]
 GO
-create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime)
+create table doc_documentoComentario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, documentoComentario nvarchar(200), comentario nvarchar(max), cerrada bit default 0, recordar bit default 0, id_usuarioModifico int, fechaModificacion datetime, fechaOrden datetime, fechaOriginal datetime)
 GO
 create table cat_catalogo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), catalogo nvarchar(300) not null, catalogo_codigo nvarchar(100), id_tipoCatalogo int, active bit default 1, codigoInventario nvarchar(50), id_impuesto int, precioVenta float)
 GO
@@ -301,6 +305,26 @@ create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(2
   esPropio bit, codigoInventario nvarchar(50), id_equipo int, id_catalogo int, active bit default 1)
 GO
 create table doc_documento_proyecto_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int not null, id_recursoFisico int not null, active bit default 1)
+GO
+create table [doc_documento.alquiler] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int, id_equipo int not null, documento_alquiler nvarchar(200))
+GO
+create view view_doc_documento_alquiler as select d.*, t.id_sucursal, t.id_equipo, t.documento_alquiler, d.documento_codigo as doc_documento_alquiler_documento_codigo from [doc_documento.alquiler] t inner join doc_documento d on d.id = t.id
+GO
+create table [doc_documento.ordenCompra] (id int PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_sucursal int not null)
+GO
+create view sel_doc_CMM_general as select id, documento_codigo from doc_documento
+GO
+create table pro_rol (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), rol nvarchar(200) not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table pro_rol_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_rol int not null, id_contacto int not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table pro_proyecto_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), proyectoSucursal nvarchar(200), id_sucursal int not null, [id_documento.proyecto] int not null, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
+GO
+create table pro_ejecutores_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), ejecutor_archivo nvarchar(200), id_archivo int not null, id_ejecutores int not null, revisado bit default 0, aprobado bit default 0, fecha_revision datetime, fecha_aprobacion datetime)
+GO
+create view view_pro_ejecutores_archivo as select t.*, a.archivo as gen_archivo_archivo, a.archivo_codigo as gen_archivo_archivo_codigo, a.tabla as gen_archivo_tabla, a.idObjeto as gen_archivo_idObjeto, a.descripcion as gen_archivo_descripcion, a.esPrincipal as gen_archivo_esPrincipal,
+  e.ejecutores as pro_ejecutores_ejecutores, e.costo as pro_ejecutores_costo, e.id_usuario as pro_ejecutores_id_usuario
+  from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id = t.id_ejecutores
 GO
 create table pro_GrupoSesion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), GrupoSesion nvarchar(200), GrupoSesion_codigo nvarchar(50), id_usuarioModifico int, active bit default 1)
 GO

@@ -159,5 +159,51 @@ namespace samm_logica
             };
             return t_obj_historico.f_strInsertar(p_str_uid, p_str_eid);
         }
+
+        /// <summary>
+        /// As the five-parameter form: the catalogue entry's sale price; p_int_idReferencia (0 from
+        /// work orders) does not change it.
+        /// </summary>
+        public static double f_dbl_cobrar(cat_catalogo p_obj_catalogo, ref doc_itemDocumento p_obj_item, int p_int_idTipoDocumento, string p_str_uid, string p_str_eid, int p_int_idReferencia)
+        {
+            return f_dbl_cobrar(p_obj_catalogo, ref p_obj_item, p_int_idTipoDocumento, p_str_uid, p_str_eid);
+        }
+
+        /// <summary>
+        /// As the five-parameter form, with p_str_notas as the notes of the history row;
+        /// p_bol_notificar (false from rentals) changes nothing here.
+        /// </summary>
+        public static string f_str_agregarHistoricoContratos(tablaBase p_obj_documento, int p_int_idEstado, string p_str_eid, string p_str_uid, int p_int_idUsuario, string p_str_notas, bool p_bol_notificar)
+        {
+            doc_documento_estadoTipoDocumento t_obj_historico = new doc_documento_estadoTipoDocumento(p_int_idUsuario)
+            {
+                a_int_id_documento = p_obj_documento.a_int_id,
+                a_int_id_estadoTipoDocumento = p_int_idEstado,
+                a_str_notas = p_str_notas ?? ""
+            };
+            return t_obj_historico.f_strInsertar(p_str_uid, p_str_eid);
+        }
+
+        /// <summary>
+        /// Hands document p_obj_documento, now in state p_int_idEstado, to the integration points that
+        /// listen to that state. The partner services are outside this library: the synchronisation
+        /// picks such documents up through doc_documento.f_dtt_documentosASincronizar, so nothing is
+        /// sent here and the result is "" (no error).
+        /// </summary>
+        public string f_str_consumirPuntoIntegracionXEstadoDocumento(doc_documento p_obj_documento, int p_int_idEstado, string p_str_notas, bool p_bol_forzar, string p_str_reqID, int p_int_idUsuario, string p_str_eid, string p_str_uid)
+        {
+            return "";
+        }
+
+        /// <summary>
+        /// Moves the document to state p_int_idEstado for user p_int_idUsuario of company p_str_eid, as
+        /// the service document does (renrevan.DocumentoServicio.f_str_cambiarEstadoDocumento), with
+        /// p_str_comentario as the notes of the change. Returns "ok|id of the document" or "fallo|mensaje".
+        /// </summary>
+        public string f_str_cambiarEstadoDocumento(ref doc_documento p_obj_documento, int p_int_idEstado, string p_str_eid, string p_str_uid, int p_int_idUsuario, string p_str_responderA, string p_str_token, string p_str_comentario, DateTime p_dat_fechaCierre, bool p_bol_permitirEnvioCorreo, DataTable p_dtt_correosAlternativos, string[] p_strV_rutaReporte, string[] p_strV_rutaAdjuntos, bool p_bol_afectaInventario)
+        {
+            return new renrevan.DocumentoServicio(p_int_idUsuario, p_str_eid, p_str_uid).f_str_cambiarEstadoDocumento(ref p_obj_documento, p_int_idEstado, p_dat_fechaCierre, p_bol_permitirEnvioCorreo, p_str_comentario,
+                true, p_dtt_correosAlternativos, p_strV_rutaReporte, p_strV_rutaAdjuntos, p_bol_afectaInventario, p_str_responderA, p_str_token);
+        }
     }
 }
