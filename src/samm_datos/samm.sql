@@ -283,7 +283,7 @@ create view view_pro_actividadPredecesora as select p.*, p.[id_actividad.origen]
   d.fechainicioPlaneada as pro_actividad_destino_fechainicioPlaneada, d.fechaTerminacionPlaneada as pro_actividad_destino_fechaTerminacionPlaneada
   from pro_actividadPredecesora p left join pro_actividad o on o.id = p.[id_actividad.origen] left join pro_actividad d on d.id = p.[id_actividad.destino]
 GO
-create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), active bit default 1)
+create table pro_horarioProyecto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), [id_documento.proyecto] int, lunes nvarchar(2), martes nvarchar(2), miercoles nvarchar(2), jueves nvarchar(2), viernes nvarchar(2), sabado nvarchar(2), domingo nvarchar(2), festivos nvarchar(2), active bit default 1)
 GO
 create table pro_ejecutores (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int not null, ejecutores nvarchar(200) not null, ejecutores_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50), active bit default 1)
 GO
@@ -299,7 +299,7 @@ create table pro_actividad_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(
 GO
 create table pro_actividad_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), actividad_recursoFisico nvarchar(200), duracion nvarchar(50), cantidad int, id_recursoFisico int not null, id_actividad int not null, active bit default 1)
 GO
-create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, active bit default 1)
+create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, id_GrupoSesion int, duracion float, SesionActividad_codigo nvarchar(50), SesionActividad nvarchar(200), descripcion nvarchar(max), fecha_inicio datetime, fechaCreacion datetime default CURRENT_TIMESTAMP, active bit default 1)
 GO
 create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), recursoFisico nvarchar(200) not null, recursoFisico_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50),
   esPropio bit, codigoInventario nvarchar(50), id_equipo int, id_catalogo int, active bit default 1)
@@ -325,4 +325,8 @@ GO
 create view view_pro_ejecutores_archivo as select t.*, a.archivo as gen_archivo_archivo, a.archivo_codigo as gen_archivo_archivo_codigo, a.tabla as gen_archivo_tabla, a.idObjeto as gen_archivo_idObjeto, a.descripcion as gen_archivo_descripcion, a.esPrincipal as gen_archivo_esPrincipal,
   e.ejecutores as pro_ejecutores_ejecutores, e.costo as pro_ejecutores_costo, e.id_usuario as pro_ejecutores_id_usuario
   from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id = t.id_ejecutores
+GO
+create table pro_GrupoSesion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), GrupoSesion nvarchar(200), GrupoSesion_codigo nvarchar(50), id_usuarioModifico int, active bit default 1)
+GO
+create table pro_reporteActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_sesionActividad int, id_ejecutores int, id_sucursal int, fechaInicio datetime, duracion float, texto nvarchar(max), porcentajeAvance float, active bit default 1)
 GO
