@@ -326,3 +326,8 @@ create view view_pro_ejecutores_archivo as select t.*, a.archivo as gen_archivo_
   e.ejecutores as pro_ejecutores_ejecutores, e.costo as pro_ejecutores_costo, e.id_usuario as pro_ejecutores_id_usuario
   from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id = t.id_ejecutores
 GO
+create table ort_reporteTecnico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), reporteTecnico_codigo nvarchar(50), numero nvarchar(50), fechainicio_fh datetime, duracion float,
+  trabajos nvarchar(max), trabajosComentario nvarchar(max), recomendaciones nvarchar(max), recomendacionesComentario nvarchar(max), diagnostico nvarchar(max), diagnosticoComentario nvarchar(max),
+  compromisos nvarchar(max), compromisosComentario nvarchar(max), recordarRecomendaciones bit default 0, recordarCompromisos bit default 0, comentario nvarchar(max), latitud nvarchar(50), longitud nvarchar(50),
+  id_canalAtencion int, controlTiempos bit default 0, id_usuario int)
+GO
