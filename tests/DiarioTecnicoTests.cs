@@ -47,9 +47,10 @@ insert into doc_itemDocumento (eid, id_documento, cantidadPlaneado) values ('01'
         Assert.Equal("Falla de bomba|cd|T|ct", Fila("ort_reporteTecnico", "id = 2", "diagnostico, diagnosticoComentario, trabajos, trabajosComentario"));
         Assert.Equal("2", Fila("doc_documento", "id = 1", "id_estadoTipoDocumento"));
 
-        Assert.Equal("ok|3", d.f_str_crearReporteTecnicoServ(ots, new ArrayList(), tecnicos, f, 1, "T", "R", "C", false, false, "RT-3", "3", "", "", "", 4));
+        Assert.Equal("ok|3", d.f_str_crearReporteTecnicoServ(ots, new ArrayList(), tecnicos, f, 1, "<img src=\"data:image/png;base64,QUJD\">", "R", "C", false, false, "RT-3", "3", "", "", "", 4));
         Assert.Equal("ok|4", d.f_str_crearReporteTecnicoConControlTiempos(ots, new ArrayList(), new ArrayList(), f, 1, "T", "R", "C", false, false, "RT-4", "4", "", "", ""));
-        Assert.Equal("4|False;0|True", Fila("ort_reporteTecnico", "id > 2", "id_canalAtencion, controlTiempos"));
+        Assert.Equal("4|False|<img src=\"texto_3_1.png\">;0|True|T", Fila("ort_reporteTecnico", "id > 2", "id_canalAtencion, controlTiempos, trabajos"));
+        Assert.Equal("ort_reporteTecnico|3|texto_3_1.png", Fila("gen_archivo", "", "tabla, idObjeto, archivo"));
         Assert.Equal("1|1|6|1;1|1|6|2;1|1|6|3;1|1|6|4", Fila("ort_programacion", "", "[id_documento.ot], id_usuario, id_tipoProgramacion, id_reporteTecnico"));
 
         Assert.Equal("fallo|La orden de trabajo 99 no existe", d.f_str_crearReporteTecnico(new ArrayList { 99 }, new ArrayList(), tecnicos, f, 1, "T", "R", "C", false, false, "RT-5", "5", "", "", "", 0, false));
