@@ -11,6 +11,8 @@ namespace capadatos.samm_datos
         public string a_str_atributo_codigo;
         public int a_int_id_subtipoDocumento;
         public bool a_bol_requerido;
+        public bool a_bol_esObligatorio;
+        public int a_int_id_tipoAtributo;
 
         public cat_atributo(int p_int_idUsuario) : base("cat_atributo", p_int_idUsuario) { }
         public cat_atributo(int p_int_id, int p_int_idUsuario) : base("cat_atributo", p_int_id, p_int_idUsuario) { }

@@ -28,5 +28,14 @@ namespace capadatos.samm_datos
             object t_obj_tipo = Conexion.f_obj_escalar("select id_tipoCatalogo from cat_catalogo where id = @p0", null, a_int_id);
             return t_obj_tipo == null || t_obj_tipo == System.DBNull.Value ? 0 : System.Convert.ToInt32(t_obj_tipo);
         }
+
+        /// <summary>
+        /// The spare parts (enu_tipoCatalogo.Repuestos) suggested for work order idOT: its items with their planned quantities.
+        /// </summary>
+        public static System.Data.DataTable f_dtt_repuestosSugeridos(int idOT)
+        {
+            return Conexion.f_dtt_consultar("select i.id_catalogo, c.catalogo, c.catalogo_codigo, c.codigoInventario, sum(i.cantidadPlaneado) as cantidadSugerida from doc_itemDocumento i"
+                + " inner join cat_catalogo c on c.id = i.id_catalogo where i.id_documento = @p0 and c.id_tipoCatalogo = 2 group by i.id_catalogo, c.catalogo, c.catalogo_codigo, c.codigoInventario order by c.catalogo", null, idOT);
+        }
     }
 }

@@ -163,7 +163,7 @@ create table doc_itemDocumento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(2
 GO
 create table doc_documento_catalogo_tempario (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_itemDocumento int not null, [id_catalogo.tempario] int not null)
 GO
-create table cat_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), atributo nvarchar(200) not null, atributo_codigo nvarchar(50), id_subtipoDocumento int, requerido bit default 0, active bit default 1)
+create table cat_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), atributo nvarchar(200) not null, atributo_codigo nvarchar(50), id_subtipoDocumento int, requerido bit default 0, active bit default 1, esObligatorio bit default 0, id_tipoAtributo int)
 GO
 create table doc_documentoAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_atributo int not null, id_opcionAtributo int, documentoAtributo nvarchar(max))
 GO
@@ -248,7 +248,7 @@ create table gen_impuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), u
 GO
 create table equ_opcionAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), opcionAtributo_codigo nvarchar(50))
 GO
-create table cat_pruebaCheckList_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200))
+create table cat_pruebaCheckList_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_pruebaCheckList int, id_atributo int, seccion nvarchar(200), orden int)
 GO
 create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, a.id_subtipoDocumento, a.id as id_atributo, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo, a.requerido as cat_atributo_requerido from cat_atributo a
 GO
@@ -325,4 +325,10 @@ GO
 create view view_pro_ejecutores_archivo as select t.*, a.archivo as gen_archivo_archivo, a.archivo_codigo as gen_archivo_archivo_codigo, a.tabla as gen_archivo_tabla, a.idObjeto as gen_archivo_idObjeto, a.descripcion as gen_archivo_descripcion, a.esPrincipal as gen_archivo_esPrincipal,
   e.ejecutores as pro_ejecutores_ejecutores, e.costo as pro_ejecutores_costo, e.id_usuario as pro_ejecutores_id_usuario
   from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id = t.id_ejecutores
+GO
+create table cat_pruebaCheckList (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), pruebaCheckList nvarchar(200), tipo nvarchar(20), [id_catalogo.equipo] int, porDefecto bit default 0, active bit default 1)
+GO
+create table equ_equipoAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), fecha_ff datetime, id_atributo int, id_opcionAtributo int, equipoAtributo nvarchar(max), id_equipo int, id_pruebaCheckList int, id_evento int)
+GO
+create table dis_evento (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_usuario int, ejecutado bit default 0, ejecucion_fh datetime, [id_usuario.ejecuta] int)
 GO
