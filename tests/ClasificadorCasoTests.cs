@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 using System.Configuration;
 using System.Data;
@@ -90,19 +91,19 @@ insert into [doc_documento.solicitud] (id, eid, motivoServicio) values (5, '01',
         }
     }
 
-    /// <summary>What creating the classifier throws in an application domain whose configuration is the test's with
-    /// p_str_llave's value replaced by p_str_valor (empty: the key left out).</summary>
+    /// <summary>What creating the classifier throws while the test's setting p_str_llave holds p_str_valor (empty:
+    /// the key left out). Mono builds AppSettings afresh on each read from the cached configuration of its
+    /// client configuration system, so the test changes that and puts it back.</summary>
     private Exception ConConfiguracion(string p_str_llave, string p_str_valor)
     {
-        string t_str_origen = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, t_str_cfg = Path.Combine(a_str_carpeta, p_str_llave + ".config");
-        string t_str_linea = System.Xml.Linq.XDocument.Load(t_str_origen).Descendants("add").Select(e => e.ToString()).Single(e => e.Contains("\"AI.ClasificadorCaso." + p_str_llave + "\""));
-        File.WriteAllText(t_str_cfg, File.ReadAllText(t_str_origen).Replace(t_str_linea, p_str_valor == "" ? "" : "<add key=\"AI.ClasificadorCaso." + p_str_llave + "\" value=\"" + p_str_valor + "\" />"));
-        AppDomain t_dom = AppDomain.CreateDomain(p_str_llave, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = t_str_cfg });
-        try { return Record.Exception(() => t_dom.DoCallBack(Crear)); }
-        finally { AppDomain.Unload(t_dom); }
+        BaseDatos.Configuracion();
+        object t_obj_sistema = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var t_obj_ajustes = ((AppSettingsSection)((Configuration)t_obj_sistema.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(t_obj_sistema)).GetSection("appSettings")).Settings;
+        string t_str_llave = "AI.ClasificadorCaso." + p_str_llave, t_str_anterior = t_obj_ajustes[t_str_llave].Value;
+        if (p_str_valor == "") t_obj_ajustes.Remove(t_str_llave); else t_obj_ajustes[t_str_llave].Value = p_str_valor;
+        try { return Record.Exception(() => FabricaIA.f_obj_obtenerClasificadorCaso(1, "01", "licencia", "logs")); }
+        finally { if (p_str_valor == "") t_obj_ajustes.Add(t_str_llave, t_str_anterior); else t_obj_ajustes[t_str_llave].Value = t_str_anterior; }
     }
-
-    private static void Crear() { FabricaIA.f_obj_obtenerClasificadorCaso(1, "01", "licencia", "logs"); }
 
     [Fact]
     public void La_configuracion_pide_sus_llaves()
