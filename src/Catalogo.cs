@@ -28,8 +28,7 @@ namespace renrevan
         /// <summary>The id of the company's catalogue entry with code catalogo_codigo identificador; 0 when there is none.</summary>
         public int f_int_obtenerID(string identificador)
         {
-            DataTable t_dtt = tablaBase.f_dtt_consultar("cat_catalogo", "catalogo_codigo = @p0", "id", "top 1 id", eid, identificador ?? "");
-            return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
+            return tablaBase.f_int_primerID("cat_catalogo", "catalogo_codigo = @p0", eid, identificador ?? "");
         }
 
         public ArrayList f_lis_obtenerID(ArrayList p_lis_identificador)

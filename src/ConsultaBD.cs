@@ -25,8 +25,7 @@ namespace renrevan
         /// </summary>
         public int f_int_buscarValor(string campo, string valor, string tabla, bool p_bol_activos = false)
         {
-            DataTable t_dtt = tablaBase.f_dtt_consultar(tabla.Trim('[', ']'), (campo.StartsWith("[") || campo.Contains(" ") ? campo : "[" + campo + "]") + " = @p0" + (p_bol_activos ? " and active = 1" : ""), "id", "top 1 id", "", valor ?? "");
-            return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
+            return tablaBase.f_int_primerID(tabla.Trim('[', ']'), (campo.StartsWith("[") || campo.Contains(" ") ? campo : "[" + campo + "]") + " = @p0" + (p_bol_activos ? " and active = 1" : ""), "", valor ?? "");
         }
     }
 }

@@ -37,19 +37,19 @@ namespace renrevan
         {
             doc_documento_cotizacion t_obj_cot = new doc_documento_cotizacion(idUsuarioActual);
             t_obj_cot.a_int_id_subtipoDocumento = string.IsNullOrEmpty(p_str_prefijo) ? f_obj_ObtenerSubtipoConfigurado("doc_documento.cotizacion").a_int_id
-                : fp_int_buscar("doc_subtipoDocumento", "prefijo = @p0 and id_tipoDocumento = @p1", p_str_prefijo, (int)enu_tipoDocumento.cotizacion);
+                : tablaBase.f_int_primerID("doc_subtipoDocumento", "prefijo = @p0 and id_tipoDocumento = @p1", eid, p_str_prefijo, (int)enu_tipoDocumento.cotizacion);
             if (t_obj_cot.a_int_id_subtipoDocumento == 0) return respuesta.fallo + "|No existe el subtipo de cotización " + p_str_prefijo;
             t_obj_cot.a_str_prefijo = new doc_subtipoDocumento(t_obj_cot.a_int_id_subtipoDocumento, idUsuarioActual).a_str_prefijo;
-            t_obj_cot.a_int_id_tercero_cliente = string.IsNullOrEmpty(p_str_terceroCliente) ? f_int_clienteUsuarioAutenticado() : fp_int_buscar("ter_tercero", "tercero_nit = @p0", p_str_terceroCliente);
+            t_obj_cot.a_int_id_tercero_cliente = string.IsNullOrEmpty(p_str_terceroCliente) ? f_int_clienteUsuarioAutenticado() : tablaBase.f_int_primerID("ter_tercero", "tercero_nit = @p0", eid, p_str_terceroCliente);
             if (t_obj_cot.a_int_id_tercero_cliente == 0) return respuesta.fallo + "|No existe el cliente " + p_str_terceroCliente;
             t_obj_cot.a_int_id_sucursal = string.IsNullOrEmpty(p_str_sucursal) ? f_int_sucursalXDefecto(t_obj_cot.a_int_id_tercero_cliente)
-                : fp_int_buscar("ter_sucursal", "sucursal = @p0 and id_tercero = @p1", p_str_sucursal, t_obj_cot.a_int_id_tercero_cliente);
+                : tablaBase.f_int_primerID("ter_sucursal", "sucursal = @p0 and id_tercero = @p1", eid, p_str_sucursal, t_obj_cot.a_int_id_tercero_cliente);
             if (!string.IsNullOrEmpty(p_str_sucursal) && t_obj_cot.a_int_id_sucursal == 0) return respuesta.fallo + "|No existe la sucursal " + p_str_sucursal + " del cliente";
-            t_obj_cot.a_int_id_equipo = string.IsNullOrEmpty(p_str_equipoSerial) ? 0 : fp_int_buscar("equ_equipo", "equipo_serial = @p0", p_str_equipoSerial);
+            t_obj_cot.a_int_id_equipo = string.IsNullOrEmpty(p_str_equipoSerial) ? 0 : tablaBase.f_int_primerID("equ_equipo", "equipo_serial = @p0", eid, p_str_equipoSerial);
             if (!string.IsNullOrEmpty(p_str_equipoSerial) && t_obj_cot.a_int_id_equipo == 0) return respuesta.fallo + "|No existe el equipo " + p_str_equipoSerial;
-            t_obj_cot.a_int_id_usuario_asesor = string.IsNullOrEmpty(p_str_usuarioAsesor) ? idUsuarioActual : fp_int_buscar("seg_usuario", "usuario = @p0", p_str_usuarioAsesor);
+            t_obj_cot.a_int_id_usuario_asesor = string.IsNullOrEmpty(p_str_usuarioAsesor) ? idUsuarioActual : tablaBase.f_int_primerID("seg_usuario", "usuario = @p0", eid, p_str_usuarioAsesor);
             if (t_obj_cot.a_int_id_usuario_asesor == 0) return respuesta.fallo + "|No existe el usuario " + p_str_usuarioAsesor;
-            t_obj_cot.a_int_id_moneda = string.IsNullOrEmpty(p_str_moneda) ? 1 : fp_int_buscar("gen_moneda", "moneda_codigo = @p0", p_str_moneda);
+            t_obj_cot.a_int_id_moneda = string.IsNullOrEmpty(p_str_moneda) ? 1 : tablaBase.f_int_primerID("gen_moneda", "moneda_codigo = @p0", eid, p_str_moneda);
             if (t_obj_cot.a_int_id_moneda == 0) return respuesta.fallo + "|No existe la moneda " + p_str_moneda;
             if (!string.IsNullOrEmpty(p_str_documentoPadre))
             {
@@ -133,13 +133,6 @@ namespace renrevan
             t_job["atributos"] = JArray.FromObject(doc_documentoAtributo.f_dttdoc_documentoAtributos("id_documento = " + t_int_id, "id",
                 "id_atributo, cat_atributo_atributo_codigo as atributo_codigo, cat_atributo_atributo as atributo, documentoAtributo, id_opcionAtributo", eid));
             return t_job;
-        }
-
-        /// <summary>The id of the first row (by id) of the company's p_str_tabla that meets p_str_filtro, with values @p0, @p1...; 0 when none.</summary>
-        private int fp_int_buscar(string p_str_tabla, string p_str_filtro, params object[] p_objV_valores)
-        {
-            DataTable t_dtt = tablaBase.f_dtt_consultar(p_str_tabla, p_str_filtro, "id", "top 1 id", eid, p_objV_valores);
-            return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
         }
     }
 }

@@ -274,9 +274,9 @@ namespace renrevan
         protected int f_int_idXcodigo(string p_str_tabla, string p_str_campo, string p_str_valor, ref string p_str_error, int p_int_idTipoDocumento = -1)
         {
             if (string.IsNullOrEmpty(p_str_valor)) return 0;
-            DataTable t_dtt = tablaBase.f_dtt_consultar(p_str_tabla, "[" + p_str_campo + "] = @p0" + (p_int_idTipoDocumento < 0 ? "" : " and id_tipoDocumento = @p1"), "id", "top 1 id", eid,
+            int t_int_id = tablaBase.f_int_primerID(p_str_tabla, "[" + p_str_campo + "] = @p0" + (p_int_idTipoDocumento < 0 ? "" : " and id_tipoDocumento = @p1"), eid,
                 p_int_idTipoDocumento < 0 ? new object[] { p_str_valor } : new object[] { p_str_valor, p_int_idTipoDocumento });
-            if (t_dtt.Rows.Count > 0) return Convert.ToInt32(t_dtt.Rows[0]["id"]);
+            if (t_int_id > 0) return t_int_id;
             if (p_str_error == "") p_str_error = "No existe " + p_str_campo + " " + p_str_valor;
             return 0;
         }

@@ -223,6 +223,13 @@ namespace capadatos.samm_datos
             }
         }
 
+        /// <summary>The id of the first row (by id) of the table that meets filtro (values @p0, @p1...), in the company when eid is given; 0 when none.</summary>
+        public static int f_int_primerID(string p_str_tabla, string p_str_filtro, string p_str_eid, params object[] p_objV_valores)
+        {
+            DataTable t_dtt = f_dtt_consultar(p_str_tabla, p_str_filtro, "id", "top 1 id", p_str_eid, p_objV_valores);
+            return t_dtt.Rows.Count > 0 ? Convert.ToInt32(t_dtt.Rows[0]["id"]) : 0;
+        }
+
         /// <summary>
         /// The query of every table class: select campos (all when empty) from the table where the
         /// company condition, when eid is given and the table is per company, goes before (filtro),
