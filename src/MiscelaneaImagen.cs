@@ -327,9 +327,7 @@ namespace renrevan
             // Text is stamped only when non-empty. A null p_str_texto throws.
             if (!p_str_texto.Equals(""))
                 this.s_textoenimagen(ref imagen, p_str_texto);
-            imagen.Save(l_mem_stream, System.Drawing.Imaging.ImageFormat.Jpeg);
 
-            // The returned bytes come from ImageConverter, not from the stream written above.
             return this.f_by_convertirImagenByte(imagen);
 
         }

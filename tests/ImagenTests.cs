@@ -42,6 +42,18 @@ public class ImagenTests
     }
 
     [Fact]
+    public void AjustarFirmaRecortaYMarcaLosBytes()
+    {
+        using (var t_bmp = new Bitmap(new MemoryStream(new MiscelaneaImagen().f_by_ajustarImagen(File.ReadAllBytes(fp_str_imagen()), "13/12/2026"))))
+        {
+            Assert.Equal(new Size(150, 100), t_bmp.Size);
+            bool t_bol_texto = false;
+            for (int x = 0; x < 40; x++) for (int y = 85; y < 100; y++) t_bol_texto |= t_bmp.GetPixel(x, y).R < 100;
+            Assert.True(t_bol_texto && fp_bol_rojo(t_bmp.GetPixel(149, 0)));
+        }
+    }
+
+    [Fact]
     public void RedimensionarYConvertirArchivo()
     {
         var t_img = new MiscelaneaImagen();
