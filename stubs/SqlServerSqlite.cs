@@ -7,6 +7,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Collections;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
@@ -25,11 +26,18 @@ namespace stubs
         /// Turns the T-SQL forms the project uses into SQLite's: select top n, getdate(), len(,
         /// isnull(, YEAR(col), SCOPE_IDENTITY(), CONVERT(VARCHAR(n),col,120), [dbo]., and in table
         /// definitions int IDENTITY(1,1) PRIMARY KEY, nvarchar(max) and SQL Server's case-insensitive
-        /// text comparison.
+        /// text comparison. A scalar function (create function ... returns ... as begin return (query) end),
+        /// which SQLite lacks, is kept in the table __funciones for Funciones to put in place of its calls.
         /// </summary>
         public static string Traducir(string sql)
         {
             if (string.IsNullOrEmpty(sql)) return sql;
+            Match f = Regex.Match(sql, @"^(?:\s*--[^\n]*\n)*\s*create\s+function\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?\s*\(([^)]*)\)\s*returns\s+\w+(?:\s*\([^)]*\))?\s+as\s+begin\s+return\s*(.*?)\s*end\s*;?\s*$",
+                RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (f.Success)
+                return "create table if not exists __funciones (nombre text primary key, parametros text, cuerpo text); insert or replace into __funciones values ('"
+                    + f.Groups[1].Value + "', '" + string.Join(",", Regex.Matches(f.Groups[2].Value, @"@\w+").Cast<Match>().Select(p => p.Value))
+                    + "', '" + f.Groups[3].Value.Replace("'", "''") + "')";
             sql = Regex.Replace(sql, @"\[dbo\]\.|\bdbo\.", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bgetdate\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
@@ -42,6 +50,31 @@ namespace stubs
             if (Regex.IsMatch(sql, @"^\s*create\s+table", RegexOptions.IgnoreCase))
                 sql = Regex.Replace(sql, @"\bn?varchar\s*\(\s*\d+\s*\)", "$0 COLLATE NOCASE", RegexOptions.IgnoreCase);
             return fp_str_top(sql);
+        }
+
+        /// <summary>
+        /// Puts in place of each call dbo.name(arguments) of a function kept in __funciones its query,
+        /// over one row that holds the arguments under the parameters' names.
+        /// </summary>
+        internal static string Funciones(string sql, SqliteConnection con)
+        {
+            if (sql == null || Regex.IsMatch(sql, @"^(?:\s*--[^\n]*\n)*\s*create\s+function", RegexOptions.IgnoreCase)) return sql;
+            return Regex.Replace(sql, @"(?:\[dbo\]|\bdbo)\.\[?(\w+)\]?\s*\(([^()]*)\)", m =>
+            {
+                using (SqliteCommand cmd = new SqliteCommand("select parametros, cuerpo from __funciones where nombre = @nombre", con))
+                {
+                    cmd.Parameters.AddWithValue("@nombre", m.Groups[1].Value);
+                    using (SqliteDataReader rdr = cmd.ExecuteReader())
+                    {
+                        if (!rdr.Read()) return m.Value;
+                        string[] parametros = rdr.GetString(0).Split(','), argumentos = m.Groups[2].Value.Split(',');
+                        string alias = "[" + m.Groups[1].Value + "]", cuerpo = rdr.GetString(1);
+                        for (int i = 0; i < parametros.Length; i++)
+                            cuerpo = Regex.Replace(cuerpo, Regex.Escape(parametros[i]) + @"\b", alias + ".[" + parametros[i].Substring(1) + "]");
+                        return "(select " + cuerpo + " from (select " + string.Join(", ", parametros.Select((p, i) => argumentos[i] + " as [" + p.Substring(1) + "]")) + ") as " + alias + ")";
+                    }
+                }
+            }, RegexOptions.IgnoreCase);
         }
 
         // select [distinct] top n ... -> select [distinct] ... limit n, at the end of that select
@@ -146,7 +179,7 @@ namespace stubs
 
         private SqliteCommand fp_cmd_preparar()
         {
-            m_cmd.CommandText = SqlServerSqliteFactory.Traducir(CommandText);
+            m_cmd.CommandText = SqlServerSqliteFactory.Traducir(SqlServerSqliteFactory.Funciones(CommandText, m_cmd.Connection));
             return m_cmd;
         }
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) { return new SqlServerSqliteDataReader(fp_cmd_preparar().ExecuteReader(behavior)); }

@@ -61,6 +61,9 @@ insert into seg_usuario (eid, usuario) values ('01', 'ana')");
         Assert.Equal("fallo la actividad no puede iniciar antes que la actividad origen", p.f_str_crear_actividadPredecesora("Cruce", "P2", 2, 1));
         Assert.Equal("la actividad colisiona con actividades origen", a.f_str_EditarActividad(1, 2, "Muros", "M", "", d.AddDays(35), nada, nada, 5, d.AddDays(50), nada, nada));
 
+        BaseDatos.Sql("insert into pro_reporteActividad (eid, id_actividad, porcentajeAvance, active) values ('01', 1, 30, 1), ('01', 1, 60, 1), ('01', 1, 90, 0)");
+        Assert.Equal("1|60;2|0", string.Join(";", a.f_dtt_ConsultarActividad("active = 1", "", "id").Rows.Cast<DataRow>().Select(r => r["id"] + "|" + r["avance"])));
+
         Assert.Equal("ok|2", a.f_str_ActivarDesactivar(2, false));
         Assert.Equal("1|1", Fila("pro_actividad_etapa", "", "id_etapa, id_actividad"));
         Assert.Equal("", Fila("pro_actividadPredecesora", "", "id"));

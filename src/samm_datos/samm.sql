@@ -330,6 +330,9 @@ create table pro_GrupoSesion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20)
 GO
 create table pro_reporteActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_sesionActividad int, id_ejecutores int, id_sucursal int, fechaInicio datetime, duracion float, texto nvarchar(max), porcentajeAvance float, active bit default 1)
 GO
+-- An activity's progress: the highest percentage of its active reports (Actividad.f_dtt_ConsultarActividad)
+create function dbo.f_flo_avanceXActividad (@id_actividad int) returns float as begin return (select max(porcentajeAvance) from pro_reporteActividad where id_actividad = @id_actividad and active = 1) end
+GO
 create table ort_reporteTecnico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), reporteTecnico_codigo nvarchar(50), numero nvarchar(50), fechainicio_fh datetime, duracion float,
   trabajos nvarchar(max), trabajosComentario nvarchar(max), recomendaciones nvarchar(max), recomendacionesComentario nvarchar(max), diagnostico nvarchar(max), diagnosticoComentario nvarchar(max),
   compromisos nvarchar(max), compromisosComentario nvarchar(max), recordarRecomendaciones bit default 0, recordarCompromisos bit default 0, comentario nvarchar(max), latitud nvarchar(50), longitud nvarchar(50),
