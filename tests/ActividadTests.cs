@@ -4,6 +4,7 @@ using System.Linq;
 using capadatos.samm_datos;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class ActividadTests
 {
@@ -18,11 +19,6 @@ GO
 insert into doc_documento_proyecto_etapa (eid, [id_documento.proyecto], id_etapa) values ('01', 2, 1), ('01', 2, 2)
 GO
 insert into seg_usuario (eid, usuario) values ('01', 'ana')");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     private static string Etapa()
@@ -100,11 +96,6 @@ GO
 insert into pro_actividad (eid, actividad, actividad_codigo, fechainicioPlaneada, fechaTerminacionPlaneada) values ('01', 'Excavar', 'A1', '2024-02-01 00:00:00', '2024-02-10 00:00:00'), ('01', 'Muros', 'A2', '2024-03-01 00:00:00', '2024-03-20 00:00:00')
 GO
 insert into pro_ejecutores (eid, id_usuario, ejecutores, ejecutores_codigo) values ('01', 1, 'ana', 'EJ1')");
-    }
-
-    private static string Tabla(DataTable t)
-    {
-        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]

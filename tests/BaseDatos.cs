@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using capadatos.samm_datos;
 using Xunit;
@@ -43,5 +45,16 @@ public static class BaseDatos
     {
         Configuracion();
         Assert.Equal("", Idae.f_str_ejecutarComandoSQLConGO(sql));
+    }
+
+    /// <summary>The rows of a table (by id) that match filtro, each "value|value", separated by ";".</summary>
+    public static string Fila(string tabla, string filtro, string campos)
+    {
+        return Tabla(tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, ""));
+    }
+
+    public static string Tabla(DataTable t)
+    {
+        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 }

@@ -8,6 +8,7 @@ using capadatos.samm_datos;
 using renrevan.AI;
 using stubs;
 using Xunit;
+using static BaseDatos;
 
 public class ClasificadorCasoTests
 {
@@ -41,11 +42,6 @@ insert into [doc_documento.solicitud] (id, eid, motivoServicio) values (5, '01',
     }
 
     private IClasificadorCasoAI Clasificador() { return FabricaIA.f_obj_obtenerClasificadorCaso(1, "01", "licencia", Logs); }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
-    }
 
     private static Exception Falla(Action p_accion) { return Record.Exception(p_accion); }
 

@@ -5,6 +5,7 @@ using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class CotizacionTests
 {
@@ -37,16 +38,6 @@ GO
 insert into doc_prioridadDocumento (eid, prioridadDocumento_codigo, id_tipoDocumento, tiempoRespuesta) values ('01', 'ALTA', 1, 4), ('01', 'ALTA', 4, 48)
 GO
 insert into cat_atributo (eid, atributo, atributo_codigo, id_subtipoDocumento) values ('01', 'Color', 'COL', 2), ('01', 'Placa', 'PLA', 1)");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return Tabla(tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, ""));
-    }
-
-    private static string Tabla(DataTable t)
-    {
-        return string.Join(";", t.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     private static readonly DateTime Fecha = new DateTime(2024, 5, 6, 8, 0, 0);

@@ -6,6 +6,7 @@ using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class DiarioTecnicoTests
 {
@@ -26,11 +27,6 @@ GO
 insert into [doc_documento.ot] (id, eid, id_sucursal, motivoServicio) values (1, '01', 1, 'No enciende')
 GO
 insert into doc_itemDocumento (eid, id_documento, cantidadPlaneado) values ('01', 1, 2)");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using renrevan;
 using samm_logica;
 using Xunit;
+using static BaseDatos;
 
 public class DocumentoServicioTests
 {
@@ -39,11 +40,6 @@ insert into cat_catalogo (eid, catalogo, catalogo_codigo, id_tipoCatalogo) value
     private static IDocumentoServicio Servicio()
     {
         return FabricaDocumentos.obtenerDocumentoServicio(1, "01", "licencia");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]

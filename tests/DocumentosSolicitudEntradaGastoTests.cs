@@ -5,6 +5,7 @@ using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class DocumentosSolicitudEntradaGastoTests
 {
@@ -49,11 +50,6 @@ insert into cat_catalogo (eid, catalogo, catalogo_codigo, id_tipoCatalogo) value
     private static IDocumentoSolicitud Solicitud(int usuario) { return FabricaDocumentos.obtenerSolicitud(usuario, "01", "licencia"); }
     private static IDocumentoEntrable Entrada() { return FabricaDocumentos.obtenerEntrada(1, "01", "licencia"); }
     private static IDocumentoGasto Gasto() { return FabricaDocumentos.obtenerDocumentoGasto(1, "01", "licencia"); }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
-    }
 
     private static string CrearSolicitud(IDocumentoSolicitud s, string prefijo, string cliente, string sucursal, string medio, string contactos, string motivo)
     {

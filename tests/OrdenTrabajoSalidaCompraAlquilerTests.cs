@@ -4,6 +4,7 @@ using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class OrdenTrabajoSalidaCompraAlquilerTests
 {
@@ -34,11 +35,6 @@ GO
 insert into gen_impuesto (eid, valor) values ('01', 19)
 GO
 insert into cat_catalogo (eid, catalogo, catalogo_codigo, codigoInventario, id_impuesto, precioVenta) values ('01', 'Filtro', 'REP-1', 'INV-1', 1, 30)");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]

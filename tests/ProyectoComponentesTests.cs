@@ -4,6 +4,7 @@ using System.Linq;
 using capadatos.samm_datos;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 /// <summary>The components of a project: budgets, success factors, quality criteria, deliverables and milestones.</summary>
 public class ProyectoComponentesTests
@@ -12,11 +13,6 @@ public class ProyectoComponentesTests
     {
         BaseDatos.Nueva();
         BaseDatos.Sql("insert into doc_documento (eid, id_subtipoDocumento, prefijo, documento_numero, version) values ('01', 17, 'PRY', 1, 1), ('01', 17, 'PRY', 2, 1)");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]

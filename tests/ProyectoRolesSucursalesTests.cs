@@ -4,6 +4,7 @@ using System.Linq;
 using capadatos.samm_datos;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 /// <summary>Project roles and the contacts that hold them, branches of projects, files reviewed by executors.</summary>
 public class ProyectoRolesSucursalesTests
@@ -14,11 +15,6 @@ public class ProyectoRolesSucursalesTests
         BaseDatos.Sql("insert into ter_contacto (eid, id_tercero, contacto) values ('01', 1, 'Ana'), ('01', 1, 'Luis')");
         BaseDatos.Sql("insert into doc_documento (eid, id_subtipoDocumento, prefijo, documento_numero, version) values ('01', 17, 'PRY', 1, 1), ('01', 17, 'PRY', 2, 1)");
         BaseDatos.Sql("insert into ter_sucursal (eid, id_tercero, sucursal) values ('01', 1, 'Norte'), ('01', 1, 'Sur')");
-    }
-
-    private static string Fila(string tabla, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, "", "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]
@@ -34,8 +30,8 @@ public class ProyectoRolesSucursalesTests
         Assert.Equal("ok|1", FabricaRolContacto.obtenerRolContacto(1, "01").f_str_crearolcontacto(1, 2));
         Assert.Equal("ok|1", r.f_str_activardesactivar(1, 2, false));
         Assert.Equal("fallo|No existe el rol del contacto", r.f_str_activardesactivar(2, 2, false));
-        Assert.Equal("Director|True;Interventor|True", Fila("pro_rol", "rol, active"));
-        Assert.Equal("1|2|False", Fila("pro_rol_contacto", "id_rol, id_contacto, active"));
+        Assert.Equal("Director|True;Interventor|True", Fila("pro_rol", "", "rol, active"));
+        Assert.Equal("1|2|False", Fila("pro_rol_contacto", "", "id_rol, id_contacto, active"));
         Assert.Equal("ok|1", Fabricaproyectos.obtenerproyectoentregable(1, "01").f_str_CrearProyectoEntregable("Planos", "E1", "Planos", "PDF", DateTime.Today, DateTime.Today, DateTime.MinValue, false, 0, 0, 0, 0));
     }
 
@@ -56,7 +52,7 @@ public class ProyectoRolesSucursalesTests
         Assert.Equal("fallo|No existe el rol del contacto", c.f_str_editarRolContacto(7, 1, 2));
         Assert.Equal("ok|1", c.f_str_DesasignarRolcontacto(1, 1, false));
         Assert.Equal("ok|2", c.f_str_activardesactivarXid(2, false));
-        Assert.Equal("1|1|False;1|2|False", Fila("pro_rol_contacto", "id_rol, id_contacto, active"));
+        Assert.Equal("1|1|False;1|2|False", Fila("pro_rol_contacto", "", "id_rol, id_contacto, active"));
         Assert.Equal(2, c.f_dtt_consultar("id_rol = 1", "id").Rows.Count);
     }
 
@@ -76,7 +72,7 @@ public class ProyectoRolesSucursalesTests
         Assert.Equal("ok|1", s.f_str_activar_desactivar(1, 1, false));
         Assert.Equal("ok|2", s.f_str_activar_desactivarXid(2, false));
         Assert.Equal("fallo|No existe la sucursal del proyecto", s.f_str_activar_desactivar(2, 1, false));
-        Assert.Equal("Norte|1|1|False;Sur|2|2|False", Fila("pro_proyecto_sucursal", "proyectoSucursal, id_sucursal, [id_documento.proyecto], active"));
+        Assert.Equal("Norte|1|1|False;Sur|2|2|False", Fila("pro_proyecto_sucursal", "", "proyectoSucursal, id_sucursal, [id_documento.proyecto], active"));
     }
 
     [Fact]
@@ -101,6 +97,6 @@ public class ProyectoRolesSucursalesTests
         DataRow f = a.f_dtt_listadoArchivosElemento("ana", 1, "doc_documento").Rows[0];
         Assert.Equal("True|True|Ana|plano.pdf", f["revisado"] + "|" + f["aprobado"] + "|" + f["pro_ejecutores_ejecutores"] + "|" + f["gen_archivo_archivo"]);
         Assert.Equal("ok|1", a.f_str_editarEjecutorArchivo(1, 2, 1));
-        Assert.Equal("2|1", Fila("pro_ejecutores_archivo", "id_archivo, id_ejecutores"));
+        Assert.Equal("2|1", Fila("pro_ejecutores_archivo", "", "id_archivo, id_ejecutores"));
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using capadatos.samm_datos;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class ProyectoTests
 {
@@ -32,11 +33,6 @@ insert into doc_documento (eid, id_subtipoDocumento, prefijo, documento_numero, 
     private static IDocumentoProyecto Proyecto()
     {
         return FabricaDocumentos.obtenerproyecto(1, "01", "licencia");
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     private static void ProyectoPRY1()

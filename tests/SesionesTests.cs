@@ -4,17 +4,13 @@ using System.Linq;
 using capadatos.samm_datos;
 using renrevan;
 using Xunit;
+using static BaseDatos;
 
 public class SesionesTests
 {
     public SesionesTests()
     {
         BaseDatos.Nueva();
-    }
-
-    private static string Fila(string tabla, string filtro, string campos)
-    {
-        return string.Join(";", tablaBase.f_dtt_consultar(tabla, filtro, "id", campos, "").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
     }
 
     [Fact]
