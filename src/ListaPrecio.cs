@@ -105,12 +105,12 @@ namespace renrevan
                     int id_catListaPrecio = new ConsultaBD().f_int_buscarValor("id_catalogo=" + obj_catListaPrecio.a_int_id_catalogo + " and id_listaPrecio", obj_catListaPrecio.a_int_id_listaPrecio.ToString(), "cat_catalogo_listaPrecio");
                     if (id_catListaPrecio == 0)
                     {
-                        str_result = obj_catListaPrecio.f_strInsertar(this.uid, this.eid, null);
+                        str_result += obj_catListaPrecio.f_strInsertar(this.uid, this.eid, null);
                     }
                     else
                     {
                         obj_catListaPrecio.a_int_id = id_catListaPrecio;
-                        str_result = obj_catListaPrecio.f_strActualizar(null);
+                        str_result += obj_catListaPrecio.f_strActualizar(null);
                     }
                 }
                 else

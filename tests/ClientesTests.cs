@@ -119,5 +119,7 @@ insert into seg_usuario (eid, usuario) values ('01', 'asesor'), ('01', 'tecnico'
         Assert.Equal("600|Norte", Fila("ter_sucursal", 2, "telefono, sucursal"));
         Assert.Equal("error|No existe ninguna sucursal con el sucursal_codigo: S9", sucursales.f_str_actualizarSucursal(JObject.Parse("{sucursal_codigo:'S9'}"), out sucursal));
         Assert.Equal(new[] { "S1", "S2" }, sucursales.f_dtt_consultarsucursal("id_tercero = 1", "sucursal_codigo", "id").Rows.Cast<DataRow>().Select(r => r[0]));
+        Assert.Equal("ok|3", sucursales.f_str_agregarSucursal(JObject.Parse("{sucursal:'Sur Uno', sucursal_codigo:'S4', id_tercero:1, id_sucursal:1}"), out sucursal));
+        Assert.Equal("1|900-001-001", Fila("ter_sucursal", 3, "id_sucursal, codigorecursiva"));
     }
 }

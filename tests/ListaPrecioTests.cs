@@ -32,7 +32,7 @@ public class ListaPrecioTests
         Assert.Equal("General 2", new cat_listaPrecio(1, 3).a_str_listaPrecio);
         Assert.Equal(new[] { "10 1 120 01", "11 1 50.5 01", "12 1 7 01" }, Items());
         Assert.Equal("error|schema|Es requerido el campo id_catalogo no null/vacio; ",
-            listas.f_str_actualizarListaPrecio(JObject.Parse("{listaPrecio_codigo:'GEN', cat_catalogo_listaPrecio:[{id_listaPrecio:1, precio:1}]}"), out lista));
+            listas.f_str_actualizarListaPrecio(JObject.Parse("{listaPrecio_codigo:'GEN', cat_catalogo_listaPrecio:[{id_listaPrecio:1, precio:1}, {id_catalogo:13, id_listaPrecio:1, precio:2}]}"), out lista));
         Assert.StartsWith("noexist|", listas.f_str_actualizarListaPrecio(JObject.Parse("{listaPrecio_codigo:'NADA'}"), out lista));
     }
 }

@@ -78,8 +78,8 @@ public class ProyectoRolesSucursalesTests
     [Fact]
     public void ArchivoDelProyectoConRevisorSinRevisarRevisadoAprobadoYReasignado()
     {
-        BaseDatos.Sql("insert into seg_usuario (eid, usuario) values ('01', 'ana')");
-        BaseDatos.Sql("insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 1, 'Ana')");
+        BaseDatos.Sql("insert into seg_usuario (eid, usuario) values ('01', 'luis'), ('01', 'ana')");
+        BaseDatos.Sql("insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 2, 'Ana'), ('01', 1, 'Luis')");   // Ana: user 2, executor 1
         BaseDatos.Sql("insert into gen_archivo (eid, tabla, idObjeto, archivo, esPrincipal) values ('01', 'doc_documento', 1, 'plano.pdf', 1), ('01', 'doc_documento', 2, 'acta.pdf', 1)");
         ISeguimientoArchivo a = FabricaEjecutorArchivo.f_obj_obtenerEjecutorArchivo(1, "01");
         Assert.Equal("ok|1", a.f_str_agregarRevisorAlArchivo(1, "ana"));

@@ -324,7 +324,7 @@ create table pro_ejecutores_archivo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarc
 GO
 create view view_pro_ejecutores_archivo as select t.*, a.archivo as gen_archivo_archivo, a.archivo_codigo as gen_archivo_archivo_codigo, a.tabla as gen_archivo_tabla, a.idObjeto as gen_archivo_idObjeto, a.descripcion as gen_archivo_descripcion, a.esPrincipal as gen_archivo_esPrincipal,
   e.ejecutores as pro_ejecutores_ejecutores, e.costo as pro_ejecutores_costo, e.id_usuario as pro_ejecutores_id_usuario
-  from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id = t.id_ejecutores
+  from pro_ejecutores_archivo t left join gen_archivo a on a.id = t.id_archivo left join pro_ejecutores e on e.id_usuario = t.id_ejecutores
 GO
 create table pro_GrupoSesion (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), GrupoSesion nvarchar(200), GrupoSesion_codigo nvarchar(50), id_usuarioModifico int, active bit default 1)
 GO
