@@ -29,6 +29,9 @@ public class ActualizacionTests
         Assert.Equal(4, a.f_dtt_obtenerSolicitudesAcerca().Rows.Count);
         DataTable notas = a.f_dtt_obtenerSolicitudesAcerca("24.1.3", "25.1.0");
         Assert.Equal(new[] { "24.1.0", "24.2.0", "25.1.0" }, notas.Rows.Cast<DataRow>().Select(r => r["version"].ToString()).OrderBy(v => v));
+        // With one version given, only that version's notes.
+        Assert.Equal(new[] { "24.1.0", "24.2.0" }, a.f_dtt_obtenerSolicitudesAcerca("24.1.3").Rows.Cast<DataRow>().Select(r => r["version"].ToString()).OrderBy(v => v));
+        Assert.Equal("25.1.0", a.f_dtt_obtenerSolicitudesAcerca(null, "25.1.0").Rows.Cast<DataRow>().Single()["version"]);
         Assert.Equal("24.1.3", a.f_dtt_obtenerDetalleVersionCliente("LIC-1").Rows[0]["version"]);
         Assert.Equal("23.9.0", a.f_dtt_obtenerDetalleVersionCliente("O'B-2").Rows[0]["version"]);
         Assert.Equal(0, a.f_dtt_obtenerDetalleVersionCliente("X").Rows.Count);

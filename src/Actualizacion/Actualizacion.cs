@@ -34,8 +34,8 @@ namespace renrevan.Actualizacion
                 }
                 else
                 {
-                    string t_str_versionCliente = "1 = 1";
-                    string t_str_versionRequiere = "1 = 1";
+                    string t_str_versionCliente = "1 = 0";
+                    string t_str_versionRequiere = "1 = 0";
 
                     if (p_str_versionCliente != null)
                     {

@@ -188,7 +188,7 @@ namespace renrevan.Actualizacion
 
                 int v_int_indexDesde = p_strV_carpetas.IndexOf(t_str_pathArchivoDesde) + 1;
 
-                if (v_int_indexDesde > p_strV_carpetas.Count())
+                if (v_int_indexDesde == 0)
                 {
                     throw new ApplicationException("Carpeta desde no encontrada");
                 }
