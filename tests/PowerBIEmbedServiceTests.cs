@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Reflection;
+using Microsoft.Identity.Client;
 using renrevan.Utilitario.PowerBI;
 using Xunit;
 
@@ -23,5 +25,11 @@ public class PowerBIEmbedServiceTests
         Assert.Null(t_obj_config.EmbedToken ?? t_obj_config.EmbedUrl);
         Assert.Matches("^Error (de autenticación Azure AD|de API Power BI|al generar token de inserción): .+", t_obj_config.ErrorMessage);
         Assert.True(t_swt.Elapsed.TotalSeconds < 30, t_swt.Elapsed.ToString());
+
+        // A second service with other credentials signs in as its own application, not as the first one.
+        PowerBIEmbedService t_obj_otro = new PowerBIEmbedService("00000000-0000-0000-0000-000000000003", "00000000-0000-0000-0000-000000000004", "otro", "espacio", "reporte");
+        Assert.False(t_obj_otro.f_obj_obtenerConfigEmbed().IsSuccess);
+        var t_fld_app = typeof(PowerBIEmbedService).GetField("pbi_msalApp", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+        Assert.Equal("00000000-0000-0000-0000-000000000004", ((IConfidentialClientApplication)t_fld_app.GetValue(t_obj_otro)).AppConfig.ClientId);
     }
 }

@@ -20,7 +20,7 @@ namespace renrevan.Utilitario.PowerBI
 
         private static readonly string pbi_powerBiApiUrl = "https://api.powerbi.com/v1.0/myorg";
         private static readonly string[] pbi_scopes = { "https://analysis.windows.net/powerbi/api/.default" };
-        private static IConfidentialClientApplication pbi_msalApp;
+        private IConfidentialClientApplication pbi_msalApp;
         private static readonly object pbi_lockObject = new object();
 
         private readonly string pbi_TenantId;
@@ -180,6 +180,7 @@ namespace renrevan.Utilitario.PowerBI
                         pbi_msalApp = ConfidentialClientApplicationBuilder.Create(p_str_clientId)
                             .WithClientSecret(p_str_clientSecret)
                             .WithAuthority(new Uri(t_authority), true)
+                            .WithCacheOptions(CacheOptions.EnableSharedCacheOptions)
                             .Build();
                     }
                 }
