@@ -289,7 +289,7 @@ namespace renrevan
 
             DataTable dtt_firmado = new ConsultaBD().f_dtt_datosXtabla(
                     "gen_firma",
-                    string.Format("idobjeto='{0}'", idReporte),
+                    string.Format("active=1 and idobjeto={0} and tabla='{1}'", idReporte, nameof(ort_reporteTecnico)),
                     "firma"
                 );
             byte[] byt_firma = Convert.FromBase64String(request.SelectToken("Base64").ToString());

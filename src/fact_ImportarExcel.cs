@@ -27,10 +27,10 @@ namespace renrevan
             string strColumnas = "";
             string strValores = "";
             string resultado = "";
-            //Obtengo la primera fila para convertirla en las columnas de mi tabla destino
-            foreach (var element in dttExcel.Rows[0].ItemArray)
+            //Obtengo los encabezados de la hoja (hdr=yes) para convertirlos en las columnas de mi tabla destino
+            foreach (DataColumn element in dttExcel.Columns)
             {
-                strColumnas += "," + element.ToString();
+                strColumnas += "," + element.ColumnName;
             }
             if (strColumnas != "")
                 strColumnas = strColumnas.Remove(0, 1);
@@ -44,7 +44,7 @@ namespace renrevan
                 }
                 if (strValores != "")
                     strValores = strValores.Remove(0,1);
-                resultado = tablas.f_str_insertar(p_str_tabla, strColumnas, strValores);              
+                resultado += tablas.f_str_insertar(p_str_tabla, strColumnas, strValores);              
             }
             return resultado;
         }
@@ -77,7 +77,7 @@ namespace renrevan
             catch (OleDbException e)
             {
                 String error = e.Message + ". " + e.StackTrace;
-                
+                throw new ApplicationException(error, e);
             }
             finally
             {

@@ -130,8 +130,7 @@ namespace renrevan.Notificacion
                                     if (t_archivo.m_str_base64 == null)
                                     {
                                         t_str_rutaArchivo = t_archivo.m_str_nombre;
-                                        if (File.Exists(t_str_rutaArchivo) && !listadoArchivosMemoria.Contains(t_str_rutaArchivo)) listadoArchivosMemoria.Add(t_str_rutaArchivo);
-                                        else if (!File.Exists(t_str_rutaArchivo)) throw new Exception("No existe el archivo: " + t_str_rutaArchivo);
+                                        if (!File.Exists(t_str_rutaArchivo)) throw new Exception("No existe el archivo: " + t_str_rutaArchivo);
                                     }
                                     else
                                     {
@@ -227,7 +226,7 @@ namespace renrevan.Notificacion
                 HtmlBody = Miscelanea.f_str_base64ToString(p_obj_correoGSuiteModel.m_str_cuerpo, Encoding.UTF8)
             };
 
-            p_obj_correoGSuiteModel.m_str_archivos.ForEach(x => t_smtpMail.AddAttachment(FabricaArchivo.f_obj_obtenerArchivo().f_str_obtenerNombreOriginalArchivo(x.m_str_nombre, p_obj_correoGSuiteModel.m_str_identificadorArchivos), Convert.FromBase64String(x.m_str_base64)));
+            p_obj_correoGSuiteModel.m_str_archivos.ForEach(x => t_smtpMail.AddAttachment(FabricaArchivo.f_obj_obtenerArchivo().f_str_obtenerNombreOriginalArchivo(x.m_str_nombre, p_obj_correoGSuiteModel.m_str_identificadorArchivos), (x.m_str_base64 == null ? File.ReadAllBytes(x.m_str_nombre) : Convert.FromBase64String(x.m_str_base64))));
             new EASendMail.SmtpClient().SendMail(SmtpServer, t_smtpMail);
             return respuesta.ok;
         }

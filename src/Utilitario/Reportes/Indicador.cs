@@ -48,7 +48,7 @@ namespace renrevan.Utilitario.Reportes
                 t_arrCampoReportes.Add(t_obj_campoReporte);
             }
             //Recuperar Dataset por metodo conteo
-            t_das_resultado = rep_reporte.f_dttReportes_conteo(t_str_sp, t_arrCampoReportes, (string)"01")[0].DataSet;
+            t_das_resultado = rep_reporte.f_dttReportes_conteo(t_str_sp, t_arrCampoReportes, t_str_eid)[0].DataSet;
 
             //Manejar Dataset como xml para evitar problemas de conversion
             XmlDocument t_xdc_temporal = new XmlDocument();
@@ -63,7 +63,7 @@ namespace renrevan.Utilitario.Reportes
         public Newtonsoft.Json.Linq.JArray f_jar_obtenerListadoIndicadores()
         {
             Newtonsoft.Json.Linq.JArray t_jar_salida = new Newtonsoft.Json.Linq.JArray();
-            System.Data.DataTable t_dtt_reportes = rep_reporte.f_dttrep_reportes("active=1 and esmvc=1 and reporte_codigo like'ind_%'", "", "", "01");
+            System.Data.DataTable t_dtt_reportes = rep_reporte.f_dttrep_reportes("active=1 and esmvc=1 and reporte_codigo like'ind_%'", "", "", t_str_eid);
             Newtonsoft.Json.Linq.JArray t_jar_filtros;
             Newtonsoft.Json.Linq.JObject t_job_estructura, t_job_filtro, t_job_aux;
 
@@ -246,7 +246,7 @@ namespace renrevan.Utilitario.Reportes
 
         private String f_str_obtenerCodigoIndicador(String p_str_codigo)
         {
-            DataTable t_dtt_reportes = rep_reporte.f_dttrep_reportes("active=1 and esmvc=1 and reporte_codigo like'ind_%'", "", "", "01");
+            DataTable t_dtt_reportes = rep_reporte.f_dttrep_reportes("active=1 and esmvc=1 and reporte_codigo like'ind_%'", "", "", t_str_eid);
             foreach (DataRow t_dtr_indicador in t_dtt_reportes.Rows)
             {
                 String t_str_codigo = t_dtr_indicador["reporte_codigo"].ToString();
