@@ -282,7 +282,7 @@ namespace renrevan
 
         /// <summary>
         /// Wraps f_str_agregarTerceros. A branch request is handled here and not passed through the
-        /// JSON, and when one is made its answer replaces the creation result.
+        /// JSON, and when one is made (only once the tercero was created) its answer replaces the creation result.
         /// </summary>
         public string f_str_CrearCliente(string p_str_tercero, string p_str_tercero_codigo, string p_str_tercero_nit, string p_str_direccion,
             string p_str_contacto, string p_str_telefono, string p_str_fax, string p_str_email, string p_str_website, string p_str_representante,
@@ -301,7 +301,7 @@ namespace renrevan
 
             str_respuesta =  f_str_agregarTerceros(jsonCliente, out idTercero);
             
-            if (p_crearSucursal)
+            if (p_crearSucursal && str_respuesta.ToLower().StartsWith("ok|"))
             {
                 // The branch is made from the same JSON, for the created tercero: the service is
                 // built from the user and eid of the tercero's stored row, not this instance's fields.

@@ -98,7 +98,7 @@ namespace renrevan
                         li_int_lista = Convert.ToInt32(ldtt_listaPrecios.Rows[0]["id"]);
                     }
 
-                    ls_respuesta = fp_str_sucursal(0, li_int_padre, li_int_tercero, li_int_zona, li_int_lista, li_int_estado, a_str_sucursal, a_str_sucursal_codigo, a_str_contacto, a_str_telefono, a_str_Fax, a_str_Email, a_str_Direccion, a_bol_paraVenta, a_bol_paraSoporte, a_bol_paraAlquiler, li_int_asesor, li_int_tecnico);
+                    ls_respuesta = fp_str_sucursal(0, li_int_padre, li_int_tercero, li_int_zona, li_int_lista, li_int_estado, a_str_sucursal, a_str_sucursal_codigo, a_str_contacto, a_str_telefono, a_str_Fax, a_str_Email, a_str_Direccion, a_bol_paraVenta, a_bol_paraSoporte, a_bol_paraAlquiler, li_int_asesor, li_int_tecnico, a_bol_active);
                 }
                 else
                 {
@@ -275,7 +275,7 @@ namespace renrevan
                     li_int_lista = Convert.ToInt32(ldtt_listaPrecios.Rows[0]["id"]);
                 }
 
-                return fp_str_sucursal(id_sucursal, li_int_padre, li_int_tercero, li_int_zona, li_int_lista, li_int_estado, a_str_sucursal, a_str_sucursal_codigo, a_str_contacto, a_str_telefono, a_str_Fax, a_str_Email, a_str_Direccion, a_bol_paraVenta, a_bol_paraSoporte, a_bol_paraAlquiler, li_int_asesor, li_int_tecnico);
+                return fp_str_sucursal(id_sucursal, li_int_padre, li_int_tercero, li_int_zona, li_int_lista, li_int_estado, a_str_sucursal, a_str_sucursal_codigo, a_str_contacto, a_str_telefono, a_str_Fax, a_str_Email, a_str_Direccion, a_bol_paraVenta, a_bol_paraSoporte, a_bol_paraAlquiler, li_int_asesor, li_int_tecnico, a_bol_active);
          }
 
         string fp_str_sucursal(int p_int_sucursal,
@@ -295,7 +295,8 @@ namespace renrevan
         bool p_bol_paraSoporte,
         bool p_bol_paraAlquiler,
         int p_int_asesor,
-        int p_int_tecnico)
+        int p_int_tecnico,
+        bool? p_bol_active = null)
         {
             string ls_respuesta = "";
             
@@ -313,6 +314,8 @@ namespace renrevan
             if (p_int_listaprecio < 1) {
                 p_int_listaprecio = 0;
             }
+            lobj_sucursal.a_int_id_listaPrecio = p_int_listaprecio;
+            lobj_sucursal.a_bol_active = p_bol_active ?? lobj_sucursal.a_bol_active;
             lobj_sucursal.a_int_id_tercero = p_int_tercero;
             lobj_sucursal.a_bol_paraAlquiler = p_bol_paraAlquiler;
             lobj_sucursal.a_bol_paraSoporte = p_bol_paraSoporte;
@@ -550,6 +553,7 @@ namespace renrevan
                 else if (ldtt_consultaListaPrecio.Rows.Count > 0)
                 {
                     p_int_id_listaPrecio = ldtt_consultaListaPrecio.Rows[0]["id"].ToString();
+                    p_job_sucursal["id_listaPrecio"] = p_int_id_listaPrecio;
                 }
             }
             else
@@ -574,7 +578,7 @@ namespace renrevan
             p_obj_sucursal = (ter_sucursal)lobj_sucursal;
             if (ls_error == "")
             {
-                ls_error= fp_str_CrearSucursal(p_obj_sucursal.a_bol_active, p_obj_sucursal.a_str_sucursal, p_obj_sucursal.a_str_sucursal_codigo, p_obj_sucursal.a_str_contacto,p_obj_sucursal.a_str_telefono, p_obj_sucursal.a_str_Fax, p_obj_sucursal.a_str_Email, p_obj_sucursal.a_str_Direccion, p_obj_sucursal.a_bol_paraVenta, p_obj_sucursal.a_bol_paraSoporte, p_obj_sucursal.a_bol_paraAlquiler, new samm_datos.ter_tercero(p_obj_sucursal.a_int_id_tercero, id_usuarioActual).a_str_tercero_nit, new samm_datos.gen_zona(p_obj_sucursal.a_int_id_zona, id_usuarioActual).a_str_zona_codigo, new samm_datos.seg_usuario(p_obj_sucursal.a_int_id_usuario_asesor, id_usuarioActual).a_str_usuario, new samm_datos.seg_usuario(p_obj_sucursal.a_int_id_usuario_tecnico, id_usuarioActual).a_str_usuario,  p_int_id_listaPrecio, new samm_datos.ter_estadoTercero(p_obj_sucursal.a_int_id_estadoTercero, id_usuarioActual).a_str_estadoTercero, new ter_sucursal(p_obj_sucursal.a_int_id_sucursal, id_usuarioActual).a_str_sucursal);
+                ls_error= fp_str_CrearSucursal(p_obj_sucursal.a_bol_active, p_obj_sucursal.a_str_sucursal, p_obj_sucursal.a_str_sucursal_codigo, p_obj_sucursal.a_str_contacto,p_obj_sucursal.a_str_telefono, p_obj_sucursal.a_str_Fax, p_obj_sucursal.a_str_Email, p_obj_sucursal.a_str_Direccion, p_obj_sucursal.a_bol_paraVenta, p_obj_sucursal.a_bol_paraSoporte, p_obj_sucursal.a_bol_paraAlquiler, new samm_datos.ter_tercero(p_obj_sucursal.a_int_id_tercero, id_usuarioActual).a_str_tercero_nit, new samm_datos.gen_zona(p_obj_sucursal.a_int_id_zona, id_usuarioActual).a_str_zona_codigo, new samm_datos.seg_usuario(p_obj_sucursal.a_int_id_usuario_asesor, id_usuarioActual).a_str_usuario, new samm_datos.seg_usuario(p_obj_sucursal.a_int_id_usuario_tecnico, id_usuarioActual).a_str_usuario, new samm_datos.cat_listaPrecio(p_obj_sucursal.a_int_id_listaPrecio, id_usuarioActual).a_str_listaPrecio, new samm_datos.ter_estadoTercero(p_obj_sucursal.a_int_id_estadoTercero, id_usuarioActual).a_str_estadoTercero, new ter_sucursal(p_obj_sucursal.a_int_id_sucursal, id_usuarioActual).a_str_sucursal);
             }
 
             if (ls_error.ToLower().StartsWith("ok|"))

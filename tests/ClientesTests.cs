@@ -60,6 +60,9 @@ insert into seg_usuario (eid, usuario) values ('01', 'asesor'), ('01', 'tecnico'
         Assert.Equal("ok|2", clientes.f_str_CrearCliente("Sin sucursal", "C2", "901", "", "", "", "", "", "", "", "", "",
             true, false, false, false, false, "", "NOZONA", "", "", "", false, 0, 3, "01", false));
         Assert.Equal("0|0", Fila("ter_tercero", 2, "id_zona, id_estadoTercero"));
+        // a nit that exists makes no branch and keeps its error
+        Assert.Equal("error|el tercero_nit ya existe", clientes.f_str_CrearCliente("Otro", "C3", "901", "", "", "", "", "", "", "", "", "",
+            true, false, false, false, false, "", "", "", "", "", false, 0, 3, "01", true));
 
         // editing writes the descriptive fields and flags only
         Assert.Equal("ok|1", clientes.f_str_editarCliente(1, "Cliente SAS", "C1", "900", "Calle 2", "Ana", "556", "", "a@p.co", "", "", "", "CSA",
@@ -98,6 +101,9 @@ insert into seg_usuario (eid, usuario) values ('01', 'asesor'), ('01', 'tecnico'
         // A keeps one child (002): the new code is counted up from 002, not down to the 001 A1 left
         Assert.Equal("ok|6", crear("A3", "S6", "A"));
         Assert.Equal("900-001-003", new ter_sucursal(6, 3).a_str_codigorecursiva);
+        // an edit turns B off and gives it the price list named
+        Assert.Equal("ok|2", sucursales.f_str_editar_sucursal(2, false, "B", "S2", "", "", "", "", "", false, false, false, "900", "", "", "", "General", "", ""));
+        Assert.Equal("False|1", Fila("ter_sucursal", 2, "active, id_listaPrecio"));
     }
 
     [Fact]
@@ -109,7 +115,7 @@ insert into seg_usuario (eid, usuario) values ('01', 'asesor'), ('01', 'tecnico'
         Assert.Equal(0, sucursales.f_int_sucursalXDefecto(1));
         Assert.Equal("ok|1", sucursales.f_str_agregarSucursal(JObject.Parse("{sucursal:'Sur', sucursal_codigo:'S1', id_tercero:1, id_zona:1, id_listaPrecio:'L1', Email:'sur@p.co', id_usuario_asesor:1}"), out sucursal));
         Assert.Equal(1, sucursal.a_int_id);
-        Assert.Equal("01|Sur|1|1|sur@p.co|1|900-001", Fila("ter_sucursal", 1, "eid, sucursal, id_tercero, id_zona, Email, [id_usuario.asesor], codigorecursiva"));
+        Assert.Equal("01|Sur|1|1|sur@p.co|1|900-001|1", Fila("ter_sucursal", 1, "eid, sucursal, id_tercero, id_zona, Email, [id_usuario.asesor], codigorecursiva, id_listaPrecio"));
         Assert.Equal(1, sucursales.f_int_sucursalXDefecto(1));
         Assert.Equal("ok|2", sucursales.f_str_agregarSucursal(JObject.Parse("{sucursal:'Norte', sucursal_codigo:'S2', id_tercero:1}"), out sucursal));
         Assert.Equal(1, sucursales.f_int_sucursalXDefecto(1));   // several: the first
@@ -121,5 +127,7 @@ insert into seg_usuario (eid, usuario) values ('01', 'asesor'), ('01', 'tecnico'
         Assert.Equal(new[] { "S1", "S2" }, sucursales.f_dtt_consultarsucursal("id_tercero = 1", "sucursal_codigo", "id").Rows.Cast<DataRow>().Select(r => r[0]));
         Assert.Equal("ok|3", sucursales.f_str_agregarSucursal(JObject.Parse("{sucursal:'Sur Uno', sucursal_codigo:'S4', id_tercero:1, id_sucursal:1}"), out sucursal));
         Assert.Equal("1|900-001-001", Fila("ter_sucursal", 3, "id_sucursal, codigorecursiva"));
+        Assert.Equal("ok|4", sucursales.f_str_agregarSucursal(JObject.Parse("{sucursal:'Oeste', sucursal_codigo:'S5', id_tercero:1, active:false}"), out sucursal));
+        Assert.Equal("False", Fila("ter_sucursal", 4, "active"));
     }
 }

@@ -88,7 +88,7 @@ create table ter_tercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), ui
 GO
 create table ter_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_tercero int not null, contacto nvarchar(200) not null, email nvarchar(200), accesoActivo bit, contacto_codigo nvarchar(50), telefono nvarchar(50), fax nvarchar(50), direccion nvarchar(200), telefonoMovil nvarchar(50), id_usuario int, cargo nvarchar(100), codigoAcceso nvarchar(200), id_cargoContacto int, active bit default 1)
 GO
-create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int, sucursal_codigo nvarchar(50), contacto nvarchar(200), telefono nvarchar(50), Fax nvarchar(50), Direccion nvarchar(200), codigorecursiva nvarchar(200), paraVenta bit, paraSoporte bit, paraAlquiler bit, active bit default 1, id_sucursal int, id_zona int, id_estadoTercero int, [id_usuario.asesor] int, [id_usuario.tecnico] int)
+create table ter_sucursal (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), sucursal nvarchar(200), email nvarchar(200), id_tercero int, sucursal_codigo nvarchar(50), contacto nvarchar(200), telefono nvarchar(50), Fax nvarchar(50), Direccion nvarchar(200), codigorecursiva nvarchar(200), paraVenta bit, paraSoporte bit, paraAlquiler bit, active bit default 1, id_sucursal int, id_zona int, id_listaPrecio int, id_estadoTercero int, [id_usuario.asesor] int, [id_usuario.tecnico] int)
 GO
 create table doc_documento_contacto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int, id_contacto int)
 GO

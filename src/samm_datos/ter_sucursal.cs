@@ -23,6 +23,7 @@ namespace capadatos.samm_datos
         public int a_int_id_tercero;
         public int a_int_id_sucursal;
         public int a_int_id_zona;
+        public int a_int_id_listaPrecio;
         public int a_int_id_estadoTercero;
         public int a_int_id_usuario_asesor;
         public int a_int_id_usuario_tecnico;
