@@ -42,9 +42,8 @@ namespace renrevan
                 // catalog folders need exactly one file.
                 if (Directory.Exists(t_str_carpetaImgOT) && Directory.EnumerateFiles(t_str_carpetaImgOT).Any())
                 {
-                    // Joining all file names with a space gives a usable path only when the folder
-                    // holds one file; with more, ReadAllBytes receives a combined string.
-                    string t_str_rutaImagenOT = string.Join(" ", Directory.GetFiles(t_str_carpetaImgOT));
+                    // With several files the first one found is shown.
+                    string t_str_rutaImagenOT = Directory.GetFiles(t_str_carpetaImgOT).First();
                     byte[] t_byte_img = File.ReadAllBytes(t_str_rutaImagenOT);
                     // The prefix is always image/png, whatever the file's real format.
                     string t_str_imgBase64OT = "data:image/png;base64," + Convert.ToBase64String(t_byte_img);
@@ -168,7 +167,7 @@ namespace renrevan
                     {
                         a_dat_fecha_ff = DateTime.Now,
                         a_int_id_atributo = t_obj_atributo.a_int_id,
-                        a_int_id_opcionAtributo = (int?)t_jar_seleccionados?[i] ?? 0,
+                        a_int_id_opcionAtributo = (int?)t_jar_seleccionados?.ElementAtOrDefault(i) ?? 0,
                         a_str_equipoAtributo = t_str_texto,
                         a_int_id_equipo = t_int_idEquipo,
                         a_int_id_pruebaCheckList = (int)atributo["id_lista"],

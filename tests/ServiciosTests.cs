@@ -38,6 +38,7 @@ insert into dis_evento (eid, id_usuario) values ('01', 9)");
         string sitio = Path.Combine(Path.GetTempPath(), "renrevan_servicios_" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(sitio, "archivos", "doc_documento_ot", "1", "principal"));
         File.WriteAllBytes(Path.Combine(sitio, "archivos", "doc_documento_ot", "1", "principal", "a.png"), new byte[] { 1, 2, 3 });
+        File.WriteAllBytes(Path.Combine(sitio, "archivos", "doc_documento_ot", "1", "principal", "b.png"), new byte[] { 1, 2, 3 });
         // Mono builds AppSettings afresh on each read from the cached configuration of its client configuration system.
         object sistema = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         var conf = (Configuration)sistema.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sistema);
@@ -72,9 +73,9 @@ insert into dis_evento (eid, id_usuario) values ('01', 9)");
         Assert.Equal(2, s.f_jar_obtenerListasChequeo().Count);
 
         Assert.Equal("", s.f_str_guardarListaChequeoInicio(JObject.Parse(
-            "{id_equipo:2, id_evento:1, atributos:[{id:1, id_lista:1, texto:'bien'}, {id:2, id_lista:1, seleccionados:[5, 6]}]}")));
+            "{id_equipo:2, id_evento:1, atributos:[{id:1, id_lista:1, texto:'bien'}, {id:2, id_lista:1, seleccionados:[5, 6]}, {id:3, id_lista:2, texto:'ok', seleccionados:[]}]}")));
         DataTable guardadas = tablaBase.f_dtt_consultar("equ_equipoAtributo", "id_equipo = 2", "id", "id_atributo, id_opcionAtributo, equipoAtributo", "01");
-        Assert.Equal(new[] { "1:0:bien", "2:5:", "2:6:" }, guardadas.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]));
+        Assert.Equal(new[] { "1:0:bien", "2:5:", "2:6:", "3:0:ok" }, guardadas.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]));
         Assert.True(Convert.ToBoolean(tablaBase.f_dtt_consultar("dis_evento", "id = 1", "", "ejecutado", "01").Rows[0][0]));
 
         Assert.Equal("id='1' : es obligatorio;id='2' : es obligatorio;id='' : es necesario un valor;Ejecución final: no existe el evento 0", s.f_str_guardarListaChequeoInicio(JObject.Parse(
