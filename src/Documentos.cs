@@ -101,8 +101,8 @@ namespace renrevan
             object doc_itemDocumento_o;
 
             // Each element must be a JSON object, or the cast in the foreach throws. Items are
-            // added one at a time, and the method stops at the first one that fails to save, so
-            // items before it stay saved.
+            // added one at a time, and the method stops at the first one that fails validation or
+            // fails to save, so items before it stay saved.
             foreach (JObject objTemp in p_jar_itemDocumento)
             {
                 doc_itemDocumento_o = new doc_itemDocumento(idUsuarioActual);
@@ -118,8 +118,7 @@ namespace renrevan
 
                 doc_itemDocumento = (doc_itemDocumento)doc_itemDocumento_o;
 
-                // A validation error does not stop the loop. It is overwritten by the next item's
-                // result, so only the final msj is returned.
+                // A validation error stops the loop and is returned as it is.
                 if (msj == "")
                 {
                     msj = f_str_agregarDetalleDocumentoPlaneado(
@@ -147,6 +146,10 @@ namespace renrevan
                         // save error.
                         return msj = "error|No se pudo agregar, id_catalogo: " + new cat_catalogo(doc_itemDocumento.a_int_id_catalogo, idUsuarioActual).a_str_catalogo_codigo;
                     }
+                }
+                else
+                {
+                    return msj;
                 }
             }
 
@@ -573,15 +576,13 @@ namespace renrevan
             if (p_tipoPreliquidacion == enu_tipoPreliquidacion.distribuidor)
             {
                 p_item.a_dbl_subtotalPlaneado = p_item.a_dbl_subtotalEjecutado * (p_item.a_dbl_porcentajeDistribuidor / 100);
-                // The planned total is scaled by the client percentage even for distributor and
-                // manufacturer.
-                p_item.a_dbl_totalPlaneado = p_item.a_dbl_totalEjecutado * (p_item.a_dbl_porcentajeCliente / 100);
+                p_item.a_dbl_totalPlaneado = p_item.a_dbl_totalEjecutado * (p_item.a_dbl_porcentajeDistribuidor / 100);
             }
 
             if (p_tipoPreliquidacion == enu_tipoPreliquidacion.fabricante)
             {
                 p_item.a_dbl_subtotalPlaneado = p_item.a_dbl_subtotalEjecutado * (p_item.a_dbl_porcentajeFabricante / 100);
-                p_item.a_dbl_totalPlaneado = p_item.a_dbl_totalEjecutado * (p_item.a_dbl_porcentajeCliente / 100);
+                p_item.a_dbl_totalPlaneado = p_item.a_dbl_totalEjecutado * (p_item.a_dbl_porcentajeFabricante / 100);
             }
 
             p_item.a_dbl_dtoPlaneado = p_item.a_dbl_dtoEjecutado;

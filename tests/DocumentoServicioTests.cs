@@ -223,6 +223,14 @@ insert into [doc_documento.cotizacion] (id, eid, esAIU, procentajeA, procentajeI
         i = Ejecutado(3);
         s.f_actualizarEjecutadosYPlaneados(ref i, enu_replicarItems.planeadosAejecutados, 0, enu_tipoPreliquidacion.cliente, 0, true);
         Assert.Equal("3|10|20|12|14.28|0|0", Cifras(i));
+        // Distributor and manufacturer scale subtotal and total by their own percentage.
+        foreach (enu_tipoPreliquidacion t in new[] { enu_tipoPreliquidacion.distribuidor, enu_tipoPreliquidacion.fabricante })
+        {
+            i = Ejecutado(3);
+            i.a_dbl_porcentajeDistribuidor = i.a_dbl_porcentajeFabricante = 50;
+            s.f_actualizarEjecutadosYPlaneados(ref i, enu_replicarItems.planeadosAejecutados, 0, t, 0, true);
+            Assert.Equal("3|10|0|15|17.85|0|0", Cifras(i));
+        }
     }
 
     [Fact]
