@@ -223,7 +223,7 @@ namespace renrevan {
         }
         public string f_str_agregarCertificadoValor(equ_certificadoValor p_obj_certificadoValor) {
             if (m_consultaBD.f_dtt_datosXtabla("equ_certificadoValor", $"active = 1 and id_certificadoConfiguracion = {p_obj_certificadoValor.a_int_id_certificadoConfiguracion}", "id", m_str_eid).Rows.Count > 0) {
-                return string.Empty;
+                return $"error|Ya existe un valor de certificado activo para la configuracion {p_obj_certificadoValor.a_int_id_certificadoConfiguracion}";
             }
             return p_obj_certificadoValor.f_strInsertar(m_str_uid, m_str_eid);
         }

@@ -299,7 +299,7 @@ namespace renrevan
                     //----documento:alquiler
                     if (row.Table.Columns.Contains("documento_codigo"))
                     {
-                        doc_item.a_int_id_documento = row["documento_codigo"].ToString() != "" ? f_int_buscarValor("documento_codigo", row["documento_codigo"].ToString(), "doc_documento") : 0;
+                        doc_item.a_int_id_documento = row["documento_codigo"].ToString() != "" && row["documento_codigo"].ToString() != t_obj_documento.a_str_documento_codigo ? f_int_buscarValor("documento_codigo", row["documento_codigo"].ToString(), "doc_documento") : t_obj_documento.a_int_id;
                     }
 
                     //------------ bodega
@@ -419,7 +419,7 @@ namespace renrevan
                 }
                 if (p_dtt_tablaAtributos.Columns.Contains("documentoAtributo_codigo"))
                 {
-                    l_obj_docuAtributo.a_str_documentoAtributo = row["documentoAtributo_codigo"].ToString();
+                    l_obj_docuAtributo.a_str_documentoAtributo_codigo = row["documentoAtributo_codigo"].ToString();
                 }
                 l_str_error += l_obj_docuAtributo.f_strInsertar(l_obj_usuario.f_str_getUid(), l_obj_usuario.f_str_getEid());
             }

@@ -314,9 +314,9 @@ namespace renrevan {
                         tobj_item.a_str_itemDocumento_codigo = "";
                     }
                     if (drw.Table.Columns.Contains("documento_codigo")) {
-                        // A documento_codigo column re-points the item to another document found
-                        // by code, or 0 if empty or not found.
-                        tobj_item.a_int_id_documento = drw["documento_codigo"].ToString() != "" ? this.f_int_buscarValor("documento_codigo", drw["documento_codigo"].ToString(), "doc_documento") : 0;
+                        // A documento_codigo column naming another document re-points the item to
+                        // it (0 if not found); an empty one or this document's own code keeps it here.
+                        tobj_item.a_int_id_documento = drw["documento_codigo"].ToString() != "" && drw["documento_codigo"].ToString() != t_obj_documento.a_str_documento_codigo ? this.f_int_buscarValor("documento_codigo", drw["documento_codigo"].ToString(), "doc_documento") : t_obj_documento.a_int_id;
                     }
                     if (drw.Table.Columns.Contains("bodega")) {
                         tobj_item.a_int_id_bodega = drw["bodega"].ToString() != "" ? this.f_int_buscarValor("bodega_codigo", drw["bodega"].ToString(), "gen_bodega") : 0;
@@ -400,9 +400,7 @@ namespace renrevan {
                     t_obj_atributo.a_int_id_opcionAtributo = dtw["id_opcionAtributo"].ToString() != "" ? f_int_buscarValor("opcionAtributo_codigo", dtw["id_opcionAtributo"].ToString(), "equ_opcionAtributo") : 0;
                 }
                 if (p_dtt_tablaAtributos.Columns.Contains("documentoAtributo_codigo")) {
-                    // A documentoAtributo_codigo column overwrites the text taken from
-                    // documentoAtributo.
-                    t_obj_atributo.a_str_documentoAtributo = dtw["documentoAtributo_codigo"].ToString();
+                    t_obj_atributo.a_str_documentoAtributo_codigo = dtw["documentoAtributo_codigo"].ToString();
                 }
                 str += t_obj_atributo.f_strInsertar(t_obj_usuario.f_str_getUid(), t_obj_usuario.f_str_getEid());
             }

@@ -528,7 +528,7 @@ namespace renrevan
                     }
                     if (dr.Table.Columns.Contains("documento_codigo"))
                     {
-                        obj_detalle.a_int_id_documento = (dr["documento_codigo"].ToString() != "") ? f_int_buscarValor("documento_codigo", dr["documento_codigo"].ToString(), "doc_documento") : 0;
+                        obj_detalle.a_int_id_documento = (dr["documento_codigo"].ToString() != "" && dr["documento_codigo"].ToString() != t_obj_documento.a_str_documento_codigo) ? f_int_buscarValor("documento_codigo", dr["documento_codigo"].ToString(), "doc_documento") : t_obj_documento.a_int_id;
                     }
 
                     if (dr.Table.Columns.Contains("bodega"))
@@ -646,7 +646,7 @@ namespace renrevan
 
                 if (p_dtt_tablaAtributos.Columns.Contains("documentoAtributo_codigo"))
                 {
-                    obj_atributo.a_str_documentoAtributo = dr["documentoAtributo_codigo"].ToString();
+                    obj_atributo.a_str_documentoAtributo_codigo = dr["documentoAtributo_codigo"].ToString();
                 }
 
                 str_respuesta = str_respuesta + obj_atributo.f_strInsertar(obj_usuarioLicencia.f_str_getUid(), obj_usuarioLicencia.f_str_getEid());

@@ -96,7 +96,7 @@ namespace renrevan
                     y = new DateTime(DateTime.Parse(_dr_fila["fechaAfacturar"].ToString()).Year, DateTime.Parse(_dr_fila["fechaAfacturar"].ToString()).Month, DateTime.Parse(_dr_fila["fechaAfacturar"].ToString()).Day);
 
                     // Sums quantities per catalog item for this machine's hourly-tariff items
-                    // within [x, y]. Events already linked to an active settlement detail are left
+                    // on days x to y. Events already linked to an active settlement detail are left
                     // out, so rerunning this does not bill them again. The string closes the
                     // subquery parenthesis and appends the group by clause.
                     System.Data.DataTable _dtt_evento = dis_evento_catalogo.f_dttdis_evento_catalogos(" cantidad> 0 and " +
@@ -104,7 +104,7 @@ namespace renrevan
                         " id_catalogo in(select doc_itemdocumento_id_catalogo from view_alq_tarifa " +
                         " where active=1 and id_tipotarifa in(" + ((int)enu_tipoTarifa.hora).ToString() + ") and " +
                         " id_detallealquiler=" + _drw_equipo["id_detalle"].ToString() + " ) and " +
-                        " id_evento not in (select id_evento from alq_detalleLiquidacion where active = 1) and active=1 and dis_evento_fechaHoraInicio_ff>=" + Idae.f_str_fechaBD_hora(x) + " and dis_evento_fechaHoraInicio_ff<=" + Idae.f_str_fechaBD_hora(y) +
+                        " id_evento not in (select id_evento from alq_detalleLiquidacion where active = 1) and active=1 and dis_evento_fechaHoraInicio_ff>=" + Idae.f_str_fechaBD_hora(x) + " and dis_evento_fechaHoraInicio_ff<" + Idae.f_str_fechaBD_hora(y.AddDays(1)) +
                         " and  dis_evento_id_equipo=" + _drw_equipo["id_equipo"].ToString() + ") group by (cat_catalogo_codigoInventario),(cat_catalogo_precioVenta),(cat_catalogo_catalogo),(id_catalogo",
                         "cat_catalogo_codigoInventario",
                         "sum(cantidad) as cantidad, cat_catalogo_codigoInventario as codigoInventario,cat_catalogo_precioVenta as precio,cat_catalogo_catalogo as catalogo,id_catalogo,min(dis_evento_fechaHoraInicio_ff) as 'fechainicio',max(dis_evento_fechaHoraInicio_ff) as 'fechafin'",

@@ -58,6 +58,11 @@ insert into cat_catalogo (eid, catalogo, catalogo_codigo, codigoInventario, id_i
         Assert.Equal("OK|OTG-1|3", o.f_str_crearReaperturaOT("{'idOT': 1, 'doc_documento_ot': {'subtipoDocumento': 'OTG', 'diagnosticoInicial': 'Garantía'}}"));
         Assert.Equal("2|OTG|1|1|1|1", Fila("doc_documento", "id = 3", "id_subtipoDocumento, prefijo, documento_numero, id_estadoTipoDocumento, id_documento, [id_tercero.cliente]"));
         Assert.Equal("1|1|No enciende|Garantía", Fila("doc_documento.ot", "id = 3", "id_sucursal, id_equipo, motivoServicio, diagnosticoInicial"));
+        // The item and the attribute of a reopening stay on the new order; the attribute keeps its text and its code apart.
+        Assert.Equal("OK|OTG-2|4", o.f_str_crearReaperturaOT("{'idOT': 1, 'doc_documento_ot': {'subtipoDocumento': 'OTG'}, 'doc_itemDocumento': {'catalogo': 'INV-1', 'cantidad': 1, 'documento_codigo': ''}, " +
+            "'doc_documentoAtributo': {'id_atributo': '', 'documentoAtributo': 'Rojo', 'documentoAtributo_codigo': 'R'}}"));
+        Assert.Equal("4|1", Fila("doc_itemDocumento", "id_documento <> 1", "id_documento, cantidadPlaneado"));
+        Assert.Equal("4|Rojo|R", Fila("doc_documentoAtributo", "", "id_documento, documentoAtributo, documentoAtributo_codigo"));
         Assert.Equal("El JSON no contiene el campo idOT", o.f_str_crearReaperturaOT("{}"));
     }
 
@@ -91,5 +96,7 @@ insert into cat_catalogo (eid, catalogo, catalogo_codigo, codigoInventario, id_i
         Assert.Equal("1|ALQ|1", string.Join("|", a.f_dtt_consultarAlquiler("id = 1", "", "id, prefijo, id_equipo", "01").Rows[0].ItemArray));
         Assert.Equal("schema|Es requerido el campo id_equipo no null/vacio", a.f_str_crearAlquiler(JObject.Parse("{'id_tercero_cliente': 1}"), out alq));
         Assert.Equal("1", Fila("doc_documento", "", "count(*)"));
+        // An item that fails validation is reported even when a later item saves.
+        Assert.Equal("schema|El campo cantidadPlaneado no tiene un valor valido: dos", a.f_str_crearAlquiler(JObject.Parse("{'id_equipo': 1, 'doc_itemDocumento': [{'id_catalogo': 1, 'cantidadPlaneado': 'dos'}, {'id_catalogo': 1, 'cantidadPlaneado': 1}]}"), out alq));
     }
 }

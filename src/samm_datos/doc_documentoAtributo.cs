@@ -9,6 +9,7 @@ namespace capadatos.samm_datos
         public int a_int_id_atributo;
         public int a_int_id_opcionAtributo;
         public string a_str_documentoAtributo;
+        public string a_str_documentoAtributo_codigo;
 
         public doc_documentoAtributo(int p_int_idUsuario) : base("doc_documentoAtributo", p_int_idUsuario) { }
         public doc_documentoAtributo(int p_int_id, int p_int_idUsuario) : base("doc_documentoAtributo", p_int_id, p_int_idUsuario) { }

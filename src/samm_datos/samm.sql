@@ -165,7 +165,7 @@ create table doc_documento_catalogo_tempario (id int IDENTITY(1,1) PRIMARY KEY, 
 GO
 create table cat_atributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), atributo nvarchar(200) not null, atributo_codigo nvarchar(50), id_subtipoDocumento int, requerido bit default 0, active bit default 1, esObligatorio bit default 0, id_tipoAtributo int)
 GO
-create table doc_documentoAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_atributo int not null, id_opcionAtributo int, documentoAtributo nvarchar(max))
+create table doc_documentoAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_documento int not null, id_atributo int not null, id_opcionAtributo int, documentoAtributo nvarchar(max), documentoAtributo_codigo nvarchar(100))
 GO
 create table doc_subtipoDocumento_perfil (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), tabla nvarchar(100) not null, id_perfil int not null, id_subtipoDocumento int not null, active bit default 1)
 GO
