@@ -370,7 +370,7 @@ namespace renrevan
                 return "colision";
             }
 
-            if (p_dat_fecha_inicioDestino <= p_dat_fecha_inicioOrigen && p_dat_fecha_inicioDestino <= p_dat_fecha_finOrigen && p_dat_fechafinDestino >= p_dat_fecha_inicioOrigen && p_dat_fechafinDestino <= p_dat_fecha_finOrigen)
+            if (p_dat_fecha_inicioDestino <= p_dat_fecha_inicioOrigen && p_dat_fecha_inicioDestino <= p_dat_fecha_finOrigen && p_dat_fechafinDestino >= p_dat_fecha_inicioOrigen)
             {
                 return "colision";
             }

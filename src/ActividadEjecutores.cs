@@ -77,7 +77,7 @@ namespace renrevan
                         this.t_obj.a_int_id_ejecutores = p_int_Idejecutores;
 
                        
-                        t_obj.f_strActualizar();
+                        r = t_obj.f_strActualizar();
 
             }else{
                 r = "NO existe el ejecutor  o la actividad";

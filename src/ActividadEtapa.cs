@@ -76,7 +76,7 @@ namespace renrevan
                         this.t_obj.a_int_id_actividad = p_int_Idactividad;
 
                        
-                        t_obj.f_strActualizar();
+                        r = t_obj.f_strActualizar();
 
             }else{
                 r = "NO existe la etapa  o la actividad";

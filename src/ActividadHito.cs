@@ -59,7 +59,7 @@ namespace renrevan
                         this.t_obj.a_int_id_hito = p_int_Idhito;
                         this.t_obj.a_int_id_actividad = p_int_Idactividad;
 
-                        t_obj.f_strActualizar();
+                        r = t_obj.f_strActualizar();
 
             }else{
                 r = "NO existe el hito  o la actividad";

@@ -71,11 +71,12 @@ namespace renrevan
             {
                 FabricaLicencia.f_obj_obtenerLicencia();
                 t_obj = new capadatos.samm_datos.pro_actividad_recursoFisico(id_recursoFisico, id_usuarioActual);
+                t_obj.a_str_actividad_recursoFisico = p_str_actividad_recursoFisico;
                 t_obj.a_str_duracion = p_str_duracion;
                 t_obj.a_int_cantidad = p_int_cantidad;
                 t_obj.a_int_id_recursoFisico = int.Parse(p_str_recursoFisico);
                 t_obj.a_int_id_actividad = int.Parse(p_str_actividad);
-                t_obj.f_strActualizar();
+                res = t_obj.f_strActualizar();
             }
             else
             {

@@ -56,6 +56,8 @@ insert into seg_usuario (eid, usuario) values ('01', 'ana')");
         Assert.Equal("ok|1", p.f_str_crear_actividadPredecesora("Excavar antes de Muros", "P1", 1, 2));
         Assert.Equal("fallo la actividad no puede iniciar antes que la actividad origen", p.f_str_crear_actividadPredecesora("Cruce", "P2", 2, 1));
         Assert.Equal("la actividad colisiona con actividades origen", a.f_str_EditarActividad(1, 2, "Muros", "M", "", d.AddDays(35), nada, nada, 5, d.AddDays(50), nada, nada));
+        // Muros spanning all of Excavar collides too.
+        Assert.Equal("la actividad colisiona con actividades origen", a.f_str_EditarActividad(1, 2, "Muros", "M", "", d.AddDays(30), nada, nada, 20, d.AddDays(50), nada, nada));
 
         BaseDatos.Sql("insert into pro_reporteActividad (eid, id_actividad, porcentajeAvance, active) values ('01', 1, 30, 1), ('01', 1, 60, 1), ('01', 1, 90, 0)");
         Assert.Equal("1|60;2|0", string.Join(";", a.f_dtt_ConsultarActividad("active = 1", "", "id").Rows.Cast<DataRow>().Select(r => r["id"] + "|" + r["avance"])));
@@ -162,6 +164,10 @@ insert into pro_ejecutores (eid, id_usuario, ejecutores, ejecutores_codigo) valu
         IActividadRecursoFisico r = FabricaActividadRecursoFisico.f_obj_crearActRecu(1, "01");
         Assert.Equal("ok|1", r.f_str_CrearDuracion("Grúa", "3 días", 2, 6, 1));
         Assert.Equal("ok|1", r.f_str_EditarDuracion(1, "Grúa", "5 días", 1, "6", "1"));
+        Assert.Equal("ok|1", r.f_str_EditarDuracion(1, "Grúa torre", "5 días", 1, "6", "1"));
+        Assert.Equal("Grúa torre", Fila("pro_actividad_recursoFisico", "id = 1", "actividad_recursoFisico"));
+        // The pairing 6/1 exists but record 9 does not: the failed update is reported.
+        Assert.Equal("fallo|No existe el registro 0 en pro_actividad_recursoFisico", r.f_str_EditarDuracion(9, "Grúa", "5 días", 1, "6", "1"));
         Assert.Equal("fallo|NO existe el recurso o la actividad", r.f_str_EditarDuracion(1, "Grúa", "5 días", 1, "6", "2"));
         Assert.Equal("ok|1", r.f_str_CrearDuracion("Grúa", "1 día", 1, 6, 1));
         Assert.Equal("ok|2", r.f_str_CrearDuracion("Grúa", "1 día", 1, 6, 1));
