@@ -292,7 +292,7 @@ namespace renrevan
                         }
 
                         if (p_dat_fech_inicio < p_dat_fecha_inicio && p_dat_fech_inicio < p_dat_fecha_fin 
-                            && (p_dat_fecha_inicio > p_dat_fech_inicio && p_dat_fecha_fin < fecha_finSesion))
+                            && (p_dat_fecha_inicio > p_dat_fech_inicio && p_dat_fecha_fin <= fecha_finSesion))
                         {
                             return "Se cruzan sesiones para el ejecutor " + dr["pro_ejecutores_ejecutores"].ToString()
                                     + " con sesion " + dr["SesionActividad"].ToString();
@@ -334,7 +334,7 @@ namespace renrevan
 
             DataTable dtt_proyeccionInicial = capadatos.samm_datos.pro_SesionActividad.f_dttpro_SesionActividades(
                 "id_actividad = " + p_int_id_actividad.ToString() + "  and id <> "+ id_sesion_actividad.ToString()+" and active =1",
-                "[fechaCreacion] asc", "top 1 * ",eid);
+                "[fecha_inicio] asc", "top 1 * ",eid);
 
             DateTime fecha_inicio = DateTime.Parse(dtt_proyeccionInicial.Rows[0]["fecha_inicio"].ToString());
 
@@ -344,17 +344,16 @@ namespace renrevan
                 new capadatos.samm_datos.pro_actividad(p_int_id_actividad, id_usuarioActual);
                 obj_actividad.a_dat_fechainicioProyectada = p_dat_fecha_inicio;
                 respuesta=obj_actividad.f_strActualizar(null);
-                return respuesta;
             }
 
          
             DataTable dtt_proyeccionFinal = capadatos.samm_datos.pro_SesionActividad.f_dttpro_SesionActividades(
                 "id_actividad = " + p_int_id_actividad.ToString() + " and active = 1 and id <> "+ id_sesion_actividad.ToString(),
-                "[fechaCreacion] desc", "top 1 * ",eid);
+                "[fecha_inicio] desc", "* ",eid);
 
-            DateTime fecha_fin =
-              DateTime.Parse(dtt_proyeccionFinal.Rows[0]["fecha_inicio"].ToString()).
-              AddHours(double.Parse(dtt_proyeccionFinal.Rows[0]["duracion"].ToString()));
+            DateTime fecha_fin = dtt_proyeccionFinal.Rows.Cast<DataRow>().Max(dr =>
+              DateTime.Parse(dr["fecha_inicio"].ToString()).
+              AddHours(double.Parse(dr["duracion"].ToString())));
 
             if (fecha_fin < p_dat_fecha_fin) 
             {
@@ -443,7 +442,7 @@ namespace renrevan
                     DateTime p_dat_fecha_fin = p_dat_fecha_inicio.AddHours(p_dbl_duracion_db);
 
                     if (p_dat_fecha_inicio <= p_dat_fech_inicio && (p_dat_fecha_inicio <= fecha_finSesion
-                       && (p_dat_fecha_fin >= p_dat_fech_inicio && p_dat_fecha_fin <= fecha_finSesion)))
+                       && (p_dat_fecha_fin > p_dat_fech_inicio && p_dat_fecha_fin <= fecha_finSesion)))
                     {
                         return "Se cruzan sesiones para el ejecutor " + dr["pro_ejecutores_ejecutores"].ToString();
                     }
@@ -460,7 +459,7 @@ namespace renrevan
                     }
 
                     if (p_dat_fech_inicio < p_dat_fecha_inicio && p_dat_fech_inicio < p_dat_fecha_fin
-                        && (p_dat_fecha_inicio > p_dat_fech_inicio && p_dat_fecha_fin < fecha_finSesion))
+                        && (p_dat_fecha_inicio > p_dat_fech_inicio && p_dat_fecha_fin <= fecha_finSesion))
                     {
                         return "Se cruzan sesiones para el ejecutor " + dr["pro_ejecutores_ejecutores"].ToString();
                     }

@@ -91,6 +91,37 @@ insert into pro_ejecutores (eid, id_usuario, ejecutores, costo) values ('01', 1,
     }
 
     [Fact]
+    public void SesionesQueTerminanALaVezSeCruzanYLasSeguidasNo()
+    {
+        Proyecto();
+        ISesionActividad a = FabricaSesionActividad.f_obj_obtenerSesionActividad(1, "01");
+        DateTime d = new DateTime(2024, 2, 1, 8, 0, 0);
+        Assert.Equal("ok|1", a.f_str_crear_SesionActividad(1, 1, 0, 2, "", "S1", "", d));
+        Assert.Equal("Se cruzan sesiones para el ejecutor ana con sesion S1", a.f_str_crear_SesionActividad(1, 1, 0, 3, "", "S2", "", d.AddHours(-1)));
+        Assert.Equal("ok|2", a.f_str_crear_SesionActividad(1, 1, 0, 1, "", "S2", "", d.AddHours(3)));
+        // S2 moved to start when S1 ends is allowed, as on creation; moved to end when S1 ends, it clashes.
+        Assert.Equal("ok|", a.f_str_editar_sesionActividad(2, 1, 1, 0, 1, "", "S2", "", d.AddHours(2)));
+        Assert.Equal("Se cruzan sesiones para el ejecutor ana", a.f_str_editar_sesionActividad(2, 1, 1, 0, 3, "", "S2", "", d.AddHours(-1)));
+    }
+
+    [Fact]
+    public void FechasProyectadasDeLaActividadPorInicioYFinDeSusSesiones()
+    {
+        Proyecto();
+        ISesionActividad a = FabricaSesionActividad.f_obj_obtenerSesionActividad(1, "01");
+        DateTime d = new DateTime(2024, 2, 1, 8, 0, 0);
+        Func<string> actividad = () => { pro_actividad p = new pro_actividad(1, 1); return p.a_dat_fechainicioProyectada.ToString("MMdd HH") + "-" + p.a_dat_fechaTerminacionProyectada.ToString("MMdd HH"); };
+        // Sessions created out of the order of their dates: the first and last are taken by date.
+        Assert.Equal("ok|1", a.f_str_crear_SesionActividad(1, 0, 0, 2, "", "S1", "", d.AddDays(2)));
+        Assert.Equal("ok|2", a.f_str_crear_SesionActividad(1, 0, 0, 1, "", "S2", "", d));
+        Assert.Equal("ok|3", a.f_str_crear_SesionActividad(1, 0, 0, 1, "", "S3", "", d.AddDays(1)));
+        Assert.Equal("0201 08-0203 10", actividad());
+        // One that starts before all and ends after all moves both dates.
+        Assert.Equal("ok|4", a.f_str_crear_SesionActividad(1, 0, 0, 100, "", "S4", "", d.AddDays(-1)));
+        Assert.Equal("0131 08-0204 12", actividad());
+    }
+
+    [Fact]
     public void ReportesDeAvanceCreadosEditadosCruzadosCosteadosYEnBloque()
     {
         Proyecto();
