@@ -70,7 +70,7 @@ namespace renrevan
             return capadatos.samm_datos.pro_ejecutores_archivo.f_dttpro_ejecutores_archivos(
                 "[id_ejecutores] = '" + Iusu.f_int_obtenerID(p_str_usuario) + "'" +
                 "and [revisado] = 0"
-                , "", "", "");
+                , "", "", eid);
         }
 
         private DataTable fp_dtt_listadoArchivosSinRevisar(String p_str_usuario, int p_int_idObjeto, String p_str_tabla)

@@ -82,7 +82,7 @@ namespace renrevan
         }
         System.Data.DataTable fp_dtt_ConsultarAsignado(String filtro, String campos, String orden)
         {
-            return capadatos.samm_datos.doc_documento_proyecto_ejecutores.f_dttdoc_documento_proyecto_ejecutoreses(filtro, orden, campos, "");
+            return capadatos.samm_datos.doc_documento_proyecto_ejecutores.f_dttdoc_documento_proyecto_ejecutoreses(filtro, orden, campos, eid);
 
         }
         String fp_str_EditarEjecutor(int id_ejecutor, String p_str_ejecutores, String p_str_ejecutores_codigo, double p_dbl_costo, String p_str_unidadTiempo)
@@ -90,7 +90,7 @@ namespace renrevan
             ILicencia IL = FabricaLicencia.f_obj_obtenerLicencia();
             {
                 String res = "";
-                if (fp_dtt_ConsultarEjecutor("ejecutores='" + fp_str_escaparComillas(p_str_ejecutores) + "'", "", "").Rows.Count > 0)
+                if (fp_dtt_ConsultarEjecutor("id=" + id_ejecutor, "", "").Rows.Count > 0)
                 {
 
                     t_obj = new capadatos.samm_datos.pro_ejecutores(id_ejecutor, id_usuarioActual);
@@ -98,7 +98,7 @@ namespace renrevan
                     t_obj.a_str_ejecutores_codigo = p_str_ejecutores_codigo;
                     t_obj.a_dbl_costo = p_dbl_costo;
                     t_obj.a_str_unidadTiempo = p_str_unidadTiempo;
-                    t_obj.f_strActualizar();
+                    res = t_obj.f_strActualizar();
                 }
                 else
                 {
@@ -170,7 +170,7 @@ namespace renrevan
                 {
                     t_proeje = new capadatos.samm_datos.doc_documento_proyecto_ejecutores(p_int_id, id_usuarioActual);
                     t_proeje.a_bol_active = false;
-                    t_proeje.f_strActivar();
+                    res = t_proeje.f_strActivar();
 
                 }
                 else
@@ -202,7 +202,7 @@ namespace renrevan
                     t_obj = new capadatos.samm_datos.pro_ejecutores(p_int_id, id_usuarioActual);
                     t_obj.a_bol_active = false;
 
-                    t_obj.f_strActivar();
+                    res = t_obj.f_strActivar();
 
                 }
                 else

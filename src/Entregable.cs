@@ -82,7 +82,7 @@ namespace renrevan
         System.Data.DataTable fp_dtt_ConsultarEntregable(String filtro, String campos, String orden)
         {
 
-            return capadatos.samm_datos.pro_entregable.f_dttpro_entregables(filtro, orden, campos, "");
+            return capadatos.samm_datos.pro_entregable.f_dttpro_entregables(filtro, orden, campos, eid);
 
         }
 
@@ -94,7 +94,7 @@ double p_dbl_porcentajePlaneado,
             double p_dbl_valorReal)
         {
             String res = "";
-            if (fp_dtt_ConsultarEntregable("entregable_codigo='" + fp_str_escaparComillas(p_str_entregable_codigo) + "'", "", "").Rows.Count > 0)
+            if (fp_dtt_ConsultarEntregable("id=" + p_int_id, "", "").Rows.Count > 0)
             {
                 ILicencia IL = FabricaLicencia.f_obj_obtenerLicencia();
                 {
@@ -112,7 +112,7 @@ double p_dbl_porcentajePlaneado,
                     en.a_dbl_porcentajeReal = p_dbl_porcentajeReal;
                     en.a_int_valorReal = Convert.ToInt32(p_dbl_valorReal);
                     
-                    en.f_strActualizar();
+                    res = en.f_strActualizar();
                 }
             }
             else
@@ -134,7 +134,7 @@ double p_dbl_porcentajePlaneado,
 
                     t_obj = new pro_entregable(p_int_id, id_usuarioActual);
                     t_obj.a_bol_active = false;
-                    t_obj.f_strActivar();
+                    res = t_obj.f_strActivar();
 
                 }
                 else

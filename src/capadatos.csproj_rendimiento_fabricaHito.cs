@@ -54,7 +54,7 @@ namespace renrevan
 			ILicencia licencia = FabricaLicencia.f_obj_obtenerLicencia();
 			String buffer = "";
 
-			DocumentoProyecto docpro = new DocumentoProyecto(this.id_usuarioActual, "", "");
+			DocumentoProyecto docpro = new DocumentoProyecto(this.id_usuarioActual, eid, "");
 			int id_proyecto = docpro.f_int_obtenerID(p_str_documento_proyecto);
 
 			// Only a positive id counts as an existing project; zero or negative sends back "El
@@ -136,7 +136,7 @@ namespace renrevan
 		private string fp_str_Editar(int id_hito, string p_str_hito, string p_str_hito_codigo, string p_str_documento_proyecto, DateTime p_dat_fecha_planeada, DateTime p_dat_fecha_proyectada, DateTime p_dat_fecha_real, string p_str_Descripcion)
 		{
 
-			DocumentoProyecto docpro = new DocumentoProyecto(this.id_usuarioActual, "", "");
+			DocumentoProyecto docpro = new DocumentoProyecto(this.id_usuarioActual, eid, "");
 			int id_documento_proyecto = docpro.f_int_obtenerID(p_str_documento_proyecto);
 
 			ILicencia licencia = FabricaLicencia.f_obj_obtenerLicencia();
@@ -145,9 +145,9 @@ namespace renrevan
 			if (docpro.f_int_obtenerID(p_str_documento_proyecto) > 0)
 			{
 
-				// The update result is discarded, so on a found project this method returns ""
-				// whether or not the update succeeded.
-				new pro_hito(id_hito, this.id_usuarioActual) { a_str_hito = p_str_hito, a_str_hito_codigo = p_str_hito_codigo, a_int_id_documento_proyecto = id_documento_proyecto, a_dat_fecha_planeada = p_dat_fecha_planeada, a_dat_fecha_proyectada = p_dat_fecha_proyectada, a_dat_fecha_real = p_dat_fecha_real, a_str_Descripcion = p_str_Descripcion }.f_strActualizar();
+				// On a found project this method returns the update's error text, or "" when it
+				// succeeds.
+				buffer = new pro_hito(id_hito, this.id_usuarioActual) { a_str_hito = p_str_hito, a_str_hito_codigo = p_str_hito_codigo, a_int_id_documento_proyecto = id_documento_proyecto, a_dat_fecha_planeada = p_dat_fecha_planeada, a_dat_fecha_proyectada = p_dat_fecha_proyectada, a_dat_fecha_real = p_dat_fecha_real, a_str_Descripcion = p_str_Descripcion }.f_strActualizar();
 			}
 			else
 			{
@@ -157,15 +157,15 @@ namespace renrevan
 			return buffer;
 		}
 		/// <summary>
-		/// Takes the project as a numeric id string parsed with int.Parse and returns "" regardless
-		/// of the update outcome.
+		/// Takes the project as a numeric id string parsed with int.Parse and returns "" or the
+		/// update's error text.
 		/// </summary>
 		private string fp_str_MarcarHitoCompletado(int p_int_id, string p_str_hito, string p_str_documento_proyecto, DateTime p_dat_fecha_real, string descripcion, bool p_bol_completado)
 		{
 
 			string buffer = "";
 
-			new pro_hito(p_int_id, this.id_usuarioActual) { a_str_hito = p_str_hito, a_int_id_documento_proyecto = int.Parse(p_str_documento_proyecto), a_dat_fecha_real = p_dat_fecha_real, a_bol_Completado = p_bol_completado, a_str_Descripcion = descripcion }.f_strActualizar();
+			buffer = new pro_hito(p_int_id, this.id_usuarioActual) { a_str_hito = p_str_hito, a_int_id_documento_proyecto = int.Parse(p_str_documento_proyecto), a_dat_fecha_real = p_dat_fecha_real, a_bol_Completado = p_bol_completado, a_str_Descripcion = descripcion }.f_strActualizar();
 
 			return buffer;
 		}
@@ -183,9 +183,8 @@ namespace renrevan
 			{
 				recurso = new pro_hito(p_int_id, this.id_usuarioActual);
 				recurso.a_bol_active = false;
-				// The activation result is not checked, so success is reported once the row
-				// exists.
-				recurso.f_strActivar();
+				// A failed activation is reported as "fallo|" with its error text.
+				buffer = recurso.f_strActivar();
 			}
 			else
 			{
@@ -243,7 +242,7 @@ namespace renrevan
 		/// </summary>
 		string IHito.f_str_BorrarHito(string p_str_hito, string p_str_documento_proyecto)
 		{
-			int id_proyecto = new DocumentoProyecto(this.id_usuarioActual, "", "").f_int_obtenerID(p_str_documento_proyecto);
+			int id_proyecto = new DocumentoProyecto(this.id_usuarioActual, eid, "").f_int_obtenerID(p_str_documento_proyecto);
 			DataTable hitos = tablaBase.f_dtt_consultar("pro_hito", "hito = @p0 and [id_documento.proyecto] = @p1 and active = 1", "", "id", eid, p_str_hito, id_proyecto);
 			return hitos.Rows.Count == 0 ? (respuesta.fallo).ToString() + "|El hito no existe" : this.fp_str_Desactivar(Convert.ToInt32(hitos.Rows[0]["id"]));
 		}

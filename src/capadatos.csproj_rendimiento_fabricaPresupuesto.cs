@@ -41,8 +41,8 @@ namespace renrevan
 		{
 			string buffer = "";
 
-			// A budget code that already exists anywhere blocks creation, so codes are globally
-			// unique.
+			// A budget code that already exists in the company blocks creation, so codes are unique
+			// in the company.
 			if (fp_dtt_ConsultarPresupuesto("presupuesto_codigo='" + fp_str_escaparComillas(p_str_presupuesto_codigo) + "'", "", "").Rows.Count == 0)
 			{
 
@@ -60,8 +60,8 @@ namespace renrevan
 		{
 
 
-			// Queries with an empty eid instead of this instance's eid.
-			return pro_presupuesto.f_dttpro_presupuestos(filtro, orden, campos, "");
+			// Queries this instance's company (eid).
+			return pro_presupuesto.f_dttpro_presupuestos(filtro, orden, campos, eid);
 		}
 
 		private string fp_str_EditarProyectoPresupuesto(int id_presupuesto, string p_str_presupuesto, string p_str_presupuesto_codigo, int p_int_presupuestoAsignado, double p_dbl_porcentajeProyectoTotal)
@@ -70,12 +70,11 @@ namespace renrevan
 
 			ILicencia licencia = FabricaLicencia.f_obj_obtenerLicencia();
 
-			// Existence is checked by the code passed in, not by id_presupuesto, so changing a
-			// record's code to a new unused code fails.
-			if (fp_dtt_ConsultarPresupuesto("presupuesto_codigo='" + fp_str_escaparComillas(p_str_presupuesto_codigo) + "'", "", "").Rows.Count > 0)
+			// Existence is checked by id_presupuesto, so the record's code may change.
+			if (fp_dtt_ConsultarPresupuesto("id=" + id_presupuesto, "", "").Rows.Count > 0)
 			{
-				// The update result is discarded; a found code always yields "".
-				new pro_presupuesto(id_presupuesto, this.id_usuarioActual) { a_str_presupuesto = p_str_presupuesto, a_str_presupuesto_codigo = p_str_presupuesto_codigo, a_int_presupuestoAsignado = p_int_presupuestoAsignado, a_dbl_porcentajeProyectoTotal = p_dbl_porcentajeProyectoTotal }.f_strActualizar();
+				// The update's error text, or "" when it succeeds.
+				buffer = new pro_presupuesto(id_presupuesto, this.id_usuarioActual) { a_str_presupuesto = p_str_presupuesto, a_str_presupuesto_codigo = p_str_presupuesto_codigo, a_int_presupuestoAsignado = p_int_presupuestoAsignado, a_dbl_porcentajeProyectoTotal = p_dbl_porcentajeProyectoTotal }.f_strActualizar();
 			}
 			else
 			{

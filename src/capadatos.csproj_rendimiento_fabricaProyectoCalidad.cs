@@ -91,7 +91,7 @@ namespace renrevan
 			{
 				recurso = new pro_calidad(p_int_id, this.id_usuarioActual);
 				recurso.a_bol_active = false;
-				recurso.f_strActivar();
+				buffer = recurso.f_strActivar();
 			}
 			else
 			{
@@ -106,8 +106,8 @@ namespace renrevan
 			else
 			{
 				buffer = (respuesta.ok).ToString() + "|" + recurso.a_int_id.ToString();
-				// Linked rows in intermediate tables are removed only after a successful existence
-				// check.
+				// Linked rows in intermediate tables are removed only after a successful
+				// deactivation.
 				samm_logica.Aplicacion.s_eliminarDatosDeIntermedias("pro_calidad", p_int_id, this.id_usuarioActual, eid);
 			}
 			return buffer;

@@ -83,6 +83,7 @@ public class ProyectoRolesSucursalesTests
         BaseDatos.Sql("insert into gen_archivo (eid, tabla, idObjeto, archivo, esPrincipal) values ('01', 'doc_documento', 1, 'plano.pdf', 1), ('01', 'doc_documento', 2, 'acta.pdf', 1)");
         ISeguimientoArchivo a = FabricaEjecutorArchivo.f_obj_obtenerEjecutorArchivo(1, "01");
         Assert.Equal("ok|1", a.f_str_agregarRevisorAlArchivo(1, "ana"));
+        BaseDatos.Sql("insert into pro_ejecutores_archivo (eid, id_archivo, id_ejecutores) values ('02', 2, 2)");
         Assert.Equal("fallo|el usuario no se encuentra registrado", a.f_str_agregarRevisorAlArchivo(1, "nadie"));
         Assert.Equal("fallo|no se encuentra el archivo", a.f_str_agregarRevisorAlArchivo(9, "ana"));
         Assert.Equal(1, a.f_dtt_listadoArchivosSinRevisar("ana").Rows.Count);
@@ -97,6 +98,17 @@ public class ProyectoRolesSucursalesTests
         DataRow f = a.f_dtt_listadoArchivosElemento("ana", 1, "doc_documento").Rows[0];
         Assert.Equal("True|True|Ana|plano.pdf", f["revisado"] + "|" + f["aprobado"] + "|" + f["pro_ejecutores_ejecutores"] + "|" + f["gen_archivo_archivo"]);
         Assert.Equal("ok|1", a.f_str_editarEjecutorArchivo(1, 2, 1));
-        Assert.Equal("2|1", Fila("pro_ejecutores_archivo", "", "id_archivo, id_ejecutores"));
+        Assert.Equal("2|1;2|2", Fila("pro_ejecutores_archivo", "", "id_archivo, id_ejecutores"));
+    }
+
+    [Fact]
+    public void EjecutorEditadoPorSuIdYAsignacionesDeSuEmpresa()
+    {
+        BaseDatos.Sql("insert into pro_ejecutores (eid, id_usuario, ejecutores) values ('01', 2, 'Ana')");
+        BaseDatos.Sql("insert into doc_documento_proyecto_ejecutores (eid, [id_documento.proyecto], id_ejecutores) values ('02', 1, 1)");
+        IEjecutores e = FabricaEjecutores.f_obj_crearEjecutor(1, "01");
+        Assert.Equal("fallo|El Ejecutor no existe", e.f_str_EditarEjecutor(9, "Ana", "E9", 5, "hora"));
+        Assert.Equal(0, e.f_dtt_consultarasignado("", "id", "").Rows.Count);
+        Assert.Equal("ok|2", e.f_str_AsignarProyecto(1, 1));
     }
 }
