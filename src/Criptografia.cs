@@ -87,7 +87,7 @@ namespace renrevan
         private string f_str_ComputeHashString(byte[] salt, byte[] uniqueKey)
         {
             //  Concat the two byte[] arrays: salt and uniqueKey
-            byte[] outStr = new byte[byte.Parse((salt.Length + uniqueKey.Length).ToString())];
+            byte[] outStr = new byte[salt.Length + uniqueKey.Length];
             System.Buffer.BlockCopy(salt, 0, outStr, 0, salt.Length);
             System.Buffer.BlockCopy(uniqueKey, 0, outStr, salt.Length, uniqueKey.Length);
 
@@ -178,7 +178,6 @@ namespace renrevan
             // For 64 bits
             for (int i = 0; i < 63; i++)
             {
-                i++;
                 // Fill it with a random number in the interval [65,90) 
                 p_salt[i] = (byte)fp_int_siguienteAleatorio(t_obj_random, 65, 90);
                 i++;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using renrevan;
@@ -57,6 +58,18 @@ public class CriptografiaTests : System.IDisposable
             cripto.s_createChallengeString(ref sal, ref reto);
             using (var sha1 = new SHA1Managed())
                 Assert.Equal(Convert.ToBase64String(sha1.ComputeHash(sal.Concat(p.D).ToArray())), reto);
+            // With a 2048-bit key the salt and the private exponent pass 255 bytes.
+            var campo = cripto.GetType().GetField("param", BindingFlags.NonPublic | BindingFlags.Instance);
+            object antes = campo.GetValue(cripto);
+            using (var rsa2048 = new RSACryptoServiceProvider(2048))
+            {
+                RSAParameters p2 = rsa2048.ExportParameters(true);
+                campo.SetValue(cripto, p2);
+                try { cripto.s_createChallengeString(ref sal, ref reto); }
+                finally { campo.SetValue(cripto, antes); }
+                using (var sha1 = new SHA1Managed())
+                    Assert.Equal(Convert.ToBase64String(sha1.ComputeHash(sal.Concat(p2.D).ToArray())), reto);
+            }
         }
         Assert.True(cripto.f_bol_existeArchivoEncripcionLogin());
         File.Delete(Ruta);
