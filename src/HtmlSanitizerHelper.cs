@@ -51,8 +51,8 @@ namespace renrevan
                 return htmlInput;
             }
 
-            // Sanitize, then decode HTML entities
-            string plainText = HttpUtility.HtmlDecode(SanitizeInput(htmlInput));
+            // Sanitize; HTML entities are decoded only once the tags are gone, so an encoded "<" in the text is not taken for a tag
+            string plainText = SanitizeInput(htmlInput);
 
             if (extractUrlsFromTags)
             {
@@ -63,8 +63,8 @@ namespace renrevan
             // Remove ALL remaining HTML tags (more aggressive pattern)
             plainText = Regex.Replace(plainText, @"<[^>]+>", string.Empty);
 
-            // Clean up whitespace
-            return plainText.Trim();
+            // Decode HTML entities and clean up whitespace
+            return HttpUtility.HtmlDecode(plainText).Trim();
         }
 
         /// <summary>
@@ -137,17 +137,27 @@ namespace renrevan
         {
             var events = new List<string>();
             
-            _sanitizer.RemovingTag += (sender, e) => {
+            EventHandler<RemovingTagEventArgs> removingTag = (sender, e) => {
                 events.Add($"Removing tag: {e.Tag}");
             };
-            _sanitizer.RemovingAttribute += (sender, e) => {
+            EventHandler<RemovingAttributeEventArgs> removingAttribute = (sender, e) => {
                 events.Add($"Removing attribute: {e.Attribute} from {e.Tag}");
             };
-            _sanitizer.RemovingStyle += (sender, e) => {
+            EventHandler<RemovingStyleEventArgs> removingStyle = (sender, e) => {
                 events.Add($"Removing style: {e.Style}");
             };
+            _sanitizer.RemovingTag += removingTag;
+            _sanitizer.RemovingAttribute += removingAttribute;
+            _sanitizer.RemovingStyle += removingStyle;
             
-            _sanitizer.Sanitize(input, string.Empty);
+            // The handlers come off the shared sanitizer again, so they do not pile up on it
+            try { _sanitizer.Sanitize(input, string.Empty); }
+            finally
+            {
+                _sanitizer.RemovingTag -= removingTag;
+                _sanitizer.RemovingAttribute -= removingAttribute;
+                _sanitizer.RemovingStyle -= removingStyle;
+            }
         }
     }
 }
