@@ -149,11 +149,18 @@ namespace renrevan
 			}
 
 			
+			// An image with no black pixel has nothing to crop to: its corners bound it, so it is kept whole.
+			if(dttObtenPuntos.Rows.Count == 0)
+			{
+				dttObtenPuntos.Rows.Add(0, 0);
+				dttObtenPuntos.Rows.Add(h01.Width-1, h01.Height-1);
+			}
+
 			dttObtenPuntos.DefaultView.Sort = "x asc";
-			// An image with no black pixel leaves this table empty, and Rows[0] throws. Width is
-			// the last x minus the first x.
+			// Width counts the columns from the first x to the last x, both included, so black
+			// pixels in a single column give width 1.
 			param1 = (int)dttObtenPuntos.DefaultView.ToTable().Rows[0]["x"];
-			param3 = (int)dttObtenPuntos.DefaultView.ToTable().Rows[(dttObtenPuntos.DefaultView.ToTable().Rows.Count-1)]["x"]-(int)dttObtenPuntos.DefaultView.ToTable().Rows[0]["x"];
+			param3 = (int)dttObtenPuntos.DefaultView.ToTable().Rows[(dttObtenPuntos.DefaultView.ToTable().Rows.Count-1)]["x"]-(int)dttObtenPuntos.DefaultView.ToTable().Rows[0]["x"]+1;
 			
 
 			dttObtenPuntos.DefaultView.Sort = "y asc";

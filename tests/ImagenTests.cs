@@ -54,6 +54,19 @@ public class ImagenTests
     }
 
     [Fact]
+    public void RecortarSinNegroOConNegroEnUnaColumna()
+    {
+        using (var t_bmp = new Bitmap(400, 300, PixelFormat.Format32bppArgb))
+        {
+            using (var g = Graphics.FromImage(t_bmp)) g.Clear(Color.Red);
+            Assert.Equal(new Size(150, 100), new MiscelaneaImagen().f_img_recortarImagen(t_bmp).Size);
+            t_bmp.SetPixel(10, 10, Color.Black);
+            t_bmp.SetPixel(10, 100, Color.Black);
+            Assert.Equal(new Size(1, 110), new MiscelaneaImagen().f_img_recortarImagen(t_bmp).Size);
+        }
+    }
+
+    [Fact]
     public void RedimensionarYConvertirArchivo()
     {
         var t_img = new MiscelaneaImagen();
