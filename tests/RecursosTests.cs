@@ -1,9 +1,11 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using capadatos.samm_datos;
 using renrevan;
+using renrevan.Modelos.Utilitario;
 using renrevan.Utilitario.Recursos;
 using Xunit;
 
@@ -65,5 +67,18 @@ public class RecursosTests
         Assert.Equal("01", gen_config.f_dttgen_configes("config = 'recurso:res_nombreColumna|telefono'", "", "eid", "").Rows.Cast<DataRow>().Single()["eid"]);
         Assert.Throws<ArgumentException>(() => Recursos.s_guardarTextoRecurso("res_nombreColumna", " ", "x", "uid", 1));
         Assert.Throws<ArgumentException>(() => Recursos.s_guardarTextoRecurso("res_nombreColumna", "fax", new string('x', 1001), "uid", 1));
+    }
+
+    [Fact]
+    public void MigracionLeeElDllSinDejarloCargado()
+    {
+        var t_mtd = typeof(Recursos).Assembly.GetType("renrevan.Utilitario.Recursos.MigracionRecursos").GetMethod("f_obj_previsualizar", new[] { typeof(byte[]), typeof(string), typeof(string) });
+        int Cargados() => AppDomain.CurrentDomain.GetAssemblies().Count(a => a.GetName().Name == "App_GlobalResources");
+        byte[] t_byt_dll = File.ReadAllBytes(Assembly.Load("App_GlobalResources").Location);
+        int t_int_cargados = Cargados();
+        var t_res = (ResultadoMigracionRecursos)t_mtd.Invoke(null, new object[] { t_byt_dll, ".dll", "App_GlobalResources.dll" });
+        Assert.Equal(("App_GlobalResources", 0, 0), (t_res.m_str_nombreArchivo, t_res.m_int_cantidadValoresNuevos, t_res.m_int_cantidadValoresActualizados));
+        Assert.True(t_res.m_int_cantidadValoresIguales > 0);
+        Assert.Equal(t_int_cargados, Cargados());
     }
 }

@@ -17,6 +17,7 @@ namespace renrevan.Utilitario.Recursos
         private const int c_int_maximoArchivoEntrada = 52428800;
         private const string c_str_archivoImagenes = "res_imagenes";
 
+        [Serializable]
         private sealed class ElementoTexto
         {
             public string m_str_archivo;
@@ -24,6 +25,7 @@ namespace renrevan.Utilitario.Recursos
             public string m_str_valor;
         }
 
+        [Serializable]
         private sealed class ElementoImagen
         {
             public string m_str_key;
@@ -31,6 +33,7 @@ namespace renrevan.Utilitario.Recursos
             public byte[] m_byt_contenido;
         }
 
+        [Serializable]
         private sealed class ArchivoMigracion
         {
             public string m_str_nombre;
@@ -53,12 +56,34 @@ namespace renrevan.Utilitario.Recursos
             if (!string.Equals(p_str_extension, ".dll", StringComparison.OrdinalIgnoreCase))
                 throw new ArgumentException("El archivo debe tener extensión .DLL.");
 
-            f_s_leerDLL(p_byt_archivo, _obj_resultado);
+            _obj_resultado = f_obj_leerDLLAislado(p_byt_archivo, _obj_resultado);
 
             if (_obj_resultado.m_lst_textos.Count == 0 && _obj_resultado.m_lst_imagenes.Count == 0)
                 throw new InvalidOperationException("El archivo no contiene recursos compatibles para migrar.");
 
             return _obj_resultado;
+        }
+
+        /// <summary>
+        /// Lee el DLL subido en un dominio de aplicación propio que se descarga al terminar, de modo que el
+        /// ensamblado subido no queda cargado en el proceso ni se acumula con cada carga.
+        /// </summary>
+        private static ArchivoMigracion f_obj_leerDLLAislado(byte[] p_byt_archivo, ArchivoMigracion p_obj_resultado)
+        {
+            AppDomain _obj_dominio = AppDomain.CreateDomain("MigracionRecursos", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                _obj_dominio.SetData("archivo", p_byt_archivo);
+                _obj_dominio.SetData("resultado", p_obj_resultado);
+                _obj_dominio.DoCallBack(f_s_leerDLLEnDominio);
+                return (ArchivoMigracion)_obj_dominio.GetData("resultado");
+            }
+            finally { AppDomain.Unload(_obj_dominio); }
+        }
+
+        private static void f_s_leerDLLEnDominio()
+        {
+            f_s_leerDLL((byte[])AppDomain.CurrentDomain.GetData("archivo"), (ArchivoMigracion)AppDomain.CurrentDomain.GetData("resultado"));
         }
 
         private static void f_s_leerDLL(byte[] p_byt_archivo, ArchivoMigracion p_obj_resultado)
