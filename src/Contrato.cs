@@ -20,7 +20,7 @@ namespace renrevan
         private ArrayList m_datV_listadoFechas;
         private DateTime m_dat_fecha;
         private DataTable m_dtt_visitasHorometro;
-        private static bool m_bol_renovar;
+        private bool m_bol_renovar;
         private DataTable m_dtt_contratoEquipo;
         private bool m_bol_actualizarVisitas;
 
@@ -31,6 +31,7 @@ namespace renrevan
         private string a_str_diasDisponibles { get; }
 
         private List<capadatos.samm_datos.cnt_visitaFija> a_objV_visitasFija = new();
+        private readonly Dictionary<(int, int), capadatos.samm_datos.cnt_contratoEquipo> a_dic_contratosEquipoCreados = new();
         public Contrato(string p_str_eid, string p_str_uid, int p_int_idUsuario)
         {
             this.m_int_idUsuario = p_int_idUsuario;
@@ -319,7 +320,14 @@ namespace renrevan
             {
                 int t_int_idContrato = await f_int_obtenerIdContrato(p_str_numeroContrato, p_obj_datosTabla.m_dtt_contratos);
                 int t_int_idEquipo = await f_int_obtenerIdEquipo(p_str_equipoSerial, p_obj_datosTabla.m_dtt_equipos);
-                return f_obj_crearContratoEquipo(t_int_idContrato, t_int_idEquipo, p_dat_fecha);
+                // The plans of a batch run in parallel and see the links as they were before it, so
+                // the first plan for a contract and equipment creates the link and the others take it.
+                lock (a_dic_contratosEquipoCreados)
+                {
+                    if (!a_dic_contratosEquipoCreados.TryGetValue((t_int_idContrato, t_int_idEquipo), out capadatos.samm_datos.cnt_contratoEquipo t_obj_creado))
+                        a_dic_contratosEquipoCreados[(t_int_idContrato, t_int_idEquipo)] = t_obj_creado = f_obj_crearContratoEquipo(t_int_idContrato, t_int_idEquipo, p_dat_fecha);
+                    return t_obj_creado;
+                }
             }
             else
             {
@@ -340,9 +348,9 @@ namespace renrevan
         {
 
             int t_int_idCatalogo = await f_int_obtenerIdCatalogo(t_obj_planMantenimiento.CodigoInventarioCatalogo, p_obj_datosTabla.m_dtt_catalogos);
-            // All lookups start together. If any fails, the await rethrows and nothing is inserted
-            // for this plan.
-            Task<capadatos.samm_datos.cnt_contratoEquipo> t_task_obtenerContratoEquipo = f_obj_obtenerContratoEquipo(t_obj_planMantenimiento.NumeroContrato, t_obj_planMantenimiento.SerialEquipo, t_obj_planMantenimiento.FechaInicial, t_int_idCatalogo, p_obj_datosTabla);
+            // The lookups start together. If any fails, the await rethrows and nothing is inserted
+            // for this plan: the link is created, or its earlier configurations inactivated, only
+            // after they all succeeded.
             Task<int> t_task_obtenerIdContrato = f_int_obtenerIdContrato(t_obj_planMantenimiento.NumeroContrato, p_obj_datosTabla.m_dtt_contratos);
             Task<int> t_dtt_obtenerIdEquipo = f_int_obtenerIdEquipo(t_obj_planMantenimiento.SerialEquipo, p_obj_datosTabla.m_dtt_equipos);
             Task<int> t_task_obtenerIdTercero = f_int_obtenerIdTercero(t_obj_planMantenimiento.NitTercero, p_obj_datosTabla.m_dtt_terceros);
@@ -350,7 +358,9 @@ namespace renrevan
             Task<int> t_task_dia = f_int_obtenerDia(t_obj_planMantenimiento.Dia);
             Task<samm_logica.enu_frecuenciaGeneracion> t_task_tipoPeriodo = f_enu_obtenerFrecuenciaGeneracion(t_obj_planMantenimiento.TipoPeriodo);
 
-            await Task.WhenAll(t_task_obtenerContratoEquipo, t_dtt_obtenerIdEquipo, t_task_obtenerIdTercero, t_task_obtenerIdContrato, t_task_obtenerDiaHabil, t_task_dia, t_task_tipoPeriodo);
+            await Task.WhenAll(t_dtt_obtenerIdEquipo, t_task_obtenerIdTercero, t_task_obtenerIdContrato, t_task_obtenerDiaHabil, t_task_dia, t_task_tipoPeriodo);
+            Task<capadatos.samm_datos.cnt_contratoEquipo> t_task_obtenerContratoEquipo = f_obj_obtenerContratoEquipo(t_obj_planMantenimiento.NumeroContrato, t_obj_planMantenimiento.SerialEquipo, t_obj_planMantenimiento.FechaInicial, t_int_idCatalogo, p_obj_datosTabla);
+            await t_task_obtenerContratoEquipo;
 
             // The configuration is inserted only after every lookup succeeded.
             return (
@@ -474,22 +484,23 @@ namespace renrevan
                     if (t_dtt_visitaFija == null || t_dtt_visitaFija.Rows.Count == 0)
                     {
 
-                        // This clamps a_int_dia on the configuration object itself, so every later
-                        // month also uses the clamped day. Example: starting in a 28-day February
-                        // with dia 31 leaves dia at 28 for the rest of the projection.
-                        if (p_obj_configContrato.a_int_dia > DateTime.DaysInMonth(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month))
+                        // Only the first date clamps dia to a short month; a_int_dia keeps the wanted
+                        // day for the later months. Example: starting in a 28-day February with
+                        // dia 31 gives the 28th, then 31 March.
+                        int t_int_dia = p_obj_configContrato.a_int_dia;
+                        if (t_int_dia > DateTime.DaysInMonth(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month))
                         {
-                            p_obj_configContrato.a_int_dia = DateTime.DaysInMonth(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month);
+                            t_int_dia = DateTime.DaysInMonth(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month);
                         }
                         // If the wanted day has already passed in the start month, the first visit
                         // falls in the next month. Example: start on the 20th with dia 15 gives
                         // the 15th of the following month.
-                        if (p_obj_configContrato.a_int_dia < t_dat_fechaCorte.Day)
+                        if (t_int_dia < t_dat_fechaCorte.Day)
                         {
                             t_dat_fechaCorte = t_dat_fechaCorte.AddMonths(1);
                         }
 
-                        t_dat_fechaCorte = new DateTime(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month, p_obj_configContrato.a_int_dia);
+                        t_dat_fechaCorte = new DateTime(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month, Math.Min(t_int_dia, DateTime.DaysInMonth(t_dat_fechaCorte.Year, t_dat_fechaCorte.Month)));
                     }
                     else
                     {
@@ -634,8 +645,7 @@ namespace renrevan
 
             string strError = "";
 
-            // m_bol_renovar is static, so the value set here is shared by every instance and by
-            // s_ajustarCronograma until the next call sets it again.
+            // m_bol_renovar belongs to this instance, so each call projects with its own value.
             m_bol_renovar = p_bol_renovar;
 
             if (!m_bol_renovar)
@@ -747,8 +757,8 @@ namespace renrevan
                         }
                         else if (p_obj_detalleContratoVisita.a_int_frecuencia == 2)
                         {
-                            // dia is passed by ref, so clamping it to a short month is written
-                            // back into the detail object.
+                            // dia is passed by ref, so mapping Domingo 7 to 0 is written back into
+                            // the detail object.
                             s_generarMensual(p_obj_detalleContratoVisita.a_int_estrategia, ref p_obj_detalleContratoVisita.a_int_dia, dblFraccionDia.a_dat_fechaFin_ff, (int)Math.Round(p_obj_detalleContratoVisita.a_dbl_cadaN), p_int_contratoEquipo, p_eid, p_obj_detalleContratoVisita.a_int_diaHabil);
                         }
 
@@ -1139,8 +1149,9 @@ namespace renrevan
         /// </summary>
         private void s_proyectarTempario(int p_int_idEquipo, double p_int_periodoHoras, double p_dbl_periodoDias, double p_dbl_promedio, DateTime p_dat_fechaFin, double p_dbl_horometro, int p_int_idTempario, samm_logica.enu_modoAjuste p_enu_modoAjuste, bool p_bln_manejaHorometro, bool p_bln_esCiclico, int p_idcontratoEquipo, bool p_bln_sombreado, DataView p_dtv_temparios)
         {
-            // A tempario with neither period has nothing to project.
-            if (p_dbl_periodoDias == 0d && p_int_periodoHoras == 0d)
+            // A tempario with neither period has nothing to project, nor has one with only hours on
+            // equipment without a horometer: its period would be zero days and never move the date.
+            if (p_dbl_periodoDias == 0d && (p_int_periodoHoras == 0d || !p_bln_manejaHorometro))
             {
                 return;
             }
@@ -1592,15 +1603,18 @@ namespace renrevan
                 if (dtt_visitaFija == null || dtt_visitaFija.Rows.Count == 0)
                 {
 
-                    if (p_int_dia > DateTime.DaysInMonth(this.m_dat_fecha.Year, this.m_dat_fecha.Month))
+                    // Only the first date clamps the day to a short month; the later months snap
+                    // to the wanted day again.
+                    int t_int_dia = p_int_dia;
+                    if (t_int_dia > DateTime.DaysInMonth(this.m_dat_fecha.Year, this.m_dat_fecha.Month))
                     {
-                        p_int_dia = DateTime.DaysInMonth(this.m_dat_fecha.Year, this.m_dat_fecha.Month);
+                        t_int_dia = DateTime.DaysInMonth(this.m_dat_fecha.Year, this.m_dat_fecha.Month);
                     }
-                    if (p_int_dia < this.m_dat_fecha.Day)
+                    if (t_int_dia < this.m_dat_fecha.Day)
                     {
                         this.m_dat_fecha = this.m_dat_fecha.AddMonths(1);
                     }
-                    this.m_dat_fecha = new DateTime(this.m_dat_fecha.Year, this.m_dat_fecha.Month, p_int_dia);
+                    this.m_dat_fecha = new DateTime(this.m_dat_fecha.Year, this.m_dat_fecha.Month, Math.Min(t_int_dia, DateTime.DaysInMonth(this.m_dat_fecha.Year, this.m_dat_fecha.Month)));
                 }
                 else
                 {
@@ -1707,6 +1721,8 @@ namespace renrevan
                 dtt_corrimientoVisitaFija = capadatos.samm_datos.cnt_corrimientoVisitaFija.f_dttcnt_corrimientoVisitaFijas(strWhere, "", "id,id_visitaFija,fechaOriginal_ff", p_str_eid);
             }
 
+            // Domingo 7 becomes DayOfWeek.Sunday (0), as in s_generarMensual.
+            if (p_int_dia == 7) p_int_dia = 0;
             int ciclo = 1;
             while ((int)this.m_dat_fecha.DayOfWeek != p_int_dia)
             {
@@ -1967,7 +1983,7 @@ namespace renrevan
         /// <summary>
         /// Spreads visits for every tempario of every linked model over the contract, busiest
         /// equipment first. Returns "ModelosNoConfiguradosContrato" when no model on the contract
-        /// has temparios.
+        /// has temparios, else the errors of the visits it could not store, empty when none.
         /// </summary>
         public static string f_str_GenerarProgramacionAutomatica(capadatos.samm_datos.cnt_contratoDetalleVisita p_obj_detalleVisita, capadatos.samm_datos.cnt_contrato p_obj_contrato, DataTable p_dtt_equipos, int p_int_usuario, string p_str_eid, string p_str_uid)
         {
@@ -2039,7 +2055,7 @@ namespace renrevan
                                 t_obj_visita.a_int_id_catalogo_tempario = Conversions.ToInteger(dtr_tempariosGenerados["id_catalogo.tempario"]);
                                 t_obj_visita.a_int_id_contratoEquipo = Conversions.ToInteger(dtt_ContratoEquipo.DefaultView.ToTable().Rows[0]["id"]);
                                 t_obj_visita.a_dat_fecha_ff = t_dat_primerFechaDEvisita;
-                                t_obj_visita.f_strInsertar(p_str_uid, p_str_eid, null);
+                                radBase += t_obj_visita.f_strInsertar(p_str_uid, p_str_eid, null);
                                 ds_Configuraciones.Tables["Configuracion"].Select(Conversions.ToString(Operators.ConcatenateObject("id_tempario=", dtr_tempariosGenerados["id_catalogo.tempario"])))[0]["equiposConfigurados"] = Operators.AddObject(ds_Configuraciones.Tables["Configuracion"].Select(Conversions.ToString(Operators.ConcatenateObject("id_tempario=", dtr_tempariosGenerados["id_catalogo.tempario"])))[0]["equiposConfigurados"], 1);
                                 ds_Configuraciones.Tables["Distribucion"].Select("id_equipo='" + Conversions.ToString(dtr_equipos_ordenXcantidaddeRutinas["id_equipo"]) + "'")[0][Conversions.ToString(dtr_tempariosGenerados["id_catalogo.tempario"])] = Operators.AddObject(ds_Configuraciones.Tables["Distribucion"].Select("id_equipo='" + Conversions.ToString(dtr_equipos_ordenXcantidaddeRutinas["id_equipo"]) + "'")[0][Conversions.ToString(dtr_tempariosGenerados["id_catalogo.tempario"])], 1);
                             }
@@ -2371,9 +2387,9 @@ namespace renrevan
 
                 if (p_int_pos == 1)
                 {
-                    // Positions 0 and 1 set the shared renewal flag. Position -1 leaves whatever
-                    // value it already had.
-                    m_bol_renovar = true;
+                    // Positions 0 and 1 set this adjustment's renewal flag. Position -1 leaves it
+                    // false.
+                    obj_contratoPeriodicas.m_bol_renovar = true;
                     if (catmanejahorometro)
                     {
                         dtt_visitasProgramadasPeriodicas.DefaultView.Sort = " fecha_ff desc ";
@@ -2397,7 +2413,7 @@ namespace renrevan
 
                 if (p_int_pos == 0)
                 {
-                    m_bol_renovar = true;
+                    obj_contratoPeriodicas.m_bol_renovar = true;
                     // Position 0 needs at least one traceability row for the equipment. Otherwise
                     // Rows[0] throws.
                     dat_fechaSeleccionada = Conversions.ToDate(dtb_infoUltimoOD.Rows[0]["fecha_ff"]);
@@ -2452,7 +2468,7 @@ namespace renrevan
                 bool bol_incluirUltimoHorometro = true;
                 capadatos.samm_datos.cnt_visitaFija.f_str_eliminarVisitas(p_contratoEquipo.a_int_id, dblhsto, dat_fechaEliminacion, bol_incluirUltimoHorometro, Conversions.ToString(Interaction.IIf(Aplicacion.f_bol_tablaMultiempresa("cnt_visitaFija"), p_contratoEquipo.f_str_getEid(), "01")));
             }
-            obj_contratoPeriodicas.f_str_generarVisitas(new capadatos.samm_datos.cnt_contratoDetalleVisita(p_contratoEquipo.a_int_id_contratoDetalleVisita, -1), int_id, f_dtt_datosEquipo(equipo.a_int_id, p_contratoEquipo.a_dbl_promedio), dtt_temparios, p_bol_ajustarPeriodicas, p_int_pos, dat_fechaSeleccionada, p_str_eidTempario, p_str_eidContrato, p_str_licencia, m_bol_renovar, p_int_usuarioActual, p_contratoEquipo.a_int_id, true);
+            obj_contratoPeriodicas.f_str_generarVisitas(new capadatos.samm_datos.cnt_contratoDetalleVisita(p_contratoEquipo.a_int_id_contratoDetalleVisita, -1), int_id, f_dtt_datosEquipo(equipo.a_int_id, p_contratoEquipo.a_dbl_promedio), dtt_temparios, p_bol_ajustarPeriodicas, p_int_pos, dat_fechaSeleccionada, p_str_eidTempario, p_str_eidContrato, p_str_licencia, obj_contratoPeriodicas.m_bol_renovar, p_int_usuarioActual, p_contratoEquipo.a_int_id, true);
 
             if (dtt_visitasProgramadasPorTrabajo.Rows.Count > 0)
             {

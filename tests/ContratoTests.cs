@@ -127,10 +127,25 @@ insert into gen_diaFestivo (eid, fecha_ff) values ('01', '2025-02-17')");
         for (int i = 0; i < 100 && tablas.f_dtt_ejecutarcomando("select id from cnt_visitaFija where fecha_ff like '2025-03-29%'").Rows.Count == 0; i++) await Task.Delay(100);
         Assert.Equal(new[] { "03-02/11/0", "03-09/11/0", "03-15/11/0", "03-22/11/0", "03-29/11/0" }, Visitas("id_contratoEquipo = (select id from cnt_contratoEquipo where id_equipo = 2)"));
         Assert.Equal(1, tablas.f_dtt_ejecutarcomando("select id from cnt_configContrato where active = 1 and id_contratoEquipo = (select id from cnt_contratoEquipo where id_equipo = 2)").Rows.Count);
+
+        // Two plans of one batch link S1 to C-2 once; a plan with an unknown day or supplier changes nothing.
+        BaseDatos.Sql("insert into cnt_contrato (eid, numero, fechaInicio_ff, fechaFin_ff) values ('01', 'C-2', '2025-01-01', '2025-12-31')");
+        log = await new Contrato(Eid, "licencia", 1).f_proyectarVisitasPeriodicas(new List<ProyectarVisitaPeriodicaModelo>
+        {
+            new ProyectarVisitaPeriodicaModelo { NumeroContrato = "C-2", SerialEquipo = "S1", CodigoInventarioCatalogo = "MP30", TipoPeriodo = 'M', Periodo = 1, NitTercero = "900", FechaInicial = D("2025-01-20"), FechaFinal = D("2025-02-28"), DiaHabil = 'C', Dia = "Lunes" },
+            new ProyectarVisitaPeriodicaModelo { NumeroContrato = "C-2", SerialEquipo = "S1", CodigoInventarioCatalogo = "MP250", TipoPeriodo = 'M', Periodo = 1, NitTercero = "900", FechaInicial = D("2025-01-20"), FechaFinal = D("2025-02-28"), DiaHabil = 'C', Dia = "Lunes" },
+            new ProyectarVisitaPeriodicaModelo { NumeroContrato = "C-2", SerialEquipo = "S2", CodigoInventarioCatalogo = "MP30", TipoPeriodo = 'M', Periodo = 1, NitTercero = "900", FechaInicial = D("2025-01-20"), DiaHabil = 'C', Dia = "Lunez" },
+            new ProyectarVisitaPeriodicaModelo { NumeroContrato = "C-1", SerialEquipo = "S3", CodigoInventarioCatalogo = "MP30", TipoPeriodo = 'M', Periodo = 1, NitTercero = "999", FechaInicial = D("2025-03-01"), DiaHabil = 'C', Dia = "Lunes" },
+        });
+        Assert.Equal(new[] { 4, 5 }, log.Select(x => x.posicion));
+        Assert.Equal("1", BaseDatos.Tabla(tablas.f_dtt_ejecutarcomando("select id_equipo from cnt_contratoEquipo where id_contrato = 2")));
+        Assert.Equal(new[] { "01-20/11/0", "02-18/11/0", "03-17/11/0", "04-21/11/0" }, Visitas("id_contratoEquipo = (select id from cnt_contratoEquipo where id_equipo = 3)"));
+        Assert.Equal(1, tablas.f_dtt_ejecutarcomando("select id from cnt_configContrato where active = 1 and id_contratoEquipo = (select id from cnt_contratoEquipo where id_equipo = 3)").Rows.Count);
+        for (int i = 0; i < 50 && System.IO.Directory.GetFiles(carpetaLog).Length < 3; i++) await Task.Delay(100);
     }
 
     [Fact]
-    public void GenerarVisitas_PeriodicasYPorHorometroAcercadas()
+    public async Task GenerarVisitas_PeriodicasYPorHorometroAcercadas()
     {
         // Monthly on the 10th for tempario 11, plus tempario 10 every 250 h at 10 h a day from the
         // reading of 1000 h on 1 Jan; visits by work within 5 days of a periodic one move onto it.
@@ -146,6 +161,12 @@ insert into gen_diaFestivo (eid, fecha_ff) values ('01', '2025-02-17')");
         Assert.Equal(new[] { "01-10/11/1000", "02-10/11/1310", "03-10/11/1590", "04-10/11/1900", "05-10/11/2200", "06-10/11/2510" }, Visitas("esPorTrabajo = 0"));
         Assert.Equal(new[] { "01-01/10/1000", "01-26/10/1250", "02-20/10/1500", "03-17/10/1750", "04-10/10/2000", "05-10/10/2250", "05-31/10/2500", "06-25/10/2750" }, Visitas("esPorTrabajo = 1"));
         Assert.Equal(1, tablas.f_dtt_ejecutarcomando("select id from cnt_contrato_sucursal where id_contrato = 1 and id_sucursal = 3").Rows.Count);
+
+        // Tempario 10 counts only hours and S2 has no horometer: nothing to project by work, and the call ends.
+        temparios.Rows[0]["id_equipo"] = 2;
+        Task<string> t = Task.Run(() => c.f_str_generarVisitas(new cnt_contratoDetalleVisita(Detalle(0, 1, 1, 0, 0, true, 0), 1), 0, Equipos(2), temparios, true, -1, D("2025-01-01"), Eid, Eid, "licencia", false, 1));
+        Assert.Same(t, await Task.WhenAny(t, Task.Delay(20000)));
+        Assert.Equal("", await t);
     }
 
     [Fact]
@@ -166,6 +187,28 @@ insert into cnt_visitaFija (eid, id_contratoEquipo, id_contratoDetalleVisita, [i
 
         Contrato.s_ajustarCronograma(new cnt_contratoEquipo(1, 1), 1, true, -1, "licencia", Eid, Eid, Eid);
         Assert.Equal(new[] { "01-06/11/1000", "02-03/11/1280", "03-05/11/1560", "03-11/11/1690", "03-31/11/1840", "04-28/11/2120", "05-26/11/2400", "06-23/11/2680" }, Visitas("id_contratoEquipo = 1"));
+
+        // A renewal (position 1) leaves no flag behind: the next adjustment links the branch S1 moved to.
+        BaseDatos.Sql("update equ_equipo set id_sucursal = 5 where id = 1");
+        Contrato.s_ajustarCronograma(new cnt_contratoEquipo(1, 1), 1, true, 1, "licencia", Eid, Eid, Eid);
+        Contrato.s_ajustarCronograma(new cnt_contratoEquipo(1, 1), 1, true, -1, "licencia", Eid, Eid, Eid);
+        Assert.Equal(1, tablas.f_dtt_ejecutarcomando("select id from cnt_contrato_sucursal where id_sucursal = 5").Rows.Count);
+    }
+
+    [Fact]
+    public void GenerarVisitas_DiaDelMesYDomingo()
+    {
+        // Monthly on the 31st from 10 Feb, monthly on the 30th from 31 Jan, weekly on Sunday (7)
+        // from Tuesday 10 June.
+        int d31 = Detalle(2, 1, 31, 0, 0, false, 0), d30 = Detalle(2, 1, 30, 0, 0, false, 0), d7 = Detalle(1, 1, 7, 0, 0, false, 0);
+        Contrato c = new Contrato(Eid, "licencia", 1);
+        Assert.Equal("", c.f_str_generarVisitas(new cnt_contratoDetalleVisita(d31, 1) { a_dat_fecha_ff = D("2025-02-10") }, 11, Equipos(2), new DataTable(), true, -1, D("2025-01-01"), Eid, Eid, "licencia", false, 1));
+        Assert.Equal("", c.f_str_generarVisitas(new cnt_contratoDetalleVisita(d30, 1) { a_dat_fecha_ff = D("2025-01-31") }, 11, Equipos(3), new DataTable(), true, -1, D("2025-01-01"), Eid, Eid, "licencia", false, 1));
+        Assert.Equal("", c.f_str_generarVisitas(new cnt_contratoDetalleVisita(d7, 1) { a_dat_fecha_ff = D("2025-06-10") }, 11, Equipos(1), new DataTable(), true, -1, D("2025-01-01"), Eid, Eid, "licencia", false, 1));
+
+        Assert.Equal(new[] { "02-28/11/0", "03-31/11/0", "04-30/11/0", "05-31/11/0", "06-30/11/0" }, Visitas("id_contratoDetalleVisita = " + d31));
+        Assert.Equal(new[] { "02-28/11/0", "03-30/11/0", "04-30/11/0", "05-30/11/0", "06-30/11/0" }, Visitas("id_contratoDetalleVisita = " + d30));
+        Assert.Equal(new[] { "06-15/11/1000", "06-22/11/1070", "06-29/11/1140" }, Visitas("id_contratoDetalleVisita = " + d7));
     }
 
     [Fact]
@@ -187,6 +230,10 @@ insert into cnt_visitaFija (eid, id_contratoEquipo, id_contratoDetalleVisita, [i
             Assert.Equal(mensual, Visitas("esPorTrabajo = 1 and id_contratoEquipo = 2"));
             BaseDatos.Sql("insert into cnt_contrato (eid, numero, fechaInicio_ff, fechaFin_ff) values ('01', 'C-2', '2025-01-01', '2025-12-31')");
             Assert.Equal("ModelosNoConfiguradosContrato", Contrato.f_str_GenerarProgramacionAutomatica(new cnt_contratoDetalleVisita(detalle, 1) { a_int_id_contrato = 2 }, new cnt_contrato(2, 1), Equipos(), 1, Eid, "licencia"));
+
+            // A visit that the database refuses is reported.
+            BaseDatos.Sql("insert into cnt_contratoEquipo (eid, id_contrato, id_equipo, fecha_ff, promedio) values ('01', 2, 2, '2025-01-01', 10)\nGO\ncreate trigger lleno before insert on cnt_visitaFija begin select raise(abort, 'Agenda llena'); end");
+            Assert.Contains("Agenda llena", Contrato.f_str_GenerarProgramacionAutomatica(new cnt_contratoDetalleVisita(detalle, 1) { a_int_id_contrato = 2 }, new cnt_contrato(2, 1), Equipos(2), 1, Eid, "licencia"));
         }
         finally
         {
