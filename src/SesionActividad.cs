@@ -424,8 +424,8 @@ namespace renrevan
                 return resultado;
             }
 
-            DataTable dtt_sesiones = capadatos.samm_datos.pro_SesionActividad.
-               f_dttpro_SesionActividades("id_ejecutores = "+id_ejecutor.ToString()+" and id<> "+p_int_idsesion.ToString()+" and active = 1","","",eid);
+            DataTable dtt_sesiones = new DataView(capadatos.samm_datos.pro_SesionActividad.
+               f_dtt_sesionesXejecutor(id_ejecutor), "id <> " + p_int_idsesion, "", DataViewRowState.CurrentRows).ToTable();
 
             DateTime fecha_finSesion = p_dat_fech_inicio.AddHours(p_dbl_duracion);
 

@@ -7,7 +7,6 @@ namespace capadatos.samm_datos
     /// <summary>
     /// Work sessions of an activity, each done by an executor: a start and a duration in hours. The
     /// sessions of one work share SesionActividad_codigo (the id of the first), one row per executor.
-    /// Read through view_pro_SesionActividad, which adds the executor's name (pro_ejecutores_ejecutores).
     /// </summary>
     public class pro_SesionActividad : tablaBase
     {
@@ -26,7 +25,7 @@ namespace capadatos.samm_datos
 
         public static DataTable f_dttpro_SesionActividades(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid)
         {
-            return f_dtt_consultar("view_pro_SesionActividad", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
+            return f_dtt_consultar("pro_SesionActividad", p_str_filtro, p_str_orden, p_str_campos, p_str_eid);
         }
 
         private const string c_str_sesiones = "select s.*, e.ejecutores as pro_ejecutores_ejecutores, ae.id_etapa, pe.[id_documento.proyecto] from pro_SesionActividad s"

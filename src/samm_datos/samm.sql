@@ -301,8 +301,6 @@ create table pro_actividad_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid 
 GO
 create table pro_SesionActividad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), id_actividad int, id_ejecutores int, id_GrupoSesion int, duracion float, SesionActividad_codigo nvarchar(50), SesionActividad nvarchar(200), descripcion nvarchar(max), fecha_inicio datetime, fechaCreacion datetime default CURRENT_TIMESTAMP, active bit default 1)
 GO
-create view view_pro_SesionActividad as select s.*, e.ejecutores as pro_ejecutores_ejecutores from pro_SesionActividad s left join pro_ejecutores e on e.id = s.id_ejecutores
-GO
 create table pro_recursoFisico (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), recursoFisico nvarchar(200) not null, recursoFisico_codigo nvarchar(50), costo float, unidadTiempo nvarchar(50),
   esPropio bit, codigoInventario nvarchar(50), id_equipo int, id_catalogo int, active bit default 1)
 GO
