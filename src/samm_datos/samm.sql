@@ -242,8 +242,8 @@ GO
 create table ter_estadoTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), estadoTercero nvarchar(100) not null)
 GO
 create table ter_naturalezaTercero (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), naturalezaTercero nvarchar(100) not null)
--- Quotes (issue 14): taxes, attribute options, check-list attributes, the attributes of each subtype and the values on each document
 GO
+-- Taxes, attribute options, check-list attributes, the attributes of each subtype and the values on each document
 create table gen_impuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), valor float)
 GO
 create table equ_opcionAtributo (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), opcionAtributo_codigo nvarchar(50))
@@ -254,20 +254,20 @@ create view view_doc_subtipoDocumento_atributo as select a.id, a.eid, a.active, 
 GO
 create view view_doc_documentoAtributo as select v.*, a.atributo as cat_atributo_atributo, a.atributo_codigo as cat_atributo_atributo_codigo from doc_documentoAtributo v left join cat_atributo a on a.id = v.id_atributo
 GO
--- Project budgets (issue 26)
+-- Project budgets
 create table pro_presupuesto (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), presupuesto nvarchar(200) not null, presupuesto_codigo nvarchar(50) not null, presupuestoAsignado int, porcentajeProyectoTotal float, id_usuarioModifico int, fechaModificacion datetime)
 GO
--- Project success factors (issue 26)
+-- Project success factors
 create table pro_factorexito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), factorexito nvarchar(200) not null, factorexito_codigo nvarchar(50), [id_documento.proyecto] int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
--- Project quality criteria (issue 26)
+-- Project quality criteria
 create table pro_calidad (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), calidad nvarchar(200) not null, calidad_codigo nvarchar(50), active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
--- Project deliverables (issue 26)
+-- Project deliverables
 create table pro_entregable (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), entregable nvarchar(200), entregable_codigo nvarchar(50) not null, Nombre nvarchar(200) not null, Producto nvarchar(200),
   fechaPlaneada datetime, fechaProyectada datetime, fechaReal datetime, esExterno bit, porcentajePlaneado float, valorPlaneado int, porcentajeReal float, valorReal int, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
--- Project milestones (issue 26)
+-- Project milestones
 create table pro_hito (id int IDENTITY(1,1) PRIMARY KEY, eid nvarchar(20), uid nvarchar(200), hito nvarchar(200) not null, hito_codigo nvarchar(50), [id_documento.proyecto] int, fecha_planeada datetime, fecha_proyectada datetime, fecha_real datetime,
   Descripcion nvarchar(max), Completado bit default 0, active bit default 1, id_usuarioModifico int, fechaModificacion datetime)
 GO
