@@ -123,9 +123,9 @@ namespace renrevan
                     p_obj_tercero.a_str_direccion, p_obj_tercero.a_str_contacto, p_obj_tercero.a_str_telefono, p_obj_tercero.a_str_fax, p_obj_tercero.a_str_email,
                     p_obj_tercero.a_str_website, p_obj_tercero.a_str_representante, p_obj_tercero.a_str_notas, p_obj_tercero.a_str_tercero_nombreCorto,
                     p_obj_tercero.a_bol_esCliente, p_obj_tercero.a_bol_esProveedor, p_obj_tercero.a_bol_esTransportador, p_obj_tercero.a_bol_esFabricante,
-                    p_obj_tercero.a_bol_esEmpresaPropia, p_obj_tercero.a_str_clasificacion, (new gen_zona(p_obj_tercero.a_int_id_zona, (int)id_usuarioActual)).a_str_zona_codigo,
-                    (new ter_estadoTercero(p_obj_tercero.a_int_id_estadoTercero, (int)id_usuarioActual)).a_str_estadoTercero, res_listaPrecio,
-                    (new ter_naturalezaTercero(p_obj_tercero.a_int_id_naturalezaTercero, (int)id_usuarioActual)).a_str_naturalezaTercero, p_obj_tercero.a_bol_esProspecto, 0, id_usuarioActual, eid, p_crearSucursal,
+                    p_obj_tercero.a_bol_esEmpresaPropia, p_obj_tercero.a_str_clasificacion, (new gen_zona(p_obj_tercero.a_int_id_zona, id_usuarioActual)).a_str_zona_codigo,
+                    (new ter_estadoTercero(p_obj_tercero.a_int_id_estadoTercero, id_usuarioActual)).a_str_estadoTercero, res_listaPrecio,
+                    (new ter_naturalezaTercero(p_obj_tercero.a_int_id_naturalezaTercero, id_usuarioActual)).a_str_naturalezaTercero, p_obj_tercero.a_bol_esProspecto, 0, id_usuarioActual, eid, p_crearSucursal,
                     p_obj_tercero.a_int_tiempoEntrega, p_obj_tercero.a_int_id_formaPago);
             // Upper and lower case "ok|" are both accepted; the rest of the text must be an
             // integer id or int.Parse throws.
@@ -155,7 +155,7 @@ namespace renrevan
             p_obj_tercero = (ter_tercero)tercero;
 
             if (resultado == "")
-                resultado = p_obj_tercero.f_strActualizar((DbTransaction)null);
+                resultado = p_obj_tercero.f_strActualizar(null);
 
             return resultado;
         }
