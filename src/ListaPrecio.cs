@@ -52,7 +52,7 @@ namespace renrevan
                     p_obj_listaPrecio = obj_listaPrecio;
                     if (str_result == "" && p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio") != null && p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio").ToString() != "")
                     {
-                        str_result = fp_str_agregarCatalogoListaPrecio((JArray)JArray.Parse(p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio").ToString()));
+                        str_result = fp_str_agregarCatalogoListaPrecio(JArray.Parse(p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio").ToString()));
                     }
                 }
             }
@@ -82,7 +82,7 @@ namespace renrevan
                 str_result = obj_listaPrecio.f_strActualizar(null);
                 if (str_result == "" & p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio") != null && p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio").ToString() != "")
                 {
-                    str_result = fp_str_agregarCatalogoListaPrecio((JArray)JArray.Parse(p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio").ToString()));
+                    str_result = fp_str_agregarCatalogoListaPrecio(JArray.Parse(p_job_listaPrecio.SelectToken("cat_catalogo_listaPrecio").ToString()));
                 }
             }
             return str_result;
