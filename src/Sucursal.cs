@@ -541,8 +541,8 @@ namespace renrevan
             string ls_error = "";
             string lError = "";
             object lobj_sucursal = new ter_sucursal(id_usuarioActual); // ter_sucursal
-            string p_int_id_listaPrecio = "";
-            System.Data.DataView ldv_prueba = new DataView(samm_datos.columnas.f_dtt_columnas("cat_listaPrecio"), "requerido = 1", "", System.Data.DataViewRowState.CurrentRows);
+            string ls_id_listaPrecio = "";
+            System.Data.DataView ldv_requeridos = new DataView(samm_datos.columnas.f_dtt_columnas("cat_listaPrecio"), "requerido = 1", "", System.Data.DataViewRowState.CurrentRows);
             if (p_job_sucursal.SelectToken("id_listaPrecio") != null && p_job_sucursal.SelectToken("id_listaPrecio").ToString() != "")
             {
                 System.Data.DataTable ldtt_consultaListaPrecio = cat_listaPrecio.f_dttcat_listaPrecios("listaPrecio_codigo = '" + fp_str_escaparTexto(p_job_sucursal.SelectToken("id_listaPrecio").ToString()) + "'", "", "id", this.eid);
@@ -552,14 +552,14 @@ namespace renrevan
                 }
                 else if (ldtt_consultaListaPrecio.Rows.Count > 0)
                 {
-                    p_int_id_listaPrecio = ldtt_consultaListaPrecio.Rows[0]["id"].ToString();
-                    p_job_sucursal["id_listaPrecio"] = p_int_id_listaPrecio;
+                    ls_id_listaPrecio = ldtt_consultaListaPrecio.Rows[0]["id"].ToString();
+                    p_job_sucursal["id_listaPrecio"] = ls_id_listaPrecio;
                 }
             }
             else
             {
-                ldv_prueba.RowFilter = "requerido = 1 and columna = 'id_listaPrecio'";
-                if (ldv_prueba.ToTable().Rows.Count > 0)
+                ldv_requeridos.RowFilter = "requerido = 1 and columna = 'id_listaPrecio'";
+                if (ldv_requeridos.ToTable().Rows.Count > 0)
                 {
                     lError = "schema|Es requerido el campo id_listaPrecio no null/vacio";
                 }
