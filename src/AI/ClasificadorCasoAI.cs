@@ -151,11 +151,10 @@ namespace renrevan.AI
 
         private string f_str_actualizarDocumento(doc_documento p_obj_documento, ResultadoAnalisisClasificacionCaso p_obj_resultadoAnalisis)
         {
-            string t_str_link = string.Empty;
             string t_str_comentario = p_obj_resultadoAnalisis.Orientacion ?? string.Empty;
             // Moves the document to state 61, with the guidance as the comment, and appends a
             // comment row carrying the same text.
-            string t_str_query = t_str_link + new Documento().f_str_cambiarEstadoDocumento(ref p_obj_documento, 61, a_str_eid, a_str_uid, a_int_idUsuarioActual, string.Empty, string.Empty, t_str_comentario, new DateTime(0L), true, null, null, null, true);
+            string t_str_query = new Documento().f_str_cambiarEstadoDocumento(ref p_obj_documento, 61, a_str_eid, a_str_uid, a_int_idUsuarioActual, string.Empty, string.Empty, t_str_comentario, new DateTime(0L), true, null, null, null, true);
             t_str_query += new doc_documentoComentario(a_int_idUsuarioActual)
             {
                 a_int_id_documento = p_obj_documento.a_int_id,
