@@ -122,8 +122,8 @@ namespace renrevan.AI
                 UsuarioAsignado = t_job_jsonTriage[ConstantesClasificacionCasoAI.c_str_usuarioAsignado]?.ToString() ?? string.Empty,
                 Orientacion = t_job_jsonTriage[ConstantesClasificacionCasoAI.c_str_orientacion]?.ToString() ?? string.Empty,
                 IdRespuestaProveedor = p_obj_respuesta.IdRespuesta,
-                TokensEntrada = f_int_obtenerUso(p_obj_respuesta.Uso, "input_tokens"),
-                TokensSalida = f_int_obtenerUso(p_obj_respuesta.Uso, "output_tokens")
+                TokensEntrada = f_int_obtenerUso(p_obj_respuesta.Uso, ConstantesAnthropic.c_str_campoTokensEntrada),
+                TokensSalida = f_int_obtenerUso(p_obj_respuesta.Uso, ConstantesAnthropic.c_str_campoTokensSalida)
             };
         }
 
@@ -220,10 +220,10 @@ namespace renrevan.AI
                     p_obj_respuesta.Texto,
                     "",
                     "=== USO DE TOKENS ===",
-                    $"Input tokens:  {t_job_uso?["input_tokens"]?.ToString() ?? "0"}",
-                    $"Output tokens: {t_job_uso?["output_tokens"]?.ToString() ?? "0"}",
-                    $"Cache created: {t_job_uso?["cache_creation_input_tokens"]?.ToString() ?? "0"}",
-                    $"Cache read:    {t_job_uso?["cache_read_input_tokens"]?.ToString() ?? "0"}"
+                    $"Input tokens:  {t_job_uso?[ConstantesAnthropic.c_str_campoTokensEntrada]?.ToString() ?? "0"}",
+                    $"Output tokens: {t_job_uso?[ConstantesAnthropic.c_str_campoTokensSalida]?.ToString() ?? "0"}",
+                    $"Cache created: {t_job_uso?[ConstantesAnthropic.c_str_campoTokensCacheCreada]?.ToString() ?? "0"}",
+                    $"Cache read:    {t_job_uso?[ConstantesAnthropic.c_str_campoTokensCacheLeida]?.ToString() ?? "0"}"
                 });
 
             f_vd_escribirLog(t_str_rutaArchivo, t_str_contenido);
