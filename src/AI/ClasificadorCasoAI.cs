@@ -122,8 +122,8 @@ namespace renrevan.AI
                 UsuarioAsignado = t_job_jsonTriage[ConstantesClasificacionCasoAI.c_str_usuarioAsignado]?.ToString() ?? string.Empty,
                 Orientacion = t_job_jsonTriage[ConstantesClasificacionCasoAI.c_str_orientacion]?.ToString() ?? string.Empty,
                 IdRespuestaProveedor = p_obj_respuesta.IdRespuesta,
-                TokensEntrada = f_int_obtenerUso(p_obj_respuesta.Uso, "input_tokens"),
-                TokensSalida = f_int_obtenerUso(p_obj_respuesta.Uso, "output_tokens")
+                TokensEntrada = f_int_obtenerUso(p_obj_respuesta.Uso, ConstantesAnthropic.c_str_campoTokensEntrada),
+                TokensSalida = f_int_obtenerUso(p_obj_respuesta.Uso, ConstantesAnthropic.c_str_campoTokensSalida)
             };
         }
 
@@ -151,11 +151,10 @@ namespace renrevan.AI
 
         private string f_str_actualizarDocumento(doc_documento p_obj_documento, ResultadoAnalisisClasificacionCaso p_obj_resultadoAnalisis)
         {
-            string t_str_link = string.Empty;
             string t_str_comentario = p_obj_resultadoAnalisis.Orientacion ?? string.Empty;
             // Moves the document to state 61, with the guidance as the comment, and appends a
             // comment row carrying the same text.
-            string t_str_query = t_str_link + new Documento().f_str_cambiarEstadoDocumento(ref p_obj_documento, 61, a_str_eid, a_str_uid, a_int_idUsuarioActual, string.Empty, string.Empty, t_str_comentario, new DateTime(0L), true, null, null, null, true);
+            string t_str_query = new Documento().f_str_cambiarEstadoDocumento(ref p_obj_documento, 61, a_str_eid, a_str_uid, a_int_idUsuarioActual, string.Empty, string.Empty, t_str_comentario, new DateTime(0L), true, null, null, null, true);
             t_str_query += new doc_documentoComentario(a_int_idUsuarioActual)
             {
                 a_int_id_documento = p_obj_documento.a_int_id,
@@ -221,10 +220,10 @@ namespace renrevan.AI
                     p_obj_respuesta.Texto,
                     "",
                     "=== USO DE TOKENS ===",
-                    $"Input tokens:  {t_job_uso?["input_tokens"]?.ToString() ?? "0"}",
-                    $"Output tokens: {t_job_uso?["output_tokens"]?.ToString() ?? "0"}",
-                    $"Cache created: {t_job_uso?["cache_creation_input_tokens"]?.ToString() ?? "0"}",
-                    $"Cache read:    {t_job_uso?["cache_read_input_tokens"]?.ToString() ?? "0"}"
+                    $"Input tokens:  {t_job_uso?[ConstantesAnthropic.c_str_campoTokensEntrada]?.ToString() ?? "0"}",
+                    $"Output tokens: {t_job_uso?[ConstantesAnthropic.c_str_campoTokensSalida]?.ToString() ?? "0"}",
+                    $"Cache created: {t_job_uso?[ConstantesAnthropic.c_str_campoTokensCacheCreada]?.ToString() ?? "0"}",
+                    $"Cache read:    {t_job_uso?[ConstantesAnthropic.c_str_campoTokensCacheLeida]?.ToString() ?? "0"}"
                 });
 
             f_vd_escribirLog(t_str_rutaArchivo, t_str_contenido);
