@@ -6,7 +6,7 @@ using capadatos.samm_datos;
 using renrevan;
 using Xunit;
 
-/// <summary>Clients (job 24) and their branches (job 26).</summary>
+/// <summary>Clients and their branches.</summary>
 public class ClientesTests
 {
     /// <summary>A zone, a status, a nature, a price list and two users of company 01.</summary>

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using renrevan;
 using Xunit;
 
-/// <summary>Contacts of a client (job 25) through FabricaContacto.</summary>
+/// <summary>Contacts of a client through FabricaContacto.</summary>
 public class ContactoTests
 {
     /// <summary>A fresh database with three clients and a document of each, and the installation's RSA key that Criptografia reads (made when missing).</summary>

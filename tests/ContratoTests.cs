@@ -12,7 +12,7 @@ using renrevan.Modelos.Contratos;
 using Xunit;
 
 /// <summary>
-/// Contracts and their visits (job 47), on a company "01" with a supplier, a contract for the
+/// Contracts and their visits, on a company "01" with a supplier, a contract for the
 /// first half of 2025, equipment S1 (model with horometer, 1000 h read on 2025-01-01), S2 and S3
 /// (model without), the temparios 10 (every 250 h) and 11 (every 30 days) on both models, usable
 /// days Monday to Friday and a holiday on Monday 2025-02-17.

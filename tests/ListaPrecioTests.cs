@@ -5,7 +5,7 @@ using capadatos.samm_datos;
 using renrevan;
 using Xunit;
 
-/// <summary>Price lists with their catalogue items (job 27).</summary>
+/// <summary>Price lists with their catalogue items.</summary>
 public class ListaPrecioTests
 {
     public ListaPrecioTests() { BaseDatos.Nueva(); }

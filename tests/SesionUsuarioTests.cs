@@ -5,7 +5,7 @@ using capadatos.samm_datos;
 using renrevan;
 using Xunit;
 
-/// <summary>Web-session registry (job 4), on the session rows that Usuario's login opens and closes.</summary>
+/// <summary>Web-session registry, on the session rows that Usuario's login opens and closes.</summary>
 public class SesionUsuarioTests
 {
     public SesionUsuarioTests() { BaseDatos.Nueva(); }

@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using renrevan;
 using Xunit;
 
-/// <summary>Users (jobs 2 and 3): login, sessions, roles, administration from JSON, password, permissions, branch filter.</summary>
+/// <summary>Users: login, sessions, roles, administration from JSON, password, permissions, branch filter.</summary>
 public class UsuarioTests
 {
     // the installation's RSA key, which the cryptography reads on its first use, is the one CriptografiaTests makes
