@@ -56,8 +56,8 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
         e = u.f_est_validarUsuario("luis", "s3cr3t", "01", "web1");
         Assert.False(e.bln_accesoActivo || e.bln_licenciaActiva);
         Assert.Equal((2, "El acceso del usuario no está activo"), (e.int_id_usuario, e.str_mensaje));
-        Assert.Equal(4, ((InterpreteId)u).f_int_obtenerID("rosa"));
-        Assert.Equal(0, ((InterpreteId)u).f_int_obtenerID("nadie"));
+        Assert.Equal(4, u.f_int_obtenerID("rosa"));
+        Assert.Equal(0, u.f_int_obtenerID("nadie"));
     }
 
     [Fact]
