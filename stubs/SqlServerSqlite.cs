@@ -235,7 +235,7 @@ namespace stubs
         public override bool NextResult() { return m_rdr.NextResult(); }
         public override bool Read() { return m_rdr.Read(); }
         public override DataTable GetSchemaTable() { return m_rdr.GetSchemaTable(); }
-        public override IEnumerator GetEnumerator() { return ((IEnumerable)m_rdr).GetEnumerator(); }
+        public override IEnumerator GetEnumerator() { return m_rdr.GetEnumerator(); }
         public override void Close() { m_rdr.Close(); }
         protected override void Dispose(bool disposing) { if (disposing) m_rdr.Dispose(); base.Dispose(disposing); }
     }
