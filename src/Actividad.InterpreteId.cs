@@ -4,7 +4,7 @@ using System.Collections;
 namespace renrevan
 {
     /// <summary>
-    /// The InterpreteId members of Actividad that only translate one identifier (f_int_obtenerID, in Actividad.cs).
+    /// The InterpreteId members that Actividad does not support: it translates only an identifier into its id (f_int_obtenerID, in Actividad.cs).
     /// </summary>
     internal partial class Actividad
     {
