@@ -9,8 +9,7 @@ namespace renrevan
     public interface IDocumentoProyecto
     {
         /// <summary>
-        /// ducumento_codigo is spelled as it stands. Estimated start and end dates are separate
-        /// from fecha_fh and fechaSugerida_fh.
+        /// Estimated start and end dates are separate from fecha_fh and fechaSugerida_fh.
         /// </summary>
         string f_str_creardocumentoproyecto(string documento_padre, string prefijo, DateTime fecha_fh, DateTime fechaSugerida_fh, string prioridadDocumento, string tercero_cliente, string ducumento_codigo, string p_str_nombre, DateTime p_dat_fechaInicioEstimada, DateTime p_dat_fechaFinEstimado, string p_str_descripcion, double presupuesto);
         /// <summary>

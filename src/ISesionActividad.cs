@@ -21,7 +21,7 @@ namespace renrevan
         DataTable f_dtt_sesionActividadXejecutores(int p_int_idEjecutor);
 
         /// <summary>
-        /// Toggles the active flag by id only, so it presumably flips the current state.
+        /// Deactivates the session with that id.
         /// </summary>
         string f_str_ActivarDesactivarSesionActividad(int id);
         /// <summary>
