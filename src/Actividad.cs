@@ -157,12 +157,12 @@ namespace renrevan
             return resultado;
 
         }
-        private string fp_str_ActivarDesactivar(int id, Boolean p_str_active)
+        private string fp_str_ActivarDesactivar(int id, Boolean p_bol_active)
         {
             string resultado = "";
             ILicencia fabrica = FabricaLicencia.f_obj_obtenerLicencia();
             t_obj = new pro_actividad(id, this.id_usuarioActual);
-            t_obj.a_bol_active = p_str_active;
+            t_obj.a_bol_active = p_bol_active;
             resultado = t_obj.f_strActivar();
             if (resultado.Equals(""))
             {

@@ -46,7 +46,7 @@ namespace renrevan
 			this.id_usuarioActual = id_usuarioActual;
 		}
 
-		private DataTable fp_str_consultar_gruposesion(string filtro, string campos)
+		private DataTable fp_dtt_consultar_gruposesion(string filtro, string campos)
 		{
 			return pro_GrupoSesion.f_dttpro_GrupoSesiones(filtro, "", campos, eid);
 		}
@@ -79,7 +79,7 @@ namespace renrevan
 
 		DataTable IGrupoSesion.f_str_consultar_gruposesion(string filtro, string campos)
 		{
-			return fp_str_consultar_gruposesion(filtro, campos);
+			return fp_dtt_consultar_gruposesion(filtro, campos);
 		}
 
 		string IGrupoSesion.f_str_editar_gruposesion(int id, string p_str_grupo_sesion, string p_str_gruposesion_codigo)
