@@ -79,8 +79,7 @@ namespace renrevan
 
         private DataTable fp_dtt_ConsultarActividad(string filtro, string campos, String orden)
         {
-            var table = pro_actividad.f_dttpro_actividades(filtro, orden, "[id],[uid] ,[eid],[id_usuario_modifico] ,[id_usuario_creo] ,[fechaModificacion],[fechaCreacion] ,[active] ,[actividad] ,[actividad_codigo] ,[descripcionDetallada] ,[fechainicioPlaneada] ,[fechainicioProyectada] ,[fechaInicioReal] ,[duracion],[fechaTerminacionPlaneada],[fechaTerminacionProyectada] ,[fechaTerminacionReal],isnull(dbo.f_flo_avanceXActividad(id),0) as avance",eid);
-            return table;
+            return pro_actividad.f_dttpro_actividades(filtro, orden, "[id],[uid] ,[eid],[id_usuario_modifico] ,[id_usuario_creo] ,[fechaModificacion],[fechaCreacion] ,[active] ,[actividad] ,[actividad_codigo] ,[descripcionDetallada] ,[fechainicioPlaneada] ,[fechainicioProyectada] ,[fechaInicioReal] ,[duracion],[fechaTerminacionPlaneada],[fechaTerminacionProyectada] ,[fechaTerminacionReal],isnull(dbo.f_flo_avanceXActividad(id),0) as avance",eid);
         }
         private string fp_str_EditarActividad(int p_int_id_etapaPadre, int id_actividad, string p_str_actividad, string p_str_actividad_codigo,
              string p_str_descripcionDetallada, DateTime p_dat_fechainicioPlaneada, DateTime p_dat_fechainicioProyectada,
@@ -292,14 +291,12 @@ namespace renrevan
         {
             pro_etapa etapa = new pro_etapa(p_int_id_etapa, this.id_usuarioActual);
             etapa.a_dat_fechaFinProyectada_ff = p_dat_fechafin_planeada;
-            var resultado = etapa.f_strActualizar();
-            return resultado;
+            return etapa.f_strActualizar();
         }
 
         private DataTable fp_dtt_consultar_actividadXfiltro(String filtro)
         {
-            var result = tablas.f_dtt_ejecutarcomando(filtro);
-            return result;
+            return tablas.f_dtt_ejecutarcomando(filtro);
         }
 
         private string fp_str_editaractividadPlaneadas(Int32 p_int_id_etapa,Int32 p_ind_idactividad, DateTime p_dat_fecha_inicioPlaneada, DateTime p_dat_fecha_finPlaneada)

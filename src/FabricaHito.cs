@@ -163,11 +163,7 @@ namespace renrevan
 		private string fp_str_MarcarHitoCompletado(int p_int_id, string p_str_hito, string p_str_documento_proyecto, DateTime p_dat_fecha_real, string descripcion, bool p_bol_completado)
 		{
 
-			string buffer = "";
-
-			buffer = new pro_hito(p_int_id, this.id_usuarioActual) { a_str_hito = p_str_hito, a_int_id_documento_proyecto = int.Parse(p_str_documento_proyecto), a_dat_fecha_real = p_dat_fecha_real, a_bol_Completado = p_bol_completado, a_str_Descripcion = descripcion }.f_strActualizar();
-
-			return buffer;
+			return new pro_hito(p_int_id, this.id_usuarioActual) { a_str_hito = p_str_hito, a_int_id_documento_proyecto = int.Parse(p_str_documento_proyecto), a_dat_fecha_real = p_dat_fecha_real, a_bol_Completado = p_bol_completado, a_str_Descripcion = descripcion }.f_strActualizar();
 		}
 
 		private string fp_str_Desactivar(int p_int_id)
