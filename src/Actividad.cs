@@ -79,8 +79,7 @@ namespace renrevan
 
         private DataTable fp_dtt_ConsultarActividad(string filtro, string campos, String orden)
         {
-            var table = pro_actividad.f_dttpro_actividades(filtro, orden, "[id],[uid] ,[eid],[id_usuario_modifico] ,[id_usuario_creo] ,[fechaModificacion],[fechaCreacion] ,[active] ,[actividad] ,[actividad_codigo] ,[descripcionDetallada] ,[fechainicioPlaneada] ,[fechainicioProyectada] ,[fechaInicioReal] ,[duracion],[fechaTerminacionPlaneada],[fechaTerminacionProyectada] ,[fechaTerminacionReal],isnull(dbo.f_flo_avanceXActividad(id),0) as avance",eid);
-            return table;
+            return pro_actividad.f_dttpro_actividades(filtro, orden, "[id],[uid] ,[eid],[id_usuario_modifico] ,[id_usuario_creo] ,[fechaModificacion],[fechaCreacion] ,[active] ,[actividad] ,[actividad_codigo] ,[descripcionDetallada] ,[fechainicioPlaneada] ,[fechainicioProyectada] ,[fechaInicioReal] ,[duracion],[fechaTerminacionPlaneada],[fechaTerminacionProyectada] ,[fechaTerminacionReal],isnull(dbo.f_flo_avanceXActividad(id),0) as avance",eid);
         }
         private string fp_str_EditarActividad(int p_int_id_etapaPadre, int id_actividad, string p_str_actividad, string p_str_actividad_codigo,
              string p_str_descripcionDetallada, DateTime p_dat_fechainicioPlaneada, DateTime p_dat_fechainicioProyectada,
@@ -157,12 +156,12 @@ namespace renrevan
             return resultado;
 
         }
-        private string fp_str_ActivarDesactivar(int id, Boolean p_str_active)
+        private string fp_str_ActivarDesactivar(int id, Boolean p_bol_active)
         {
             string resultado = "";
             ILicencia fabrica = FabricaLicencia.f_obj_obtenerLicencia();
             t_obj = new pro_actividad(id, this.id_usuarioActual);
-            t_obj.a_bol_active = p_str_active;
+            t_obj.a_bol_active = p_bol_active;
             resultado = t_obj.f_strActivar();
             if (resultado.Equals(""))
             {
@@ -292,14 +291,12 @@ namespace renrevan
         {
             pro_etapa etapa = new pro_etapa(p_int_id_etapa, this.id_usuarioActual);
             etapa.a_dat_fechaFinProyectada_ff = p_dat_fechafin_planeada;
-            var resultado = etapa.f_strActualizar();
-            return resultado;
+            return etapa.f_strActualizar();
         }
 
         private DataTable fp_dtt_consultar_actividadXfiltro(String filtro)
         {
-            var result = tablas.f_dtt_ejecutarcomando(filtro);
-            return result;
+            return tablas.f_dtt_ejecutarcomando(filtro);
         }
 
         private string fp_str_editaractividadPlaneadas(Int32 p_int_id_etapa,Int32 p_ind_idactividad, DateTime p_dat_fecha_inicioPlaneada, DateTime p_dat_fecha_finPlaneada)
