@@ -1253,10 +1253,10 @@ namespace renrevan
                 DateTime dteProx = dat_fecha;
                 DataView dtv_visitas = new DataView(m_dtt_visitasHorometro, "idTempario=" + Conversions.ToString(p_int_idTempario) + " and idContratoEquipo=" + Conversions.ToString(p_idcontratoEquipo), "fecha", DataViewRowState.CurrentRows);
 
-                // Takes the most recent start of a programmed order of type 6 with a technical
+                // Takes the most recent start of a programmed order of type reportada with a technical
                 // report, among orders tied to this link's visits for this tempario. The eid match
                 // is a prefix.
-                DataTable dtt_programacion = capadatos.samm_datos.tablas.f_dtt_ejecutarcomando("select top 1 id,desde_fh from view_ort_programacion where eid like '" + contratoEquipo.f_str_getEid() + "%' and id_reporteTecnico>0 and id_tipoProgramacion=" + Conversions.ToString(6) + " and [id_documento.ot] in (select case when [id_documento.ot] = 0 then null else [id_documento.ot] end from view_cnt_visitafija where id_contratoEquipo=" + Conversions.ToString(contratoEquipo.a_int_id) + " and [id_catalogo.tempario]=" + Conversions.ToString(p_int_idTempario) + ") order by desde_fh desc");
+                DataTable dtt_programacion = capadatos.samm_datos.tablas.f_dtt_ejecutarcomando("select top 1 id,desde_fh from view_ort_programacion where eid like '" + contratoEquipo.f_str_getEid() + "%' and id_reporteTecnico>0 and id_tipoProgramacion=" + Conversions.ToString((int)enu_tipoProgramacion.reportada) + " and [id_documento.ot] in (select case when [id_documento.ot] = 0 then null else [id_documento.ot] end from view_cnt_visitafija where id_contratoEquipo=" + Conversions.ToString(contratoEquipo.a_int_id) + " and [id_catalogo.tempario]=" + Conversions.ToString(p_int_idTempario) + ") order by desde_fh desc");
 
                 // The first pass starts one period after the earliest stored visit. Failing that,
                 // it starts one period after the last programmed order, and failing that, one

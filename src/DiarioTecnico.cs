@@ -91,7 +91,7 @@ namespace renrevan
             foreach (object t_obj_ot in p_lis_ots)
             {
                 foreach (object t_obj_usuario in l_lis_usuarios)
-                    ort_reporteTecnico.f_int_programar(l_obj_reporte.a_int_id, Convert.ToInt32(t_obj_ot), Convert.ToInt32(t_obj_usuario), 6, p_dat_fechainicio, a_str_eid, a_str_uid);
+                    ort_reporteTecnico.f_int_programar(l_obj_reporte.a_int_id, Convert.ToInt32(t_obj_ot), Convert.ToInt32(t_obj_usuario), (int)enu_tipoProgramacion.reportada, p_dat_fechainicio, a_str_eid, a_str_uid);
                 if (p_bol_cambioEstado) f_cambiarEstado(Convert.ToInt32(t_obj_ot));
             }
             f_str_moverArchivosTextoEnriquecido(ref l_obj_reporte);

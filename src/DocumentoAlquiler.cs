@@ -73,7 +73,7 @@ namespace renrevan
                 }
                 else
                 {
-                    obj_docu.a_int_id_subtipoDocumento = 16; //Este dato va a nivel de tabla.
+                    obj_docu.a_int_id_subtipoDocumento = (int)enu_subtipoDocumento.alquiler; //Este dato va a nivel de tabla.
                 }
                 if (l_str_error != "")
                 {
@@ -85,7 +85,7 @@ namespace renrevan
             //----------------Prioridad--------------
             if (l_drw_documento["prioridadDocumento"].ToString() != "")
             {
-                DataTable l_dtt_priodidad = f_dtt_consultar("doc_prioridadDocumento", "id_tipoDocumento=" + 9.ToString() + " and active=1 and prioridadDocumento_codigo='" + l_drw_documento["prioridadDocumento"].ToString().Replace("'", "''") + "'", "id");
+                DataTable l_dtt_priodidad = f_dtt_consultar("doc_prioridadDocumento", "id_tipoDocumento=" + ((int)enu_tipoDocumento.alquiler).ToString() + " and active=1 and prioridadDocumento_codigo='" + l_drw_documento["prioridadDocumento"].ToString().Replace("'", "''") + "'", "id");
                 if (l_dtt_priodidad.Rows.Count > 0)
                 {
                     obj_docu.a_int_id_prioridadDocumento = Int32.Parse(l_dtt_priodidad.Rows[0]["id"].ToString());
@@ -190,7 +190,7 @@ namespace renrevan
             }
             //----------documento numero: Codigo - último
             obj_docu.a_int_documento_numero = 0; //Se le da el numero cuando se confirma el documento
-            obj_docu.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", 9, m_str_eid);
+            obj_docu.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.alquiler, m_str_eid);
             try
             {
                 DataTable l_dtt_doflujo;

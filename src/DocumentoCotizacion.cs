@@ -221,8 +221,8 @@ namespace renrevan {
                 t_obj_cot.a_int_id_documento = 0;
             }
 
-            // The new document always starts in state "NUE" of document type 4.
-            t_obj_cot.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", 4, m_str_eid);
+            // The new document always starts in state "NUE" of the quotation document type.
+            t_obj_cot.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.cotizacion, m_str_eid);
 
             try {
                 DataTable dttFlujoDocumento;

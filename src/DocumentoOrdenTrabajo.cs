@@ -52,7 +52,7 @@ namespace renrevan
                     string str_codigoEstadoDoc = "NUE";
                     if (Aplicacion.f_str_parametroGeneral("aprobarAlCrearOT", "ots", m_str_eid).Trim() == "1")
                         str_codigoEstadoDoc = "APR";
-                    p_obj_ot.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento(str_codigoEstadoDoc, 2, m_str_eid);
+                    p_obj_ot.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento(str_codigoEstadoDoc, (int)enu_tipoDocumento.ot, m_str_eid);
                 }
 
                 str_respuesta = p_obj_ot.f_strInsertar(uid, eid);
@@ -166,7 +166,7 @@ namespace renrevan
                 }
                 else
                 {
-                    obj_documento.a_int_id_subtipoDocumento = 2;                   
+                    obj_documento.a_int_id_subtipoDocumento = (int)enu_subtipoDocumento.ordenTrabajo;                   
                 }
                 if (str_respuesta != "")
                 {
@@ -437,9 +437,9 @@ namespace renrevan
             obj_documento.a_int_documento_numero = 0;
             //si la variable aprobarAlCrearOT es igual a 1 obtener el codigo de estado aprobados de la tabla doc_estadoTipoDocumento, de lo contrario el codigo nuevos
             if (Aplicacion.f_str_parametroGeneral(enu_config.aprobarAlCrearOT.ToString(), "ots", m_str_eid) == "1")
-                obj_documento.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento("APR", 2, m_str_eid);
+                obj_documento.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento("APR", (int)enu_tipoDocumento.ot, m_str_eid);
             else
-                obj_documento.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento("NUE", 2, m_str_eid);
+                obj_documento.a_int_id_estadoTipoDocumento = Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.ot, m_str_eid);
             try
             {
                 DataTable dttFlujo;
