@@ -597,7 +597,7 @@ namespace renrevan
                             // lands on.
                             if ((int)p_obj_configContrato.a_dbl_cadaN == p_obj_configContrato.a_dbl_cadaN)
                             {
-                                t_dat_fecha = new DateTime(t_dat_fecha.Year, t_dat_fecha.Month, (int)1);
+                                t_dat_fecha = new DateTime(t_dat_fecha.Year, t_dat_fecha.Month, 1);
                                 // nth weekday counting from the 1st. Example: the 1st is a
                                 // Wednesday (3), Monday (1) is wanted and n is 2, so diff 2 gives
                                 // -2 + 14 = +12, the 13th, which is the second Monday. If the 1st
@@ -1674,7 +1674,7 @@ namespace renrevan
                     while (DateTime.Compare(t_dat_fecha, p_dat_fechaFin) <= 0)
                     {
 
-                        t_dat_fecha = new DateTime(t_dat_fecha.Year, t_dat_fecha.Month, (int)1);
+                        t_dat_fecha = new DateTime(t_dat_fecha.Year, t_dat_fecha.Month, 1);
                         int diasDif = (int)t_dat_fecha.DayOfWeek - p_int_dia;
                         if (diasDif == 0)
                             t_dat_fecha = t_dat_fecha.AddDays(7 * (p_int_estrategia - 1));
@@ -2132,7 +2132,7 @@ namespace renrevan
                 t_dtr_tempario["esCiclico"] = t_obj_temparioEquipo.a_bol_esCiclico;
                 t_dtr_tempario["modoAjuste"] = t_obj_temparioEquipo.a_int_modoAjuste;
                 t_dtr_tempario["incluirMenores"] = t_obj_temparioEquipo.a_bol_incluirMenores;
-                t_dtv_temparios.RowFilter = "id = " + Conversions.ToString(((capadatos.samm_datos.cat_catalogo)t_obj_temparioEquipo).a_int_id);
+                t_dtv_temparios.RowFilter = "id = " + Conversions.ToString(t_obj_temparioEquipo.a_int_id);
 
                 if (t_dtv_temparios.Count > 0)
                 {
@@ -2603,7 +2603,6 @@ namespace renrevan
         string IContrato.f_str_actualizarContrato(JObject p_job_registro, ref capadatos.samm_datos.cnt_contrato p_obj_registro)
         {
             object objOut7 = p_obj_registro;
-            p_obj_registro = (capadatos.samm_datos.cnt_contrato)objOut7;
             // The contract number must already exist before validation fills the object passed by
             // ref.
             bool flag = new ConsultaBD().f_int_buscarValor("numero", p_job_registro.SelectToken("numero").ToString(), "cnt_contrato", true) != 0;

@@ -48,7 +48,7 @@ namespace renrevan
                 l_str_error = p_obj_alq.f_strInsertar(uid, eid);
                 if (l_str_error == "")
                 {
-                    l_str_error = f_str_agregarDetallesDocumento((int)p_obj_alq.a_int_id, p_job_alq);
+                    l_str_error = f_str_agregarDetallesDocumento(p_obj_alq.a_int_id, p_job_alq);
                     if (l_str_error == "")
                     {
                         l_str_error = "ok|";
@@ -236,7 +236,7 @@ namespace renrevan
                     if (p_dts_datosDoc.Tables.Contains("doc_documentoAtributo"))
                     {
                         //---Se guardan los atributos
-                        l_str_error += f_str_crearAtributo((int)obj_docu.a_int_id, p_dts_datosDoc.Tables["doc_documentoAtributo"]);
+                        l_str_error += f_str_crearAtributo(obj_docu.a_int_id, p_dts_datosDoc.Tables["doc_documentoAtributo"]);
                     }
                     l_str_error += samm_logica.Documento.f_str_totalizarDocumento(obj_docu.a_int_id, true, m_str_eid,m_int_idUsuario);
                     if (l_str_error == "")

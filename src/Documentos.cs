@@ -68,8 +68,6 @@ namespace renrevan
                 p_int_numeroDocumento = par_ent_parametroSistema.a_int_documento_numero;
             }
 
-            int int_idTipoDocumento = (int)par_ent_parametroSistema.a_int_id_documento;
-
             return resultado;
         }
 
@@ -247,7 +245,7 @@ namespace renrevan
             catalogo = obj_catalogo.f_int_obtenerID(catalogo).ToString();
             bodega = obj_bodega.f_int_obtenerID(bodega).ToString();
             centroCosto = obj_centroCosto.f_int_obtenerID(centroCosto).ToString();
-            incoterm = ((InterpreteId)obj_incoterm).f_int_obtenerID(incoterm).ToString();
+            incoterm = obj_incoterm.f_int_obtenerID(incoterm).ToString();
             // The document reference must be in "prefix-number" form; anything else resolves to 0.
             documento = f_int_obtenerID(documento).ToString();
 
@@ -317,9 +315,7 @@ namespace renrevan
             item.a_dbl_totalPlaneado = item.a_dbl_subtotalPlaneado + item.a_dbl_ivaPlaneado;
 
             // The stored result of the save is the method's result; "" means the item was saved.
-            string result = Documento.f_str_guardarItemDocumento(ref item, true, uid.ToString(), eid.ToString(), idUsuarioActual);
-
-            return result;
+            return Documento.f_str_guardarItemDocumento(ref item, true, uid.ToString(), eid.ToString(), idUsuarioActual);
         }
 
         protected int f_int_estadoInicial(enu_subtipoDocumento p_enu_subtipo)
