@@ -641,7 +641,7 @@ namespace renrevan
         /// </summary>
         public string f_str_generarVisitas(capadatos.samm_datos.cnt_contratoDetalleVisita p_obj_detalleContratoVisita, int p_int_idTempario, DataTable p_dtt_datosEquipo, DataTable p_dtt_idsTemparios, bool p_bol_ajustarPeriodicas, int p_int_pos, DateTime p_dat_fechaVisitas, string p_eidTempario, string p_eid, string p_uid, bool p_bol_renovar, int p_int_idUsuario, int p_int_contratoEquipo = 0, bool p_bol_esActualizarVisitas = false)
         {
-            capadatos.samm_datos.cnt_contrato dblFraccionDia = new capadatos.samm_datos.cnt_contrato(p_obj_detalleContratoVisita.a_int_id_contrato, p_int_idUsuario);
+            capadatos.samm_datos.cnt_contrato obj_contrato = new capadatos.samm_datos.cnt_contrato(p_obj_detalleContratoVisita.a_int_id_contrato, p_int_idUsuario);
 
             string strError = "";
 
@@ -650,7 +650,7 @@ namespace renrevan
 
             if (!m_bol_renovar)
             {
-                DataTable dtt_equipos = capadatos.samm_datos.cnt_contratoEquipo.f_dttcnt_contratoEquipos("id_contrato=" + Conversions.ToString(dblFraccionDia.a_int_id), "", "id,id_equipo", p_eid);
+                DataTable dtt_equipos = capadatos.samm_datos.cnt_contratoEquipo.f_dttcnt_contratoEquipos("id_contrato=" + Conversions.ToString(obj_contrato.a_int_id), "", "id,id_equipo", p_eid);
 
                 foreach (DataRow dtr_datoEquipo in p_dtt_datosEquipo.Rows)
                 {
@@ -667,7 +667,7 @@ namespace renrevan
 
                     if (bln_existe)
                     {
-                        capadatos.samm_datos.cnt_contratoEquipo dtt_contratoEquipo = new(p_int_idUsuario)
+                        capadatos.samm_datos.cnt_contratoEquipo obj_contratoEquipo = new(p_int_idUsuario)
                         {
 
                             a_dat_fecha_ff = p_obj_detalleContratoVisita.a_dat_fecha_ff,
@@ -676,7 +676,7 @@ namespace renrevan
                             a_int_id_equipo = Conversions.ToInteger(dtr_datoEquipo["id_equipo"]),
                             a_int_id_contratoDetalleVisita = p_obj_detalleContratoVisita.a_int_id
                         };
-                        strError += dtt_contratoEquipo.f_strInsertar(p_uid, p_eid, null);
+                        strError += obj_contratoEquipo.f_strInsertar(p_uid, p_eid, null);
                     }
                 }
 
@@ -689,7 +689,7 @@ namespace renrevan
                         // The filter text closes a parenthesis and appends a group by on the
                         // branch, so each branch comes back once.
                         DataTable dtt_equiposServicio = capadatos.samm_datos.cnt_contratoEquipo.f_dttcnt_contratoEquipos("id_contrato=" + Conversions.ToString(p_obj_detalleContratoVisita.a_int_id_contrato) + ") group by (equ_equipo_id_sucursal", "equ_equipo_id_sucursal", "equ_equipo_id_sucursal as id_sucursal", p_eid);
-                        DataTable dtt_sucursalesServicio = capadatos.samm_datos.cnt_contrato_sucursal.f_dttcnt_contrato_sucursales("id_contrato=" + Conversions.ToString(dblFraccionDia.a_int_id), "", "id_sucursal", p_eid);
+                        DataTable dtt_sucursalesServicio = capadatos.samm_datos.cnt_contrato_sucursal.f_dttcnt_contrato_sucursales("id_contrato=" + Conversions.ToString(obj_contrato.a_int_id), "", "id_sucursal", p_eid);
 
                         foreach (DataRow dtr_equipoServicio in dtt_equiposServicio.Rows)
                         {
@@ -706,17 +706,17 @@ namespace renrevan
 
                             if (bln_existe)
                             {
-                                capadatos.samm_datos.cnt_contrato_sucursal dtt_contratoSucursal = new(p_int_idUsuario);
-                                dtt_contratoSucursal.a_int_id_contrato = p_obj_detalleContratoVisita.a_int_id_contrato;
-                                dtt_contratoSucursal.a_int_id_sucursal = Conversions.ToInteger(dtr_equipoServicio["id_sucursal"]);
-                                strError += dtt_contratoSucursal.f_strInsertar(p_uid, p_eid, null);
+                                capadatos.samm_datos.cnt_contrato_sucursal obj_contratoSucursal = new(p_int_idUsuario);
+                                obj_contratoSucursal.a_int_id_contrato = p_obj_detalleContratoVisita.a_int_id_contrato;
+                                obj_contratoSucursal.a_int_id_sucursal = Conversions.ToInteger(dtr_equipoServicio["id_sucursal"]);
+                                strError += obj_contratoSucursal.f_strInsertar(p_uid, p_eid, null);
                             }
                         }
                     }
                 }
                 else
                 {
-                    strError = f_str_GenerarProgramacionAutomatica(p_obj_detalleContratoVisita, dblFraccionDia, p_dtt_datosEquipo, p_int_idUsuario, p_eid, p_uid);
+                    strError = f_str_GenerarProgramacionAutomatica(p_obj_detalleContratoVisita, obj_contrato, p_dtt_datosEquipo, p_int_idUsuario, p_eid, p_uid);
                 }
             }
 
@@ -753,13 +753,13 @@ namespace renrevan
                     {
                         if (p_obj_detalleContratoVisita.a_int_frecuencia == 1)
                         {
-                            this.s_generarSemanal(p_obj_detalleContratoVisita.a_int_dia, dblFraccionDia.a_dat_fechaFin_ff, (byte)Math.Round(p_obj_detalleContratoVisita.a_dbl_cadaN), p_int_contratoEquipo, p_eid, p_obj_detalleContratoVisita.a_int_diaHabil);
+                            this.s_generarSemanal(p_obj_detalleContratoVisita.a_int_dia, obj_contrato.a_dat_fechaFin_ff, (byte)Math.Round(p_obj_detalleContratoVisita.a_dbl_cadaN), p_int_contratoEquipo, p_eid, p_obj_detalleContratoVisita.a_int_diaHabil);
                         }
                         else if (p_obj_detalleContratoVisita.a_int_frecuencia == 2)
                         {
                             // dia is passed by ref, so mapping Domingo 7 to 0 is written back into
                             // the detail object.
-                            s_generarMensual(p_obj_detalleContratoVisita.a_int_estrategia, ref p_obj_detalleContratoVisita.a_int_dia, dblFraccionDia.a_dat_fechaFin_ff, (int)Math.Round(p_obj_detalleContratoVisita.a_dbl_cadaN), p_int_contratoEquipo, p_eid, p_obj_detalleContratoVisita.a_int_diaHabil);
+                            s_generarMensual(p_obj_detalleContratoVisita.a_int_estrategia, ref p_obj_detalleContratoVisita.a_int_dia, obj_contrato.a_dat_fechaFin_ff, (int)Math.Round(p_obj_detalleContratoVisita.a_dbl_cadaN), p_int_contratoEquipo, p_eid, p_obj_detalleContratoVisita.a_int_diaHabil);
                         }
 
                         // With no tempario id, one visit set is created per tempario row of each
@@ -779,7 +779,7 @@ namespace renrevan
                     m_dtt_visitasHorometro.Columns.Add("horometro", typeof(double));
                     m_dtt_visitasHorometro.Columns.Add("idContratoEquipo", typeof(int));
 
-                    strError = f_str_generarTemparios(dblFraccionDia, p_dtt_idsTemparios, p_eidTempario, p_eid, p_uid, p_int_idUsuario);
+                    strError = f_str_generarTemparios(obj_contrato, p_dtt_idsTemparios, p_eidTempario, p_eid, p_uid, p_int_idUsuario);
 
 
                     if (Operators.CompareString(strError, "", false) == 0)
@@ -827,26 +827,26 @@ namespace renrevan
         public string f_str_insertarVisitasTemparios(int p_int_idDetalleVisita, string p_eid, string p_uid, int p_int_idusuario)
         {
             string strError = "";
-            capadatos.samm_datos.cnt_contratoDetalleVisita dblFraccion;
-            dblFraccion = new capadatos.samm_datos.cnt_contratoDetalleVisita(p_int_idDetalleVisita, -1);
-            capadatos.samm_datos.cnt_contrato dblFraccionDia;
-            dblFraccionDia = new capadatos.samm_datos.cnt_contrato(dblFraccion.a_int_id_contrato, -1);
+            capadatos.samm_datos.cnt_contratoDetalleVisita obj_detalleVisita;
+            obj_detalleVisita = new capadatos.samm_datos.cnt_contratoDetalleVisita(p_int_idDetalleVisita, -1);
+            capadatos.samm_datos.cnt_contrato obj_contrato;
+            obj_contrato = new capadatos.samm_datos.cnt_contrato(obj_detalleVisita.a_int_id_contrato, -1);
 
             foreach (DataRow dtr_fechaVisitaHorometro in m_dtt_visitasHorometro.Rows)
             {
                 // Only visits inside the contract's start and end, both inclusive, are stored.
                 // Rows outside are dropped without an error.
-                if (DateTime.Compare(Conversions.ToDate(dtr_fechaVisitaHorometro["fecha"]), dblFraccionDia.a_dat_fechaInicio_ff) >= 0 & DateTime.Compare(Conversions.ToDate(dtr_fechaVisitaHorometro["fecha"]), dblFraccionDia.a_dat_fechaFin_ff) <= 0)
+                if (DateTime.Compare(Conversions.ToDate(dtr_fechaVisitaHorometro["fecha"]), obj_contrato.a_dat_fechaInicio_ff) >= 0 & DateTime.Compare(Conversions.ToDate(dtr_fechaVisitaHorometro["fecha"]), obj_contrato.a_dat_fechaFin_ff) <= 0)
                 {
-                    capadatos.samm_datos.cnt_visitaFija dblFraccionDiaDetalle;
-                    dblFraccionDiaDetalle = new capadatos.samm_datos.cnt_visitaFija(p_int_idusuario);
-                    dblFraccionDiaDetalle.a_dat_fecha_ff = Conversions.ToDate(dtr_fechaVisitaHorometro["fecha"]);
-                    dblFraccionDiaDetalle.a_int_id_contratoDetalleVisita = p_int_idDetalleVisita;
-                    dblFraccionDiaDetalle.a_bol_esPorTrabajo = true;
-                    dblFraccionDiaDetalle.a_int_id_contratoEquipo = Conversions.ToInteger(dtr_fechaVisitaHorometro["idContratoEquipo"]);
-                    dblFraccionDiaDetalle.a_int_id_catalogo_tempario = Conversions.ToInteger(dtr_fechaVisitaHorometro["idTempario"]);
-                    dblFraccionDiaDetalle.a_dbl_horometro = Conversions.ToDouble(dtr_fechaVisitaHorometro["horometro"]);
-                    strError += dblFraccionDiaDetalle.f_strInsertar(p_uid, p_eid, null);
+                    capadatos.samm_datos.cnt_visitaFija obj_visita;
+                    obj_visita = new capadatos.samm_datos.cnt_visitaFija(p_int_idusuario);
+                    obj_visita.a_dat_fecha_ff = Conversions.ToDate(dtr_fechaVisitaHorometro["fecha"]);
+                    obj_visita.a_int_id_contratoDetalleVisita = p_int_idDetalleVisita;
+                    obj_visita.a_bol_esPorTrabajo = true;
+                    obj_visita.a_int_id_contratoEquipo = Conversions.ToInteger(dtr_fechaVisitaHorometro["idContratoEquipo"]);
+                    obj_visita.a_int_id_catalogo_tempario = Conversions.ToInteger(dtr_fechaVisitaHorometro["idTempario"]);
+                    obj_visita.a_dbl_horometro = Conversions.ToDouble(dtr_fechaVisitaHorometro["horometro"]);
+                    strError += obj_visita.f_strInsertar(p_uid, p_eid, null);
                 }
             }
             return strError;
@@ -1440,7 +1440,7 @@ namespace renrevan
         /// </summary>
         private string f_str_insertarVisitasPeriodicas(int p_int_detalleVisita, int p_int_idTempario, string p_eid, string p_uid, int p_int_idUsuario, int p_int_contratoEquipo = 0)
         {
-            string radStr = "";
+            string strError = "";
 
             if (p_int_contratoEquipo > 0)
             {
@@ -1483,18 +1483,18 @@ namespace renrevan
                     t_obj_visita.a_bol_esPorTrabajo = false;
                     t_obj_visita.a_int_id_contratoEquipo = Conversions.ToInteger(t_dtr_filaGeneral["id"]);
                     t_obj_visita.a_int_id_catalogo_tempario = p_int_idTempario;
-                    radStr += t_obj_visita.f_strInsertar(p_uid, p_eid, null);
+                    strError += t_obj_visita.f_strInsertar(p_uid, p_eid, null);
 
                 }
             }
 
-            return radStr;
+            return strError;
         }
 
 
         private string f_str_insertarVisitasPeriodicas(int p_int_detalleVisita, ref DataTable p_dtt_temparios, string p_eid, string p_uid, int p_int_idUsuario)
         {
-            string radStr = "";
+            string strError = "";
 
             foreach (DataRow t_dtr_filaGeneral in m_dtt_contratoEquipo.Rows)
             {
@@ -1535,7 +1535,7 @@ namespace renrevan
 
                         if (t_obj_visita.a_int_id_catalogo_tempario > 0)
                         {
-                            radStr += t_obj_visita.f_strInsertar(p_uid, p_eid, null);
+                            strError += t_obj_visita.f_strInsertar(p_uid, p_eid, null);
                         }
 
 
@@ -1546,7 +1546,7 @@ namespace renrevan
                 }
             }
 
-            return radStr;
+            return strError;
         }
         /// <summary>
         /// Builds "id_visitafija in(1,2,3)" from the visit ids, or returns empty when there are
@@ -1554,20 +1554,20 @@ namespace renrevan
         /// </summary>
         private string f_str_visitas(DataTable p_dtt_visitas)
         {
-            string radStr = "";
+            string strWhere = "";
             if (p_dtt_visitas != null)
             {
                 foreach (DataRow dtr_visita in p_dtt_visitas.Rows)
                 {
-                    radStr = Conversions.ToString(Operators.ConcatenateObject(Operators.ConcatenateObject(radStr, dtr_visita["id"]), ","));
+                    strWhere = Conversions.ToString(Operators.ConcatenateObject(Operators.ConcatenateObject(strWhere, dtr_visita["id"]), ","));
                 }
             }
-            if (Operators.CompareString(radStr, "", false) != 0)
+            if (Operators.CompareString(strWhere, "", false) != 0)
             {
-                radStr = "id_visitafija in(" + radStr.Remove(radStr.LastIndexOf(","), checked(0 + 1)) + ")";
+                strWhere = "id_visitafija in(" + strWhere.Remove(strWhere.LastIndexOf(","), checked(0 + 1)) + ")";
             }
 
-            return radStr;
+            return strWhere;
         }
 
 
@@ -1753,14 +1753,14 @@ namespace renrevan
             {
                 if (p_int_dia == 2)
                 {
-                    bool dtr_antes = true;
-                    p_dat_fecha = f_dat_ubicarFechaHabil(p_dat_fecha, dtr_antes, p_str_diasDisponibles);
+                    bool bln_antes = true;
+                    p_dat_fecha = f_dat_ubicarFechaHabil(p_dat_fecha, bln_antes, p_str_diasDisponibles);
                 }
             }
             else
             {
-                bool dtr_antes = false;
-                p_dat_fecha = f_dat_ubicarFechaHabil(p_dat_fecha, dtr_antes, p_str_diasDisponibles);
+                bool bln_antes = false;
+                p_dat_fecha = f_dat_ubicarFechaHabil(p_dat_fecha, bln_antes, p_str_diasDisponibles);
             }
 
             return p_dat_fecha;
@@ -1772,18 +1772,18 @@ namespace renrevan
         /// </summary>
         private static object f_bol_esDiaDisponible(int p_int_dia, string p_str_diasDisponibles)
         {
-            bool dtr_valida = false;
+            bool bln_valida = false;
             string[] t_strV_diasDisponibles = p_str_diasDisponibles.Split(',');
 
             for (int i = 0; i < t_strV_diasDisponibles.Length; i = checked(i + 1))
             {
                 if (Conversions.ToInteger(t_strV_diasDisponibles[i]) == p_int_dia)
                 {
-                    dtr_valida = true;
+                    bln_valida = true;
                 }
             }
 
-            return dtr_valida;
+            return bln_valida;
         }
 
         /// <summary>
@@ -1962,22 +1962,22 @@ namespace renrevan
         /// </summary>
         private static bool f_bol_fechadisponible(int p_int_contrato, DataTable p_dtt_visita, DateTime p_dat_FechaAValidar, double p_dbl_duracionRutina, DataTable p_dtt_festivos, int p_int_DuracionActividadDiaria, string p_str_eid)
         {
-            bool radbool = true;
-            bool radboldy = true;
+            bool bln_cabeEnDia = true;
+            bool bln_noEsFestivo = true;
             p_dtt_festivos.DefaultView.RowFilter = "fecha_ff =#" + p_dat_FechaAValidar.ToString("MM/dd/yyyy 00:00:00") + "#";
-            radboldy = p_dtt_festivos.DefaultView.ToTable().Rows.Count == 0;
+            bln_noEsFestivo = p_dtt_festivos.DefaultView.ToTable().Rows.Count == 0;
             if (p_dtt_visita.Rows.Count > 0)
             {
-                double radSuma = 0d;
+                double dbl_totalDia = 0d;
                 if (p_dtt_visita.Select("fecha_ff=#" + p_dat_FechaAValidar.ToString("MM/dd/yyyy 00:00:00") + "#").Length != 0)
                 {
-                    radSuma = Conversions.ToDouble(p_dtt_visita.Select("fecha_ff=#" + p_dat_FechaAValidar.ToString("MM/dd/yyyy 00:00:00") + "#")[0]["totalDia"]);
+                    dbl_totalDia = Conversions.ToDouble(p_dtt_visita.Select("fecha_ff=#" + p_dat_FechaAValidar.ToString("MM/dd/yyyy 00:00:00") + "#")[0]["totalDia"]);
                 }
 
-                radbool = p_dbl_duracionRutina + radSuma <= p_int_DuracionActividadDiaria;
+                bln_cabeEnDia = p_dbl_duracionRutina + dbl_totalDia <= p_int_DuracionActividadDiaria;
             }
 
-            return radbool & radboldy;
+            return bln_cabeEnDia & bln_noEsFestivo;
         }
 
         /// <summary>
@@ -1987,7 +1987,7 @@ namespace renrevan
         /// </summary>
         public static string f_str_GenerarProgramacionAutomatica(capadatos.samm_datos.cnt_contratoDetalleVisita p_obj_detalleVisita, capadatos.samm_datos.cnt_contrato p_obj_contrato, DataTable p_dtt_equipos, int p_int_usuario, string p_str_eid, string p_str_uid)
         {
-            string radBase = "";
+            string strError = "";
             int numeroVisitasXCalcular = 0;
             DataTable dataTable = capadatos.samm_datos.cat_catalogo_equipo_catalogo_tempario.f_dttcat_catalogo_equipo_catalogo_temparios(" [id_catalogo.equipo] in (select [id_catalogo.equipo] from equ_equipo inner join cnt_contratoequipo on  equ_equipo.id= cnt_contratoequipo.id_equipo and equ_equipo.active=1 and cnt_contratoequipo.active=1 and cnt_contratoequipo.id_contrato=" + Conversions.ToString(p_obj_detalleVisita.a_int_id_contrato) + "   )", " [cat_catalogo.tempario_periododias] asc ", "", p_str_eid);
             DataTable dtt_catalogo_tempariodistinct = dataTable.DefaultView.ToTable(true, new string[]
@@ -2055,7 +2055,7 @@ namespace renrevan
                                 t_obj_visita.a_int_id_catalogo_tempario = Conversions.ToInteger(dtr_tempariosGenerados["id_catalogo.tempario"]);
                                 t_obj_visita.a_int_id_contratoEquipo = Conversions.ToInteger(dtt_ContratoEquipo.DefaultView.ToTable().Rows[0]["id"]);
                                 t_obj_visita.a_dat_fecha_ff = t_dat_primerFechaDEvisita;
-                                radBase += t_obj_visita.f_strInsertar(p_str_uid, p_str_eid, null);
+                                strError += t_obj_visita.f_strInsertar(p_str_uid, p_str_eid, null);
                                 ds_Configuraciones.Tables["Configuracion"].Select(Conversions.ToString(Operators.ConcatenateObject("id_tempario=", dtr_tempariosGenerados["id_catalogo.tempario"])))[0]["equiposConfigurados"] = Operators.AddObject(ds_Configuraciones.Tables["Configuracion"].Select(Conversions.ToString(Operators.ConcatenateObject("id_tempario=", dtr_tempariosGenerados["id_catalogo.tempario"])))[0]["equiposConfigurados"], 1);
                                 ds_Configuraciones.Tables["Distribucion"].Select("id_equipo='" + Conversions.ToString(dtr_equipos_ordenXcantidaddeRutinas["id_equipo"]) + "'")[0][Conversions.ToString(dtr_tempariosGenerados["id_catalogo.tempario"])] = Operators.AddObject(ds_Configuraciones.Tables["Distribucion"].Select("id_equipo='" + Conversions.ToString(dtr_equipos_ordenXcantidaddeRutinas["id_equipo"]) + "'")[0][Conversions.ToString(dtr_tempariosGenerados["id_catalogo.tempario"])], 1);
                             }
@@ -2088,10 +2088,10 @@ namespace renrevan
             }
             else
             {
-                radBase = "ModelosNoConfiguradosContrato";
+                strError = "ModelosNoConfiguradosContrato";
             }
 
-            return radBase;
+            return strError;
 
         }
 
@@ -2371,7 +2371,7 @@ namespace renrevan
             int int_id = 0;
             Contrato obj_contratoPeriodicas = new Contrato();
 
-            capadatos.samm_datos.cnt_contrato p_obj_contrato = new capadatos.samm_datos.cnt_contrato(p_contratoEquipo.a_int_id_contrato, p_int_usuarioActual);
+            capadatos.samm_datos.cnt_contrato obj_contrato = new capadatos.samm_datos.cnt_contrato(p_contratoEquipo.a_int_id_contrato, p_int_usuarioActual);
             capadatos.samm_datos.equ_equipo equipo = new capadatos.samm_datos.equ_equipo(p_contratoEquipo.a_int_id_equipo, p_int_usuarioActual);
             var objcat = new capadatos.samm_datos.cat_catalogo_equipo(equipo.a_int_id_catalogo_equipo, -1);
             bool catmanejahorometro = objcat.a_bol_manejaHorometro;
@@ -2585,9 +2585,9 @@ namespace renrevan
 
         public string f_str_crearContrato(JObject p_job_registro, out capadatos.samm_datos.cnt_contrato p_obj_registro)
         {
-            object objOut7 = new capadatos.samm_datos.cnt_contrato(this.m_int_idUsuario);
-            string result = new Miscelanea().f_str_validarJSONObjeto(p_job_registro, "cnt_contrato", ref objOut7);
-            p_obj_registro = (capadatos.samm_datos.cnt_contrato)objOut7;
+            object obj_contrato = new capadatos.samm_datos.cnt_contrato(this.m_int_idUsuario);
+            string result = new Miscelanea().f_str_validarJSONObjeto(p_job_registro, "cnt_contrato", ref obj_contrato);
+            p_obj_registro = (capadatos.samm_datos.cnt_contrato)obj_contrato;
             if (result == "")
             {
                 result = p_obj_registro.f_strInsertar(this.m_str_uid, this.m_str_eid, null);
@@ -2602,18 +2602,18 @@ namespace renrevan
         }
         string IContrato.f_str_actualizarContrato(JObject p_job_registro, ref capadatos.samm_datos.cnt_contrato p_obj_registro)
         {
-            object objOut7 = p_obj_registro;
+            object obj_contrato = p_obj_registro;
             // The contract number must already exist before validation fills the object passed by
             // ref.
-            bool flag = new ConsultaBD().f_int_buscarValor("numero", p_job_registro.SelectToken("numero").ToString(), "cnt_contrato", true) != 0;
+            bool bln_existeContrato = new ConsultaBD().f_int_buscarValor("numero", p_job_registro.SelectToken("numero").ToString(), "cnt_contrato", true) != 0;
             string result;
-            if (!flag)
+            if (!bln_existeContrato)
             {
                 result = "error|No existe contrato con número: " + p_job_registro.SelectToken("numero").ToString();
             }
             else
             {
-                string text = new Miscelanea().f_str_validarJSONObjeto(p_job_registro, "cnt_contrato", ref objOut7);
+                string text = new Miscelanea().f_str_validarJSONObjeto(p_job_registro, "cnt_contrato", ref obj_contrato);
                 if (text == "")
                 {
                     text = p_obj_registro.f_strActualizar(null);
