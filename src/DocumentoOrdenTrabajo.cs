@@ -39,7 +39,7 @@ namespace renrevan
             p_obj_ot = (capadatos.samm_datos.doc_documento_ot)obj_ot;
             if (str_respuesta == "")
             {
-                capadatos.samm_datos.doc_subtipoDocumento obj_sudListaPrecio = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_ot.a_int_id_subtipoDocumento,idUsuarioActual);
+                capadatos.samm_datos.doc_subtipoDocumento obj_subtipoDocumento = new capadatos.samm_datos.doc_subtipoDocumento(p_obj_ot.a_int_id_subtipoDocumento,idUsuarioActual);
                 if (p_obj_ot.a_int_id_subtipoDocumento == 0)
                 {
                     p_obj_ot.a_int_id_subtipoDocumento = f_obj_ObtenerSubtipoConfigurado("doc_documento.ot").a_int_id;

@@ -39,12 +39,12 @@ namespace renrevan
             string resultado = "";
             string asunto = "";
             
-            var par_ent_parametroSistema = new doc_documento(p_int_idDocumento, idUsuarioActual);
+            var par_ent_documento = new doc_documento(p_int_idDocumento, idUsuarioActual);
 
             if (resultado == "") {
                 // The history entry is written first. The e-mail and the state change with item
                 // replication run only while every earlier step has returned "".
-                resultado = f_str_agregarHistorico(par_ent_parametroSistema, par_ent_parametroSistema.a_int_id_estadoTipoDocumento, eid, uid, idUsuarioActual, "");
+                resultado = f_str_agregarHistorico(par_ent_documento, par_ent_documento.a_int_id_estadoTipoDocumento, eid, uid, idUsuarioActual, "");
 
                 if (resultado == "")
                 {
@@ -54,18 +54,18 @@ namespace renrevan
                     // failure.
                     if (correo.f_bol_validarEnviodeCorreos())
                     {
-                        resultado = correo.f_str_enviarCorreoCambioEstado(par_ent_parametroSistema, asunto, par_ent_parametroSistema.f_str_getUid(), idUsuarioActual, null, null, null, "", "");
+                        resultado = correo.f_str_enviarCorreoCambioEstado(par_ent_documento, asunto, par_ent_documento.f_str_getUid(), idUsuarioActual, null, null, null, "", "");
                     }
 
-                    if (par_ent_parametroSistema.a_int_id_documento > 0 && resultado == "")
+                    if (par_ent_documento.a_int_id_documento > 0 && resultado == "")
                     {
-                        resultado = Documento.f_str_cambiarEstadoDocumentoyReplicarItems(par_ent_parametroSistema, eid, eid, eid, uid, idUsuarioActual);
+                        resultado = Documento.f_str_cambiarEstadoDocumentoyReplicarItems(par_ent_documento, eid, eid, eid, uid, idUsuarioActual);
                     }
                 }
 
                 // The assignment goes to the by-value parameter, so the caller never sees the
                 // document number.
-                p_int_numeroDocumento = par_ent_parametroSistema.a_int_documento_numero;
+                p_int_numeroDocumento = par_ent_documento.a_int_documento_numero;
             }
 
             return resultado;
