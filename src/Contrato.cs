@@ -1505,7 +1505,7 @@ namespace renrevan
                 }
 
 
-                // Only temparios with an id above zero get a visit, checked at 1350.
+                // Only temparios with an id above zero get a visit, checked below.
                 foreach (DataRow dtr_pad in p_dtt_temparios.Select($"{Operators.ConcatenateObject(Operators.ConcatenateObject("id_equipo = '", t_dtr_filaGeneral["id_equipo"]), "'")}"))
                 {
                     foreach (DateTime t_dat_fechaCorte in m_datV_listadoFechas)
