@@ -1147,11 +1147,11 @@ namespace renrevan
         /// visits or the last programmed order. A non-cyclic tempario yields at most one pass of
         /// each loop.
         /// </summary>
-        private void s_proyectarTempario(int p_int_idEquipo, double p_int_periodoHoras, double p_dbl_periodoDias, double p_dbl_promedio, DateTime p_dat_fechaFin, double p_dbl_horometro, int p_int_idTempario, samm_logica.enu_modoAjuste p_enu_modoAjuste, bool p_bln_manejaHorometro, bool p_bln_esCiclico, int p_idcontratoEquipo, bool p_bln_sombreado, DataView p_dtv_temparios)
+        private void s_proyectarTempario(int p_int_idEquipo, double p_dbl_periodoHoras, double p_dbl_periodoDias, double p_dbl_promedio, DateTime p_dat_fechaFin, double p_dbl_horometro, int p_int_idTempario, samm_logica.enu_modoAjuste p_enu_modoAjuste, bool p_bln_manejaHorometro, bool p_bln_esCiclico, int p_idcontratoEquipo, bool p_bln_incluirMenores, DataView p_dtv_temparios)
         {
             // A tempario with neither period has nothing to project, nor has one with only hours on
             // equipment without a horometer: its period would be zero days and never move the date.
-            if (p_dbl_periodoDias == 0d && (p_int_periodoHoras == 0d || !p_bln_manejaHorometro))
+            if (p_dbl_periodoDias == 0d && (p_dbl_periodoHoras == 0d || !p_bln_manejaHorometro))
             {
                 return;
             }
@@ -1162,7 +1162,7 @@ namespace renrevan
 
             // A day-driven tempario on a new, non-update projection counts from the link date
             // rather than the last reading.
-            if (!m_bol_renovar && p_dbl_periodoDias > p_int_periodoHoras & !m_bol_actualizarVisitas)
+            if (!m_bol_renovar && p_dbl_periodoDias > p_dbl_periodoHoras & !m_bol_actualizarVisitas)
             {
                 dateFechaUltimaMantenimiento = contratoEquipo.a_dat_fecha_ff;
             }
@@ -1170,7 +1170,7 @@ namespace renrevan
             p_dtv_temparios.RowFilter = "id_equipo = " + Conversions.ToString(p_int_idEquipo) + " and id=" + Conversions.ToString(p_int_idTempario);
 
             string strCampoPeriodo = "";
-            double dblPeriodoCalculado = this.f_dbl_calculaPeriodo(p_bln_manejaHorometro, p_dbl_periodoDias, p_int_periodoHoras, p_dbl_promedio, ref strCampoPeriodo);
+            double dblPeriodoCalculado = this.f_dbl_calculaPeriodo(p_bln_manejaHorometro, p_dbl_periodoDias, p_dbl_periodoHoras, p_dbl_promedio, ref strCampoPeriodo);
             DateTime dat_fechaProyectada = dat_fecha;
             double horometro = 0d;
 
@@ -1184,16 +1184,16 @@ namespace renrevan
                 dat_fechaProyectada = dat_fecha;
 
                 // Smaller divisor temparios are added on the same day only when incluirMenores is
-                // set (passed here as p_bln_sombreado).
-                int[] divisores = !p_bln_sombreado ? null : f_intV_tempariosDivisores(p_dtv_temparios, p_int_idTempario, strCampoPeriodo, "");
+                // set.
+                int[] divisores = !p_bln_incluirMenores ? null : f_intV_tempariosDivisores(p_dtv_temparios, p_int_idTempario, strCampoPeriodo, "");
 
                 dat_fecha = dateFechaUltimaMantenimiento;
 
-                this.s_fechaYhorometroInicial(ref horometro, ref dat_fecha, p_enu_modoAjuste, (int)Math.Round(p_int_periodoHoras), p_dbl_horometro, p_int_idTempario, contratoEquipo.a_int_id_equipo, p_dbl_promedio, ref divisores);
+                this.s_fechaYhorometroInicial(ref horometro, ref dat_fecha, p_enu_modoAjuste, (int)Math.Round(p_dbl_periodoHoras), p_dbl_horometro, p_int_idTempario, contratoEquipo.a_int_id_equipo, p_dbl_promedio, ref divisores);
                 dat_fechaProyectada = dat_fecha;
                 // If a visit for this tempario already exists that day, its stored time is reused
                 // so the duplicate check in s_agregaVisita matches.
-                if (p_bln_sombreado)
+                if (p_bln_incluirMenores)
                 {
                     DataView dtv_horometroCiclo = new DataView(m_dtt_visitasHorometro, "fecha>='" + Convert.ToString(Microsoft.VisualBasic.Strings.Format(dat_fecha.Date, "Short Date")) + "' and fecha<'" + Convert.ToString(Microsoft.VisualBasic.Strings.Format(dat_fecha.Date.AddDays(1d), "Short Date")) + "' and idTempario=" + Conversions.ToString(p_int_idTempario) + " and idContratoEquipo=" + Conversions.ToString(p_idcontratoEquipo), "", DataViewRowState.CurrentRows);
 
@@ -1222,7 +1222,7 @@ namespace renrevan
                         if (DateTime.Compare(contratoEquipo.a_dat_fecha_ff, dat_fecha) <= 0)
                         {
 
-                            s_agregaVisita(p_int_idTempario, dat_fecha, horometro, p_idcontratoEquipo, divisores, p_bln_sombreado);
+                            s_agregaVisita(p_int_idTempario, dat_fecha, horometro, p_idcontratoEquipo, divisores, p_bln_incluirMenores);
 
 
                         }
@@ -1287,7 +1287,7 @@ namespace renrevan
 
                         if (DateTime.Compare(contratoEquipo.a_dat_fecha_ff, dat_fechaProyectada) <= 0)
                         {
-                            this.s_agregaVisita(p_int_idTempario, dat_fechaProyectada, horometro, p_idcontratoEquipo, divisores, p_bln_sombreado);
+                            this.s_agregaVisita(p_int_idTempario, dat_fechaProyectada, horometro, p_idcontratoEquipo, divisores, p_bln_incluirMenores);
                         }
 
 
@@ -1337,7 +1337,7 @@ namespace renrevan
                             }
                             if (DateTime.Compare(contratoEquipo.a_dat_fecha_ff, dat_fechaProyectada) <= 0)
                             {
-                                s_agregaVisita(p_int_idTempario, dat_fechaProyectada, horometro, p_idcontratoEquipo, divisores, p_bln_sombreado);
+                                s_agregaVisita(p_int_idTempario, dat_fechaProyectada, horometro, p_idcontratoEquipo, divisores, p_bln_incluirMenores);
                             }
                         }
 
@@ -1354,7 +1354,7 @@ namespace renrevan
         /// Adds at most one row per day, tempario and link. The divisor temparios are added on the
         /// same day with the same horometer unless they already have a row that day.
         /// </summary>
-        private void s_agregaVisita(int p_int_idTempario, DateTime p_dat_fecha, double p_dbl_horometro, int p_int_idContratoEquipo, int[] p_intV_idTempariosDivisores, bool p_bln_sombreado)
+        private void s_agregaVisita(int p_int_idTempario, DateTime p_dat_fecha, double p_dbl_horometro, int p_int_idContratoEquipo, int[] p_intV_idTempariosDivisores, bool p_bln_incluirMenores)
         {
             DataView dtv_horometros = new(m_dtt_visitasHorometro, "fecha>='" + Convert.ToString(Microsoft.VisualBasic.Strings.Format(p_dat_fecha.Date, "Short Date")) + "' and fecha<'" + Convert.ToString(Microsoft.VisualBasic.Strings.Format(p_dat_fecha.Date.AddDays(1d), "Short Date")) + "' and idTempario=" + Conversions.ToString(p_int_idTempario) + " and idContratoEquipo=" + Conversions.ToString(p_int_idContratoEquipo), "", DataViewRowState.CurrentRows);
             if (dtv_horometros.Count != 0)
