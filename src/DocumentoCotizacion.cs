@@ -210,8 +210,8 @@ namespace renrevan {
                 // "COT" and number 125. Values without a dash or with a non-numeric second part
                 // are ignored, and extra dash segments are dropped.
                 if (str_docPadre.Contains("-") && long.TryParse(str_docPadre.Split('-')[1], out lng_numeroPadre)) {
-                    string[] a_str_prefijo = str_docPadre.Split('-');
-                    DataTable dt = capadatos.samm_datos.doc_documento.f_dttdoc_documentos("prefijo='" + a_str_prefijo[0].Replace("'", "''") + "' AND documento_numero=" + lng_numeroPadre.ToString() + "", "", "id", m_str_eid);
+                    string[] strV_docPadre = str_docPadre.Split('-');
+                    DataTable dt = capadatos.samm_datos.doc_documento.f_dttdoc_documentos("prefijo='" + strV_docPadre[0].Replace("'", "''") + "' AND documento_numero=" + lng_numeroPadre.ToString() + "", "", "id", m_str_eid);
                     if (dt.Rows.Count > 0) {
                         t_obj_cot.a_int_id_documento = Int32.Parse(dt.Rows[0]["id"].ToString());
                         t_obj_cot_padre = new capadatos.samm_datos.doc_documento(t_obj_cot.a_int_id_documento, 0);
