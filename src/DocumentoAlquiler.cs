@@ -48,7 +48,7 @@ namespace renrevan
                 l_str_error = p_obj_alq.f_strInsertar(uid, eid);
                 if (l_str_error == "")
                 {
-                    l_str_error = f_str_agregarDetallesDocumento((int)p_obj_alq.a_int_id, p_job_alq);
+                    l_str_error = f_str_agregarDetallesDocumento(p_obj_alq.a_int_id, p_job_alq);
                     if (l_str_error == "")
                     {
                         l_str_error = "ok|";
@@ -73,7 +73,7 @@ namespace renrevan
                 }
                 else
                 {
-                    obj_docu.a_int_id_subtipoDocumento = 16; //Este dato va a nivel de tabla.
+                    obj_docu.a_int_id_subtipoDocumento = (int)enu_subtipoDocumento.alquiler; //Este dato va a nivel de tabla.
                 }
                 if (l_str_error != "")
                 {
@@ -85,7 +85,7 @@ namespace renrevan
             //----------------Prioridad--------------
             if (l_drw_documento["prioridadDocumento"].ToString() != "")
             {
-                DataTable l_dtt_priodidad = f_dtt_consultar("doc_prioridadDocumento", "id_tipoDocumento=" + 9.ToString() + " and active=1 and prioridadDocumento_codigo='" + l_drw_documento["prioridadDocumento"].ToString().Replace("'", "''") + "'", "id");
+                DataTable l_dtt_priodidad = f_dtt_consultar("doc_prioridadDocumento", "id_tipoDocumento=" + ((int)enu_tipoDocumento.alquiler).ToString() + " and active=1 and prioridadDocumento_codigo='" + l_drw_documento["prioridadDocumento"].ToString().Replace("'", "''") + "'", "id");
                 if (l_dtt_priodidad.Rows.Count > 0)
                 {
                     obj_docu.a_int_id_prioridadDocumento = Int32.Parse(l_dtt_priodidad.Rows[0]["id"].ToString());
@@ -190,7 +190,7 @@ namespace renrevan
             }
             //----------documento numero: Codigo - último
             obj_docu.a_int_documento_numero = 0; //Se le da el numero cuando se confirma el documento
-            obj_docu.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", 9, m_str_eid);
+            obj_docu.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.alquiler, m_str_eid);
             try
             {
                 DataTable l_dtt_doflujo;
@@ -236,7 +236,7 @@ namespace renrevan
                     if (p_dts_datosDoc.Tables.Contains("doc_documentoAtributo"))
                     {
                         //---Se guardan los atributos
-                        l_str_error += f_str_crearAtributo((int)obj_docu.a_int_id, p_dts_datosDoc.Tables["doc_documentoAtributo"]);
+                        l_str_error += f_str_crearAtributo(obj_docu.a_int_id, p_dts_datosDoc.Tables["doc_documentoAtributo"]);
                     }
                     l_str_error += samm_logica.Documento.f_str_totalizarDocumento(obj_docu.a_int_id, true, m_str_eid,m_int_idUsuario);
                     if (l_str_error == "")

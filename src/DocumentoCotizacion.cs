@@ -210,8 +210,8 @@ namespace renrevan {
                 // "COT" and number 125. Values without a dash or with a non-numeric second part
                 // are ignored, and extra dash segments are dropped.
                 if (str_docPadre.Contains("-") && long.TryParse(str_docPadre.Split('-')[1], out lng_numeroPadre)) {
-                    string[] a_str_prefijo = str_docPadre.Split('-');
-                    DataTable dt = capadatos.samm_datos.doc_documento.f_dttdoc_documentos("prefijo='" + a_str_prefijo[0].Replace("'", "''") + "' AND documento_numero=" + lng_numeroPadre.ToString() + "", "", "id", m_str_eid);
+                    string[] strV_docPadre = str_docPadre.Split('-');
+                    DataTable dt = capadatos.samm_datos.doc_documento.f_dttdoc_documentos("prefijo='" + strV_docPadre[0].Replace("'", "''") + "' AND documento_numero=" + lng_numeroPadre.ToString() + "", "", "id", m_str_eid);
                     if (dt.Rows.Count > 0) {
                         t_obj_cot.a_int_id_documento = Int32.Parse(dt.Rows[0]["id"].ToString());
                         t_obj_cot_padre = new capadatos.samm_datos.doc_documento(t_obj_cot.a_int_id_documento, 0);
@@ -221,8 +221,8 @@ namespace renrevan {
                 t_obj_cot.a_int_id_documento = 0;
             }
 
-            // The new document always starts in state "NUE" of document type 4.
-            t_obj_cot.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", 4, m_str_eid);
+            // The new document always starts in state "NUE" of the quotation document type.
+            t_obj_cot.a_int_id_estadoTipoDocumento = samm_logica.Documento.f_int_estadoDocumento("NUE", (int)enu_tipoDocumento.cotizacion, m_str_eid);
 
             try {
                 DataTable dttFlujoDocumento;
