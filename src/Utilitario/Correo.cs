@@ -173,7 +173,7 @@ namespace renrevan.Utilitario {
             // Type ids 1 to 6 add recipients specific to the document type. Any other id keeps
             // only the contact, client and supplier groups gathered above.
             switch (l_obj_subtipo.a_int_id_tipoDocumento) {
-                case 1://Solicitudd
+                case (int)enu_tipoDocumento.solicitud://Solicitud
                     doc_documento_solicitud l_obj_solicitud = new doc_documento_solicitud(l_obj_documento.a_int_id, p_int_usuarioActual);
                     // The source column here is "Email", but it is read as item["email"] in
                     // f_dtt_llenarTabla. DataRow lookup falls back to a case-insensitive match, so
@@ -187,7 +187,7 @@ namespace renrevan.Utilitario {
                     l_dtt_aux = doc_documento_solicitud.f_dttdoc_documento_solicitudes("id=" + l_obj_solicitud.a_int_id, "", "[doc_documento_solicitud_documento_codigo] as contacto, email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_tituloPagina", "forms_doc_documento_solicitud"));
                     break;
-                case 2://Ordne tde sevicio
+                case (int)enu_tipoDocumento.ot://Orden de servicio
                     doc_documento_ot l_obj_OT = new doc_documento_ot(l_obj_documento.a_int_id, p_int_usuarioActual);
                     l_dtt_aux = seg_usuario.f_dttseg_usuarios("id=" + l_obj_OT.a_int_id_usuario_coordinador, "", "nombre as contacto, email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "coordinadorServicio"));
@@ -200,14 +200,14 @@ namespace renrevan.Utilitario {
                     l_dtt_aux = doc_documento_ot.f_dttdoc_documento_otes("id=" + l_obj_OT.a_int_id, "", "[doc_documento_ot_documento_codigo] as contacto, email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_tituloPagina", "forms_doc_documento_ot"));
                     break;
-                case 3://Requisiciónn
+                case (int)enu_tipoDocumento.requisicion://Requisición
                     doc_documento_requisicion l_obj_requisicion = new doc_documento_requisicion(l_obj_documento.a_int_id, p_int_usuarioActual);
                     l_dtt_aux = ter_contacto.f_dttter_contactos("accesoActivo = 0 and id in (select id_contacto as id from view_ter_contacto_sucursal where id_sucursal=" + l_obj_requisicion.a_int_id_sucursal + ")", "", "contacto, Email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "contactosSucursal"));
                     l_dtt_aux = ter_sucursal.f_dttter_sucursales("id=" + l_obj_requisicion.a_int_id_sucursal, "", "sucursal as contacto,Email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "sucursal"));
                     break;
-                case 4://Cotizaciónn
+                case (int)enu_tipoDocumento.cotizacion://Cotización
                     doc_documento_cotizacion l_obj_cotizacion = new doc_documento_cotizacion(l_obj_documento.a_int_id, p_int_usuarioActual);
                     l_dtt_aux = seg_usuario.f_dttseg_usuarios("id=" + l_obj_cotizacion.a_int_id_usuario_asesor, "", "nombre as contacto, email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "asesorComercial"));
@@ -218,7 +218,7 @@ namespace renrevan.Utilitario {
                     l_dtt_aux = doc_documento_cotizacion.f_dttdoc_documento_cotizaciones("id=" + l_obj_cotizacion.a_int_id, "", "[doc_documento_cotizacion_documento_codigo] as contacto, email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "cotizacion"));
                     break;
-                case 5://Entradaa de inventarioo
+                case (int)enu_tipoDocumento.entrada://Entrada de inventario
                     doc_documento_entrada l_obj_entrada = new doc_documento_entrada(l_obj_documento.a_int_id, p_int_usuarioActual);
                     l_dtt_aux = ter_contacto.f_dttter_contactos("accesoActivo = 0 and id in (select id_contacto as id from view_ter_contacto_sucursal where id_sucursal=" + l_obj_entrada.a_int_id_sucursal + ")", "", "contacto, Email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "contactosSucursal"));
@@ -229,7 +229,7 @@ namespace renrevan.Utilitario {
                     l_dtt_aux = ter_tercero.f_dttter_terceros("id=" + l_obj_entrada.a_int_id_tercero_transportador, "", "tercero as contacto, email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "terceroTransportador"));
                     break;
-                case 6://Remisión de inventarioo
+                case (int)enu_tipoDocumento.salida://Remisión de inventario
                     doc_documento_salida l_obj_salida = new doc_documento_salida(l_obj_documento.a_int_id, p_int_usuarioActual);
                     l_dtt_aux = ter_contacto.f_dttter_contactos("accesoActivo = 0 and id in (select id_contacto as id from view_ter_contacto_sucursal where id_sucursal=" + l_obj_salida.a_int_id_sucursal + ")", "", "contacto, Email", p_str_eid);
                     l_dtt_destinatarios = f_dtt_llenarTabla(l_dtt_destinatarios, l_dtt_aux, Aplicacion.f_str_textoRecurso("res_controles", "contactosSucursal"));
