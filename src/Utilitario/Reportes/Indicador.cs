@@ -94,11 +94,11 @@ namespace renrevan.Utilitario.Reportes
                     t_job_filtro.Add("filtro", t_dtr_filtro["campoReporte_codigo"].ToString());
                     switch (Int32.Parse( t_dtr_filtro["id_tipoCampoReporte"].ToString()))
                     {
-                        case 4://Cuando es lista de valores
-                        case 6:
+                        case (int)enu_campoReporte.lista://Cuando es lista de valores
+                        case (int)enu_campoReporte.lista_mul:
                             t_job_filtro.Add("tipo", "tabla");
                             break;
-                        case 3:
+                        case (int)enu_campoReporte.fecha:
                             t_job_filtro.Add("tipo", ((enu_campoReporte)t_dtr_filtro["id_tipoCampoReporte"]).ToString());
                             t_job_filtro["item"] = Aplicacion.f_str_textoRecurso("res_controles", "desde");
                             t_job_aux = new Newtonsoft.Json.Linq.JObject {
