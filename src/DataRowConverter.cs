@@ -28,8 +28,7 @@ namespace renrevan
 
         public override bool CanConvert(Type valueType)
         {
-            bool cc = typeof(DataRow).IsAssignableFrom(valueType);
-            return cc;
+            return typeof(DataRow).IsAssignableFrom(valueType);
         }
 
         public object ReadJson(JsonReader reader, Type objectType)

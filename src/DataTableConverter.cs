@@ -31,8 +31,7 @@ namespace renrevan
 
         public override bool CanConvert(Type valueType)
         {
-            bool cc = typeof(DataTable).IsAssignableFrom(valueType);
-            return cc;
+            return typeof(DataTable).IsAssignableFrom(valueType);
         }   
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
