@@ -99,12 +99,12 @@ namespace renrevan
 
                 if (p_dic_headers != null)
                 {
-                    foreach (var capacity in p_dic_headers)
+                    foreach (var l_kvp_header in p_dic_headers)
                     {
                         // Headers that HttpWebRequest reserves for its own properties, such as
                         // Content-Type, make Add throw. That ends in the general catch with
                         // UnknownError.
-                        l_hwr_request.Headers.Add(capacity.Key, capacity.Value);
+                        l_hwr_request.Headers.Add(l_kvp_header.Key, l_kvp_header.Value);
                     }
                 }
 
@@ -492,8 +492,7 @@ namespace renrevan
         private string f_str_obtenersessionid(Newtonsoft.Json.Linq.JObject request, string key)
         {
             // A key absent from the response gives null, and ToString then throws.
-            var valor = request[key].ToString();
-            return valor;
+            return request[key].ToString();
         }
 
         /// <summary>
