@@ -126,7 +126,7 @@ namespace renrevan.Actualizacion
                             break;
                         case "grupo2":
                             //Filtrar carpetas del grupo de scripts a ejecutar
-                            t_strV_carpetasActualizar = Directory.GetDirectories(pathGrupo).OrderBy(path => f_str_ordenarCarpetaPathXVersion(path)).ToList();
+                            t_strV_carpetasActualizar = Directory.GetDirectories(pathGrupo).OrderBy(path => f_vsn_ordenarCarpetaPathXVersion(path)).ToList();
                             t_strV_carpetasActualizar = await f_strV_filtrarCarpetasActualizarGrupo2(t_strV_carpetasActualizar, $"{pathGrupo}\\", grupo1Ejecutado);
                             a_obj_versionActualBD.a_bol_esVersionCapadatos = true;
                             break;
@@ -257,7 +257,7 @@ namespace renrevan.Actualizacion
             })?.ToList();
             return p_strV_carpetas;
         }
-        private static Version f_str_ordenarCarpetaPathXVersion(string path)
+        private static Version f_vsn_ordenarCarpetaPathXVersion(string path)
         {
             var match = Regex.Match(Path.GetFileName(path), @"[\d]+\.[\d]+\.[\d]+\.[\d]+");
             if (!match.Success || !Version.TryParse(match.Value, out Version version))
