@@ -42,9 +42,9 @@ namespace renrevan
         }
 
         /// <summary>The text without accents (á -> a, ñ -> n, ...).</summary>
-        public static string f_str_quitarTildesTexto(string dias)
+        public static string f_str_quitarTildesTexto(string p_str_texto)
         {
-            return new string(dias.Normalize(NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray()).Normalize(NormalizationForm.FormC);
+            return new string(p_str_texto.Normalize(NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray()).Normalize(NormalizationForm.FormC);
         }
 
         /// <summary>The values of one column of a table, separated by commas.</summary>
