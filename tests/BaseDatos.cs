@@ -26,6 +26,15 @@ public static class BaseDatos
             sistema.SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
     }
 
+    /// <summary>The application's settings, where a test changes one and puts it back: Mono builds AppSettings
+    /// afresh on each read from the cached configuration of its client configuration system.</summary>
+    public static KeyValueConfigurationCollection Ajustes()
+    {
+        Configuracion();
+        object actual = sistema.GetValue(null);
+        return ((AppSettingsSection)((Configuration)actual.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(actual)).GetSection("appSettings")).Settings;
+    }
+
     public static void Nueva()
     {
         Configuracion();

@@ -1,4 +1,3 @@
-using System.Reflection;
 using System;
 using System.Configuration;
 using System.Data;
@@ -88,13 +87,10 @@ insert into [doc_documento.solicitud] (id, eid, motivoServicio) values (5, '01',
     }
 
     /// <summary>What creating the classifier throws while the test's setting p_str_llave holds p_str_valor (empty:
-    /// the key left out). Mono builds AppSettings afresh on each read from the cached configuration of its
-    /// client configuration system, so the test changes that and puts it back.</summary>
+    /// the key left out), put back afterwards.</summary>
     private Exception ConConfiguracion(string p_str_llave, string p_str_valor)
     {
-        BaseDatos.Configuracion();
-        object t_obj_sistema = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        var t_obj_ajustes = ((AppSettingsSection)((Configuration)t_obj_sistema.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(t_obj_sistema)).GetSection("appSettings")).Settings;
+        var t_obj_ajustes = BaseDatos.Ajustes();
         string t_str_llave = "AI.ClasificadorCaso." + p_str_llave, t_str_anterior = t_obj_ajustes[t_str_llave].Value;
         if (p_str_valor == "") t_obj_ajustes.Remove(t_str_llave); else t_obj_ajustes[t_str_llave].Value = p_str_valor;
         try { return Record.Exception(() => FabricaIA.f_obj_obtenerClasificadorCaso(1, "01", "licencia", "logs")); }

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using renrevan;
 using Xunit;
 
@@ -16,10 +14,7 @@ public class ContactoTests
         BaseDatos.Sql(@"insert into ter_tercero (eid, tercero) values ('01', 'Uno'), ('01', 'Dos'), ('01', 'Tres')
 GO
 insert into doc_documento (eid, id_subtipoDocumento, [id_tercero.cliente], active) values ('01', 1, 1, 1), ('01', 1, 2, 1), ('01', 1, 3, 1)");
-        string ruta = (AppDomain.CurrentDomain.BaseDirectory + "plantillas\\seguridad\\Seguridadpr.xml").Replace('\\', Path.DirectorySeparatorChar);
-        if (File.Exists(ruta)) return;
-        Directory.CreateDirectory(Path.GetDirectoryName(ruta));
-        using (var rsa = new RSACryptoServiceProvider(1024)) File.WriteAllText(ruta, rsa.ToXmlString(true));
+        CriptografiaTests.Clave();
     }
 
     IContacto c = FabricaContacto.f_obj_obtenerContacto(7, "01");

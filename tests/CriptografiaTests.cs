@@ -16,7 +16,7 @@ public class CriptografiaTests : System.IDisposable
     /// The path is built as the code builds it (the test host's base directory has no closing separator).</summary>
     static readonly string Ruta = (AppDomain.CurrentDomain.BaseDirectory + "plantillas\\seguridad\\Seguridadpr.xml").Replace('\\', Path.DirectorySeparatorChar);
     static readonly string ClaveXml = Clave();
-    static string Clave()
+    internal static string Clave()
     {
         if (!File.Exists(Ruta))
         {
@@ -25,8 +25,8 @@ public class CriptografiaTests : System.IDisposable
         }
         return File.ReadAllText(Ruta);
     }
-    static string Hex(byte[] b) => string.Concat(b.Select(x => x.ToString("X2")));
-    static byte[] Bytes(string hex) => Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
+    internal static string Hex(byte[] b) => string.Concat(b.Select(x => x.ToString("X2")));
+    internal static byte[] Bytes(string hex) => Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
 
     ICriptografia cripto = FabricaCriptografia.f_obj_obtenerCriptografia();
 

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using renrevan;
 using Xunit;
 
@@ -13,10 +11,7 @@ public class LicenciaTests
     public LicenciaTests()
     {
         BaseDatos.Nueva();
-        string ruta = (AppDomain.CurrentDomain.BaseDirectory + "plantillas\\seguridad\\Seguridadpr.xml").Replace('\\', Path.DirectorySeparatorChar);
-        if (File.Exists(ruta)) return;
-        Directory.CreateDirectory(Path.GetDirectoryName(ruta));
-        using (var rsa = new RSACryptoServiceProvider(1024)) File.WriteAllText(ruta, rsa.ToXmlString(true));
+        CriptografiaTests.Clave();
     }
 
     string Valor(enu_claveConfiguracion clave) => lic.f_str_obtenerValorConfiguracion(clave);

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using capadatos.samm_datos;
@@ -14,7 +13,7 @@ public class UsuarioTests
 {
     // the installation's RSA key, which the cryptography reads on its first use, is the one CriptografiaTests makes
     static readonly ICriptografia cripto = Cripto();
-    static ICriptografia Cripto() { RuntimeHelpers.RunClassConstructor(typeof(CriptografiaTests).TypeHandle); return FabricaCriptografia.f_obj_obtenerCriptografia(); }
+    static ICriptografia Cripto() { CriptografiaTests.Clave(); return FabricaCriptografia.f_obj_obtenerCriptografia(); }
 
     public UsuarioTests() { BaseDatos.Nueva(); }
 
@@ -146,17 +145,15 @@ insert into gen_config (eid, modulo, config, valor) values ('01', 'seguridad', '
         Assert.Equal((false, true, false), (u.f_bol_cambiarClave(ana.a_dat_fechaCambioClave_fh, "01"), u.f_bol_cambiarClave(DateTime.Now.AddDays(-31), "01"), u.f_bol_cambiarClave(DateTime.Now.AddDays(-31), "02")));
 
         // encrypted as the login page does: challenge\user\password, RSA with the public key
-        var publica = new RSAParameters { Exponent = Bytes(cripto.f_str_getRSA(enu_RSA.E)), Modulus = Bytes(cripto.f_str_getRSA(enu_RSA.M)) };
+        var publica = new RSAParameters { Exponent = CriptografiaTests.Bytes(cripto.f_str_getRSA(enu_RSA.E)), Modulus = CriptografiaTests.Bytes(cripto.f_str_getRSA(enu_RSA.M)) };
         Func<string, string> cifrar = c =>
         {
-            using (var rsa = new RSACryptoServiceProvider()) { rsa.ImportParameters(publica); return string.Concat(rsa.Encrypt(Encoding.ASCII.GetBytes("reto\\" + Convert.ToBase64String(Encoding.ASCII.GetBytes("ana")) + "\\" + Convert.ToBase64String(Encoding.ASCII.GetBytes(c))), false).Select(x => x.ToString("X2"))); }
+            using (var rsa = new RSACryptoServiceProvider()) { rsa.ImportParameters(publica); return CriptografiaTests.Hex(rsa.Encrypt(Encoding.ASCII.GetBytes("reto\\" + Convert.ToBase64String(Encoding.ASCII.GetBytes("ana")) + "\\" + Convert.ToBase64String(Encoding.ASCII.GetBytes(c))), false)); }
         };
         Assert.Equal("ok|1", u.f_str_cambiarClave(1, cifrar("n1"), cifrar("n2"), cifrar("n2"), true));
         Assert.True(cripto.f_bol_esIgualTextoHASH("n2", new seg_usuario(1, 1).a_str_clave));
         Assert.StartsWith("fallo|Falla en la autenticación", u.f_str_cambiarClave(1, "XYZW", cifrar("n3"), cifrar("n3"), true));
     }
-
-    static byte[] Bytes(string hex) => Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
 
     [Fact]
     public void PermisosYMenusXAplicacion()
